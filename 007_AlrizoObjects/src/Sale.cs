@@ -1,0 +1,340 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using System.Runtime.Versioning;
+
+namespace Alrizo.Objects
+{
+    /// <summary>
+    /// A sale with child lists that the Add methods append to; those methods assume the lists are
+    /// not null.
+    /// </summary>
+    [JsonObject(MemberSerialization = MemberSerialization.OptIn)]
+    public class Sale : MetaDataModel<Sale>
+    {
+        [JsonProperty()]
+        [DisplayName("Customer")]
+        [Description("The name of the customer assigned to the sale")]
+        public string Customer { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("CustomerId")]
+        [Description("The id referencing the Customer")]
+        public string CustomerId { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Description")]
+        [Description("The description of this sale")]
+        public string Description { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Discounts")]
+        [Description("The discounts on the sale")]
+        public List<SaleDiscount> Discounts { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("End Date")]
+        [Description("The end date and time of the sale")]
+        public DateTime EndDate { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("End Employee ID")]
+        [Description("The employee id of the employee that ended the sale. Foreign Key with Employee")]
+        public string EndEmployeeId { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("End Terminal Number")]
+        [Description("The terminal number the sale ended at")]
+        public int EndTerminalNumber { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Guest Count")]
+        [Description("The number of guests on the sale")]
+        public int GuestCount { get; set; }
+
+        [JsonProperty(Required = Required.Always)]
+        [DisplayName("Item Groups")]
+        [Description("The item groups on this sale")]
+        public List<SaleItemGroup> ItemGroups { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Number")]
+        [Description("The number for this sale")]
+        public int Number { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Order Number")]
+        [Description("The order number for this sale. Corresponds to an Order Number (foreign key relationship)")]
+        public string OrderNumber { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Payments")]
+        [Description("The payments on the sale")]
+        public List<SalePayment> Payments { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Revenue Center ID")]
+        [Description("The revenue center name for this sale")]
+        public string RevenueCenterId { get; set; }
+
+        [JsonProperty(Required = Required.Always)]
+        [DisplayName("Sale Type")]
+        [Description("The type of the sale")]
+        public SaleType SaleType { get; set; }
+
+        [JsonProperty(Required = Required.Always)]
+        [DisplayName("Start Date")]
+        [Description("The start date and time of the sale")]
+        public DateTime StartDate { get; set; }
+
+        [JsonProperty(Required = Required.Always)]
+        [DisplayName("Start Employee ID")]
+        [Description("The employee id of the employee that started the sale. Foreign Key with Employee")]
+        public string StartEmployeeId { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Start Terminal Number")]
+        [Description("The terminal number the sale was started at")]
+        public int StartTerminalNumber { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Surcharges")]
+        [Description("The surcharges on the sale")]
+        public List<SaleSurcharge> Surcharges { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Table ID")]
+        [Description("The table this sale is assigned to")]
+        public string TableId { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Taxes")]
+        [Description("The taxes for this sale")]
+        public List<SaleTax> Taxes { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Tips")]
+        [Description("The tips for this sale")]
+        public List<SaleTip> Tips { get; set; }
+
+        [JsonProperty(Required = Required.Always)]
+        [DisplayName("Totals")]
+        [Description("The totals for this sale")]
+        public SaleTotal Totals { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Universal Token")]
+        [Description("The Shift4 Universal Token")]
+        public string UniversalToken { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Void Reason")]
+        [Description("The reason for the sale void")]
+        public string VoidReason { get; set; }
+
+        [JsonProperty()]
+        [DisplayName("Check Code")]
+        [Description("The check code generated by POS")]
+        public string CheckCode { get; set; }
+
+        /// <summary>
+        /// All lists and Totals are created empty so the Add methods can append straight away;
+        /// dates default to DateTime.MinValue.
+        /// </summary>
+        public Sale() :
+            this("", "", "", new List<SaleDiscount>(), DateTime.MinValue, "", 0, 0, new List<SaleItemGroup>(), 0, "", new List<SalePayment>(), "", "", SaleType.Sale, DateTime.MinValue, "", 0, new List<SaleSurcharge>(), "", new List<SaleTax>(), new List<SaleTip>(), new SaleTotal(), "", "", "")
+        {
+        }
+
+        public Sale(string id, SaleType saleType, DateTime startDate, string startEmployeeId) :
+            this("", "", "", new List<SaleDiscount>(), DateTime.MinValue, "", 0, 0, new List<SaleItemGroup>(), 0, "", new List<SalePayment>(), "", id, saleType, startDate, startEmployeeId, 0, new List<SaleSurcharge>(), "", new List<SaleTax>(), new List<SaleTip>(), new SaleTotal(), "", "", "")
+        {
+        }
+
+        public Sale(string id, SaleType saleType, DateTime startDate, string startEmployeeId, string checkCode) :
+            this("", "", "", new List<SaleDiscount>(), DateTime.MinValue, "", 0, 0, new List<SaleItemGroup>(), 0, "", new List<SalePayment>(), "", id, saleType, startDate, startEmployeeId, 0, new List<SaleSurcharge>(), "", new List<SaleTax>(), new List<SaleTip>(), new SaleTotal(), "", "", checkCode)
+        {
+        }
+
+        protected Sale(string customer, string customerId, string description, List<SaleDiscount> discounts, DateTime endDate, string endEmployeeId, int endTerminalNumber, int guestCount, List<SaleItemGroup> itemGroups, int number, string orderNumber, List<SalePayment> payments, string revenueCenterId, string id, SaleType saleType, DateTime startDate, string startEmployeeId, int startTerminalNumber, List<SaleSurcharge> surcharges, string tableId, List<SaleTax> taxes, List<SaleTip> tips, SaleTotal totals, string universalToken, string voidReason, string checkCode) :
+            base(id)
+        {
+            Customer = customer;
+            CustomerId = customerId;
+            Description = description;
+            Discounts = discounts;
+            EndDate = endDate;
+            EndEmployeeId = endEmployeeId;
+            EndTerminalNumber = endTerminalNumber;
+            GuestCount = guestCount;
+            ItemGroups = itemGroups;
+            Number = number;
+            OrderNumber = orderNumber;
+            Payments = payments;
+            RevenueCenterId = revenueCenterId;
+            SaleType = saleType;
+            StartDate = startDate;
+            StartEmployeeId = startEmployeeId;
+            StartTerminalNumber = startTerminalNumber;
+            Surcharges = surcharges;
+            TableId = tableId;
+            Taxes = taxes;
+            Tips = tips;
+            Totals = totals;
+            UniversalToken = universalToken;
+            VoidReason = voidReason;
+            CheckCode = checkCode;
+        }
+
+        /// <summary>
+        /// Creates the discount linked to this sale's Id, so Id should be set before it is called.
+        /// </summary>
+        public SaleDiscount AddDiscount(string id, string name, int amount, string discountId)
+        {
+            SaleDiscount discount = new SaleDiscount(amount, discountId, name, id, Id);
+            AddDiscount(discount);
+            return discount;
+        }
+
+        public void AddDiscount(SaleDiscount discount)
+        {
+            // Duplicates are not checked, so the same discount can be added twice.
+            Discounts.Add(discount);
+        }
+
+        /// <summary>
+        /// The new item is linked to this sale's Id, and its group is found by name or created.
+        /// </summary>
+        public SaleItem AddItem(string itemGroupId, string itemGroupName, string id, string itemId, decimal quantity, SaleType saleItemType)
+        {
+            SaleItem item = new SaleItem(itemId, quantity, id, Id, saleItemType);
+            AddItem(itemGroupId, itemGroupName, item);
+            return item;
+        }
+
+        public void AddItem(string itemGroupId, string itemGroupName, SaleItem item)
+        {
+            if (item != null)
+            {
+                // Groups are looked up by name only, so a different itemGroupId under an existing
+                // name joins the existing group.
+                SaleItemGroup itemGroup = GetItemGroup(itemGroupName);
+
+                if (itemGroup == null)
+                {
+                    itemGroup = AddItemGroup(itemGroupId, itemGroupName);
+                }
+
+                // AddItemGroup always returns the new group, so this path is only a guard.
+                if (itemGroup == null)
+                {
+                    return;
+                }
+
+                itemGroup.AddItem(item);
+            }
+        }
+
+        public SaleItemGroup AddItemGroup(string id, string name)
+        {
+            // The group is created with this sale's Id as its parent.
+            SaleItemGroup itemGroup = new SaleItemGroup(id, Id, name);
+            AddItemGroup(itemGroup);
+            return itemGroup;
+        }
+
+        /// <summary>
+        /// Groups with the same name are merged: the items move into the existing group and the
+        /// group passed in is discarded.
+        /// </summary>
+        public void AddItemGroup(SaleItemGroup itemGroupToAdd)
+        {
+            if (itemGroupToAdd == null)
+            {
+                return;
+            }
+
+            SaleItemGroup existingItemGroup = GetItemGroup(itemGroupToAdd.Name);
+
+            if (existingItemGroup != null)
+            {
+                foreach (SaleItem item in itemGroupToAdd.Items)
+                {
+                    existingItemGroup.AddItem(item);
+                }
+            }
+            else
+            {
+                ItemGroups.Add(itemGroupToAdd);
+            }
+        }
+
+        public SalePayment AddPayment(string id, int amount, SalePaymentTenderType tenderType, string mediaTypeId)
+        {
+            // The payment is linked to this sale's Id.
+            SalePayment payment = new SalePayment(amount, id, mediaTypeId, Id, tenderType);
+            AddPayment(payment);
+            return payment;
+        }
+
+        public void AddPayment(SalePayment payment)
+        {
+            Payments.Add(payment);
+        }
+
+        public SaleSurcharge AddSurcharge(string id, string name, int amount)
+        {
+            SaleSurcharge surcharge = new SaleSurcharge(amount, name, id, Id);
+            AddSurcharge(surcharge);
+            return surcharge;
+        }
+
+        public void AddSurcharge(SaleSurcharge surcharge)
+        {
+            Surcharges.Add(surcharge);
+        }
+
+        public SaleTax AddTax(string id, int amount, string taxId)
+        {
+            // Unlike discounts and surcharges, the tax is not given this sale's Id.
+            SaleTax tax = new SaleTax(amount, id, taxId);
+            AddTax(tax);
+            return tax;
+        }
+
+        public void AddTax(SaleTax tax)
+        {
+            Taxes.Add(tax);
+        }
+
+        public SaleTip AddTip(string id, int amount, SaleTipType tipType)
+        {
+            SaleTip tip = new SaleTip(amount, id, tipType);
+            AddTip(tip);
+            return tip;
+        }
+
+        public void AddTip(SaleTip tip)
+        {
+            Tips.Add(tip);
+        }
+
+        /// <summary>
+        /// Finds a group through the equality of SaleItemGroup, using a probe that carries only
+        /// this sale's Id and the name; returns null when there is no match.
+        /// </summary>
+        public SaleItemGroup GetItemGroup(string itemGroup)
+        {
+            int itemGroupIndex = ItemGroups.IndexOf(new SaleItemGroup("", Id, itemGroup));
+
+            if (itemGroupIndex < 0)
+            {
+                return null;
+            }
+
+            return ItemGroups[itemGroupIndex];
+        }
+    }
+}

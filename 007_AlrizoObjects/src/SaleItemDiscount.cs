@@ -1,0 +1,47 @@
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using Newtonsoft.Json;
+
+namespace Alrizo.Objects
+{
+    /// <summary>
+    /// Note that the base type argument is SaleDiscount, not SaleItemDiscount.
+    /// </summary>
+    [JsonObject(MemberSerialization.OptIn)]
+    public class SaleItemDiscount : MetaDataModel<SaleDiscount>
+    {
+        [JsonProperty(Required = Required.Always)]
+        [DisplayName("Amount")]
+        [Description("The amount of the discount in US cents")]
+        public int Amount { get; set; }
+
+        [JsonProperty(Required = Required.Always)]
+        [DisplayName("Discount Id")]
+        [Description("The id of the referenced Discount")]
+        public string DiscountId { get; set; }
+
+        [JsonProperty(Required = Required.Always)]
+        [DisplayName("Name")]
+        [Description("The name of the discount")]
+        public string Name { get; set; }
+
+        [JsonProperty(Required = Required.Always)]
+        [DisplayName("Sale ID")]
+        [Description("The id of the parent")]
+        public string SaleItemId { get; set; }
+
+        public SaleItemDiscount() : this(0,"","","")
+        {
+        }
+        
+        /// <summary>
+        /// DiscountId is never set here and stays null, though the JSON marks it required.
+        /// </summary>
+        public SaleItemDiscount(int amount, string name, string id, string saleItemId):base(id)
+        {
+            Amount = amount;
+            Name = name;
+            SaleItemId = saleItemId;
+        }
+    }
+}
