@@ -346,18 +346,19 @@ namespace Alrizo.Biz
                                 LogInfo("Send Event [{0}:{1}] to Plugin [{2}:{3}].", posEvent.Name, posEvent.Type, item.Value.Name, item.Key);
 
                                 var handled = item.Value.HandleEvent(posEvent);
+                                posEvent.Result = handled;
 
-                                // Any result other than ErrorDoNotContinue lets the next plug-in
+                                // Any result other than Fail lets the next plug-in
                                 // run.
                                 switch (handled)
                                 {
-                                    case EventHandleResult.ErrorDoNotContinue:
+                                    case POSEventResult.Fail:
                                         // Despite its name, this flag ends the loop so that no
                                         // further plug-in gets the event.
                                         sendNext = true;
                                         result = false;
                                         break;
-                                    case EventHandleResult.OKContinue:
+                                    case POSEventResult.Ok:
                                         // Do Nothing
                                         break;
                                 }

@@ -87,7 +87,7 @@ namespace Alrizo.Brand.Interfaces
          // describe it.
          if (item.Action == "rangeDelete")
          {
-            return JsonObject.FromJsonItem<QueueTransactionResponseItem>(item, true);
+            return JsonObject.FromJsonItem(item, true);
          }
 
          return JsonObject.FromJsonType(item.Params, item.Resource);

@@ -49,7 +49,7 @@ namespace Alrizo.Plugin
 
                 if (UseLog)
                 {
-                    _log = EventManager.GetPlugin<IPOSLogPlugin>((int)eEventType.LOG);
+                    _log = EventManager.GetPlugin<IPOSLogPlugin>(POSPluginType.Log);
                     if( _log != null ) result = InitializePlugin();
                 }
                 else

@@ -14,7 +14,7 @@ namespace Alrizo.Plugin.GenericPlugin
 
         public override string Name => "BrandDataTransferManager";
 
-        public override int Type => (int)POSEventType.BrandDataTransferPlugin;
+        public override int Type => POSPluginType.DataTransfer;
 
         public string PluginPattern => "Alrizo.Brand.Plugins.*.dll";
 

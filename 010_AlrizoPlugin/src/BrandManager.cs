@@ -954,7 +954,7 @@ namespace Alrizo.Plugin
                                     response = _brand.OrderAnticipated(orderEvent.Order);
                                     break;
                                 }
-                            case OrderStatusType.Canceled:
+                            case OrderStatusType.Cancelled:
                                 {
                                     response = _brand.OrderCanceled(orderEvent.Order);
                                     break;
@@ -969,7 +969,7 @@ namespace Alrizo.Plugin
                                     response = _brand.OrderConfirmed(orderEvent.Order);
                                     break;
                                 }
-                            case OrderStatusType.Fullfilled:
+                            case OrderStatusType.Fulfilled:
                                 {
                                     response = _brand.OrderFullfilled(orderEvent.Order);
                                     break;

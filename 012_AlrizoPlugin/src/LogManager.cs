@@ -17,7 +17,7 @@ namespace Alrizo.Plugin
 
         public override int Type
         {
-            get { return (int)(POSPlugTypes.LOG); }
+            get { return POSPluginType.Log; }
         }
 
         public override bool UseLog
@@ -88,7 +88,7 @@ namespace Alrizo.Plugin
                 log4net.LogManager.GetLogger("POSPlugins").InfoFormat(format, args);
             }
 
-            WriteToBrandLog(LogType.Standard, format, args);
+            WriteToBrandLog(LogType.Info, format, args);
         }
         #endregion
 
@@ -102,9 +102,9 @@ namespace Alrizo.Plugin
             int response = 1;
             if (posEvent != null)
             {
-                switch ((EventType)posEvent.Type)
+                switch (posEvent.Type)
                 {
-                    case EventType.BrandInfo:
+                    case POSEventType.BrandInfo:
                         response = HandleBrandInfoEvent(posEvent as BrandInfoEvent);
                         break;
                     default:
@@ -122,7 +122,7 @@ namespace Alrizo.Plugin
         protected override bool InitializePlugin()
         {
             bool success = true;
-            EventManager.RegisterEvent((int)EventType.BrandInfo, this);
+            EventManager.RegisterEvent(POSEventType.BrandInfo, this);
 
             return success;
         }
