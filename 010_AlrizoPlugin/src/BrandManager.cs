@@ -28,7 +28,7 @@ namespace Alrizo.Plugin
         public string Product { get { string name = "UNKNOWN"; if (_brand != null) { name = _brand.Name; } return (name); } }
         public string Secret { get { string secret = "UNKNOWN"; if (_brand != null) { secret = _brand.Secret; } return (secret); } }
         public string StoreId { get { string id = "UNKNOWN"; if (_brand != null) { id = _brand.Id; } return (id); } }
-        public override int Type { get { return (PluginTypes.POSPluginTypeUtility); } }
+        public override int Type { get { return (POSPluginType.Brand); } }
 
         /// <summary>
         /// Unlike the properties above, these two read _brand directly and throw when no brand is
@@ -72,7 +72,7 @@ namespace Alrizo.Plugin
         /// </summary>
         protected override int HandleEventPlugin(IPOSEvent posEvent)
         {
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             if (posEvent != null)
             {
@@ -161,7 +161,7 @@ namespace Alrizo.Plugin
                     default:
                         {
                             LogError("BrandManager is missing handler: [{0}:{1}].", posEvent.Name, posEvent.Type);
-                            ret = POSFailure;
+                            ret = POSEventResult.Fail;
                             break;
                         }
                 }
@@ -240,7 +240,7 @@ namespace Alrizo.Plugin
         private int HandleOrderPassthroughEvent(OrderPassthroughEvent posEvent)
         {
             BrandResult result = null;
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -257,7 +257,7 @@ namespace Alrizo.Plugin
                             if (result.IsError == true)
                             {
                                 posEvent.Response.SetError(result.ErrorMessage, result.DetailErrorMessage);
-                                ret = POSFailure;
+                                ret = POSEventResult.Fail;
                                 posEvent.SetError("BrandResponse [{0}].", result.ErrorMessage);
                                 LogError("BrandResponse [{0}].", result.ErrorMessage);
                             }
@@ -265,7 +265,7 @@ namespace Alrizo.Plugin
                         else
                         {
                             posEvent.Response.SetError("Null Response", "");
-                            ret = POSFailure;
+                            ret = POSEventResult.Fail;
                             posEvent.SetError("Brand returned a null response.");
                             LogError("Brand returned a null response.");
                         }
@@ -277,13 +277,13 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     LogError("Order Passthrough Event is null.");
                 }
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.Response.SetError("Exception", e.Message);
@@ -296,7 +296,7 @@ namespace Alrizo.Plugin
         }
         private int HandleOrderUpsertEvent(OrderUpsertEvent posEvent)
         {
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -308,13 +308,13 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     LogError("Order Upsert Event is null.");
                 }
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.SetError("Exception: {0}", e.Message);
@@ -327,7 +327,7 @@ namespace Alrizo.Plugin
         }
         private int HandlePOSAddItemEvent(POSAddItemEvent posEvent)
         {
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -339,13 +339,13 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     LogError("POS Add Item Event is null.");
                 }
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.SetError("Exception: {0}", e.Message);
@@ -357,7 +357,7 @@ namespace Alrizo.Plugin
         }
         private int HandlePOSAddPaymentEvent(POSAddPaymentEvent posEvent)
         {
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -369,13 +369,13 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     LogError("POS Add Payment Event is null.");
                 }
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.SetError("Exception: {0}", e.Message);
@@ -387,7 +387,7 @@ namespace Alrizo.Plugin
         }
         private int HandlePOSLoginEvent(POSLoginEvent posEvent)
         {
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -399,13 +399,13 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     LogError("POS Login Event is null.");
                 }
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.SetError("Exception: {0}", e.Message);
@@ -417,7 +417,7 @@ namespace Alrizo.Plugin
         }
         private int HandlePOSPassthroughEvent(POSPassthroughEvent posEvent)
         {
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -429,13 +429,13 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     LogError("POS Passthrough Event is null.");
                 }
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.SetError("Exception: {0}", e.Message);
@@ -448,7 +448,7 @@ namespace Alrizo.Plugin
         }
         private int HandlePOSQueryCheckEvent(POSQueryCheckEvent posEvent)
         {
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -460,13 +460,13 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     LogError("POS Query Check Event is null.");
                 }
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.SetError("Exception: {0}", e.Message);
@@ -478,7 +478,7 @@ namespace Alrizo.Plugin
         }
         private int HandlePOSQueryPaymentEvent(POSQueryPaymentEvent posEvent)
         {
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -490,13 +490,13 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     LogError("POS Query Payment Event is null.");
                 }
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.SetError("Exception: {0}", e.Message);
@@ -523,13 +523,13 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     LogError("POS Query Sale Event is null.");
                 }
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 posEvent?.SetError("Exception: {0}", e.Message);
                 LogException(e);
             }
@@ -538,7 +538,7 @@ namespace Alrizo.Plugin
         }
         private int HandlePOSReorderItemEvent(POSReorderItemEvent posEvent)
         {
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -550,13 +550,13 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     LogError("POS Reorder Item Event is null.");
                 }
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.SetError("Exception: {0}", e.Message);
@@ -568,7 +568,7 @@ namespace Alrizo.Plugin
         }
         private int HandlePOSResyncEvent(POSResyncEvent posEvent)
         {
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -580,13 +580,13 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     LogError("POS Resync Event is null.");
                 }
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.SetError("Exception: {0}", e.Message);
@@ -599,7 +599,7 @@ namespace Alrizo.Plugin
         }
         private int HandlePOSStartCheckEvent(POSStartCheckEvent posEvent)
         {
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -611,13 +611,13 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     LogError("POS Start Check Event is null.");
                 }
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.SetError("Exception: {0}", e.Message);
@@ -634,7 +634,7 @@ namespace Alrizo.Plugin
         private int HandleResourcePassthroughEvent(ResourcePassthroughEvent posEvent)
         {
             BrandResult result = null;
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -651,7 +651,7 @@ namespace Alrizo.Plugin
                             if (result.IsError == true)
                             {
                                 posEvent.Response.SetError(result.ErrorMessage, result.DetailErrorMessage);
-                                ret = POSFailure;
+                                ret = POSEventResult.Fail;
                                 posEvent.SetError("BrandResponse [{0}].", result.ErrorMessage);
                                 LogError("BrandResponse [{0}].", result.ErrorMessage);
                             }
@@ -663,7 +663,7 @@ namespace Alrizo.Plugin
                         else
                         {
                             posEvent.Response.SetError("Null Response", "");
-                            ret = POSFailure;
+                            ret = POSEventResult.Fail;
                             posEvent.SetError("Brand returned a null response.");
                             LogError("Brand returned a null response.");
                         }
@@ -675,13 +675,13 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     LogError("Resource Passthrough Event is null.");
                 }
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.Response.SetError("Exception", e.Message);
@@ -699,7 +699,7 @@ namespace Alrizo.Plugin
         private int HandleLoadBrandEvent(LoadBrandEvent posEvent)
         {
             BrandPluginController controller = null;
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -731,7 +731,7 @@ namespace Alrizo.Plugin
                     }
                     else
                     {
-                        ret = POSFailure;
+                        ret = POSEventResult.Fail;
                         if (posEvent != null)
                         {
                             posEvent.SetError("No Plugins defined in directory [{0}] pattern [{1}].", EventManager.PluginDirectory, PluginPattern);
@@ -746,7 +746,7 @@ namespace Alrizo.Plugin
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.SetError("Exception: {0}", e.Message);
@@ -759,7 +759,7 @@ namespace Alrizo.Plugin
         private int HandleStartAppFinishedEvent(StartAppFinishedEvent posEvent)
         {
             BrandResult result = null;
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -810,7 +810,7 @@ namespace Alrizo.Plugin
                         }
                         else
                         {
-                            ret = POSFailure;
+                            ret = POSEventResult.Fail;
                             if (posEvent != null)
                             {
                                 posEvent.SetError("BrandResponse [{0}].", result.ErrorMessage);
@@ -820,7 +820,7 @@ namespace Alrizo.Plugin
                     }
                     else
                     {
-                        ret = POSFailure;
+                        ret = POSEventResult.Fail;
                         if (posEvent != null)
                         {
                             posEvent.SetError("Brand returned a null response.");
@@ -830,7 +830,7 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     if (posEvent != null)
                     {
                         posEvent.SetError("Brand Plugin is missing.");
@@ -840,7 +840,7 @@ namespace Alrizo.Plugin
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.SetError("Exception: {0}", e.Message);
@@ -853,7 +853,7 @@ namespace Alrizo.Plugin
         private int HandleStopAppEvent(StopAppEvent posEvent)
         {
             BrandResult result = null;
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             try
             {
@@ -898,7 +898,7 @@ namespace Alrizo.Plugin
                         }
                         else
                         {
-                            ret = POSFailure;
+                            ret = POSEventResult.Fail;
                             if (posEvent != null)
                             {
                                 posEvent.SetError("BrandResponse [{0}].", result.ErrorMessage);
@@ -908,7 +908,7 @@ namespace Alrizo.Plugin
                     }
                     else
                     {
-                        ret = POSFailure;
+                        ret = POSEventResult.Fail;
                         if (posEvent != null)
                         {
                             posEvent.SetError("Brand returned a null response.");
@@ -919,7 +919,7 @@ namespace Alrizo.Plugin
             }
             catch (Exception e)
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 if (posEvent != null)
                 {
                     posEvent.SetError("Exception: {0}", e.Message);
@@ -937,7 +937,7 @@ namespace Alrizo.Plugin
         private int SendOrderToBrand(OrderUpsertEvent orderEvent)
         {
             BrandResult response = null;
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             if (orderEvent != null)
             {
@@ -1008,7 +1008,7 @@ namespace Alrizo.Plugin
                         {
                             if (response.IsError == true)
                             {
-                                ret = POSFailure;
+                                ret = POSEventResult.Fail;
                                 orderEvent.Response.SetError(response.ErrorMessage, response.DetailErrorMessage);
                                 orderEvent.SetError("BrandResponse [{0}].", response.ErrorMessage);
                                 LogError("BrandResponse [{0}].", response.ErrorMessage);
@@ -1016,7 +1016,7 @@ namespace Alrizo.Plugin
                         }
                         else
                         {
-                            ret = POSFailure;
+                            ret = POSEventResult.Fail;
                             orderEvent.Response.SetError("Brand returned a null response", "");
                             orderEvent.SetError("Brand returned a null response");
                             LogError("Brand returned a null response.");
@@ -1029,7 +1029,7 @@ namespace Alrizo.Plugin
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     orderEvent.Response.SetError("Order object is null", "");
                     orderEvent.SetError("Order object is null");
                     LogError("Order object is null.");
@@ -1037,7 +1037,7 @@ namespace Alrizo.Plugin
             }
             else
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 LogError("OrderEvent is null.");
             }
 
@@ -1046,7 +1046,7 @@ namespace Alrizo.Plugin
         private int SendPOSAddItemToBrand(POSAddItemEvent posEvent)
         {
             BrandPOSResult response = null;
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             if (posEvent != null)
             {
@@ -1062,7 +1062,7 @@ namespace Alrizo.Plugin
                     }
                     else
                     {
-                        ret = POSFailure;
+                        ret = POSEventResult.Fail;
                         posEvent.SetError("Result is null from brand");
                         LogError("Result is null from brand.");
                     }
@@ -1074,7 +1074,7 @@ namespace Alrizo.Plugin
             }
             else
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 LogError("POSAddItemEvent is null.");
             }
 
@@ -1083,7 +1083,7 @@ namespace Alrizo.Plugin
         private int SendPOSAddPaymentToBrand(POSAddPaymentEvent posEvent)
         {
             BrandPOSResult response = null;
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             if (posEvent != null)
             {
@@ -1097,7 +1097,7 @@ namespace Alrizo.Plugin
                     }
                     else
                     {
-                        ret = POSFailure;
+                        ret = POSEventResult.Fail;
                         posEvent.SetError("Result is null from brand");
                         LogError("Result is null from brand.");
                     }
@@ -1109,7 +1109,7 @@ namespace Alrizo.Plugin
             }
             else
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 LogError("POSAddPaymentEvent is null.");
             }
 
@@ -1118,7 +1118,7 @@ namespace Alrizo.Plugin
         private int SendPOSLoginToBrand(POSLoginEvent posEvent)
         {
             BrandPOSResult response = null;
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             if (posEvent != null)
             {
@@ -1134,21 +1134,21 @@ namespace Alrizo.Plugin
                     }
                     else
                     {
-                        ret = POSFailure;
+                        ret = POSEventResult.Fail;
                         posEvent.SetError("Result is null from brand");
                         LogError("Result is null from brand.");
                     }
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     posEvent.SetError("No brand dll is registered.");
                     LogError("No brand dll is registered.");
                 }
             }
             else
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 LogError("POSLoginEvent is null.");
             }
 
@@ -1157,7 +1157,7 @@ namespace Alrizo.Plugin
         private int SendPOSPassthroughToBrand(POSPassthroughEvent posEvent)
         {
             BrandPOSResult response = null;
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             if (posEvent != null)
             {
@@ -1177,28 +1177,28 @@ namespace Alrizo.Plugin
                         }
                         else if (response.POSResult.IsError == true)
                         {
-                            ret = POSFailure;
+                            ret = POSEventResult.Fail;
                             posEvent.SetError(response.POSResult.ErrorMessage);
                             LogError(response.POSResult.ErrorMessage);
                         }
                     }
                     else
                     {
-                        ret = POSFailure;
+                        ret = POSEventResult.Fail;
                         posEvent.SetError("Result is null from brand");
                         LogError("Result is null from brand.");
                     }
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     posEvent.SetError("No brand dll is registered.");
                     LogError("No brand dll is registered.");
                 }
             }
             else
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 LogError("POSQueryCheckEvent is null.");
             }
 
@@ -1207,7 +1207,7 @@ namespace Alrizo.Plugin
         private int SendPOSQueryCheckToBrand(POSQueryCheckEvent posEvent)
         {
             BrandPOSResult response = null;
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             if (posEvent != null)
             {
@@ -1221,21 +1221,21 @@ namespace Alrizo.Plugin
                     }
                     else
                     {
-                        ret = POSFailure;
+                        ret = POSEventResult.Fail;
                         posEvent.SetError("Result is null from brand");
                         LogError("Result is null from brand.");
                     }
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     posEvent.SetError("No brand dll is registered.");
                     LogError("No brand dll is registered.");
                 }
             }
             else
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 LogError("POSQueryCheckEvent is null.");
             }
 
@@ -1244,7 +1244,7 @@ namespace Alrizo.Plugin
         private int SendPOSQueryPaymentToBrand(POSQueryPaymentEvent posEvent)
         {
             BrandPOSResult response = null;
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             if (posEvent != null)
             {
@@ -1258,21 +1258,21 @@ namespace Alrizo.Plugin
                     }
                     else
                     {
-                        ret = POSFailure;
+                        ret = POSEventResult.Fail;
                         posEvent.SetError("Result is null from brand");
                         LogError("Result is null from brand.");
                     }
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     posEvent.SetError("No brand dll is registered.");
                     LogError("No brand dll is registered.");
                 }
             }
             else
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 LogError("POSQueryPaymentEvent is null.");
             }
 
@@ -1280,7 +1280,7 @@ namespace Alrizo.Plugin
         }
         private int SendPOSQuerySaleToBrand(POSQuerySaleEvent posEvent)
         {
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
             if (posEvent != null)
             {
                 if (_brand != null)
@@ -1293,21 +1293,21 @@ namespace Alrizo.Plugin
                     }
                     else
                     {
-                        ret = POSFailure;
+                        ret = POSEventResult.Fail;
                         posEvent.SetError("Result is null from brand");
                         LogError("Result is null from brand.");
                     }
                 }
                 else
                 {
-                    ret = POSFailure;
+                    ret = POSEventResult.Fail;
                     posEvent.SetError("No brand dll is registered.");
                     LogError("No brand dll is registered.");
                 }
             }
             else
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 LogError("POSQueryCheckEvent is null.");
             }
 
@@ -1316,7 +1316,7 @@ namespace Alrizo.Plugin
         private int SendPOSReorderItemToBrand(POSReorderItemEvent posEvent)
         {
             BrandPOSResult response = null;
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             if (posEvent != null)
             {
@@ -1330,7 +1330,7 @@ namespace Alrizo.Plugin
                     }
                     else
                     {
-                        ret = POSFailure;
+                        ret = POSEventResult.Fail;
                         posEvent.SetError("Result is null from brand");
                         LogError("Result is null from brand.");
                     }
@@ -1342,7 +1342,7 @@ namespace Alrizo.Plugin
             }
             else
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 LogError("POSReorderItemEvent is null.");
             }
 
@@ -1350,7 +1350,7 @@ namespace Alrizo.Plugin
         }
         private int SendPOSResyncToBrand(POSResyncEvent posEvent)
         {
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             if (posEvent != null)
             {
@@ -1374,7 +1374,7 @@ namespace Alrizo.Plugin
                     }
                     else
                     {
-                        ret = POSFailure;
+                        ret = POSEventResult.Fail;
                         LogError("A resync is still going on");
                         posEvent.SetError("A resync is still going on");
                     }
@@ -1386,7 +1386,7 @@ namespace Alrizo.Plugin
             }
             else
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 LogError("POSResyncEvent is null.");
             }
 
@@ -1406,7 +1406,7 @@ namespace Alrizo.Plugin
         private int SendPOSStartCheckToBrand(POSStartCheckEvent posEvent)
         {
             BrandPOSResult response = null;
-            int ret = (POSSuccess);
+            int ret = (POSEventResult.Ok);
 
             if (posEvent != null)
             {
@@ -1420,7 +1420,7 @@ namespace Alrizo.Plugin
                     }
                     else
                     {
-                        ret = POSFailure;
+                        ret = POSEventResult.Fail;
                         posEvent.SetError("Result is null from brand");
                         LogError("Result is null from brand.");
                     }
@@ -1432,7 +1432,7 @@ namespace Alrizo.Plugin
             }
             else
             {
-                ret = POSFailure;
+                ret = POSEventResult.Fail;
                 LogError("POSStartCheckEvent is null.");
             }
 
