@@ -1,8 +1,6 @@
 using Alrizo.Biz.Events;
-using Alrizo.Biz.Models;
 using Alrizo.Brand.Interfaces;
 using Alrizo.Core.Interfaces;
-using Alrizo.Log.Messages;
 using Alrizo.Objects;
 using Alrizo.Objects.Data.Core;
 using System;
@@ -22,7 +20,7 @@ namespace Alrizo.Plugin
         // properties
         // ********************************************************************************
         public override string Name { get { return "MessageManager"; } }
-        public override int Type { get { return (int)POSPluginType.MessageManager; } }
+        public override int Type { get { return POSPluginType.Message; } }
 
         // ********************************************************************************
         // constructors and destructors
@@ -90,11 +88,11 @@ namespace Alrizo.Plugin
 
             // The brand manager is loaded first, and the database manager only once the brand
             // manager is found. Events are registered only when both are present.
-            _brand = EventManager.GetPlugin<BrandManager>((int)POSPluginType.BrandManager);
+            _brand = EventManager.GetPlugin<BrandManager>((int)POSPluginType.Brand);
 
             if (_brand != null)
             {
-                _db = EventManager.GetPlugin<DBManager>((int)POSPluginType.DBManager);
+                _db = EventManager.GetPlugin<DBManager>((int)POSPluginType.DB);
 
                 if (_db != null)
                 {
@@ -1464,7 +1462,7 @@ namespace Alrizo.Plugin
 
         /// <summary>
         /// When the brand's fulfillment flow is Operational, the brand decides per order between
-        /// Automatic and Manual. Any other flow is copied through unchanged. A null order is
+        /// ETA (fulfilled automatically once the estimate passes) and Manual. Any other flow is copied through unchanged. A null order is
         /// ignored.
         /// </summary>
         private void UpdateActualFulfillmentFlow(ref Order order)
@@ -1475,7 +1473,7 @@ namespace Alrizo.Plugin
                 {
                     if (_brand.AutoFulfill(order))
                     {
-                        order.SetActualFulfillmentFlow(FulfillmentFlow.Automatic);
+                        order.SetActualFulfillmentFlow(FulfillmentFlow.ETA);
                     }
                     else
                     {
