@@ -58,7 +58,7 @@ namespace BoneHorseTest
             {
                 // The line amount is unit price times quantity in hundredths, so price 250 with
                 // quantity 3 shows $7.50; a large product can overflow int.
-                info = String.Format("{0,-3} {1,-20} {2,10}", CheckItem.Quantity, CheckItem.Name, Converter.IntToCurrency(CheckItem.Price * CheckItem.Quantity));
+                info = String.Format("{0,-3} {1,-20} {2,10}", CheckItem.Quantity, CheckItem.Name, Converter.IntToCurrency((int)(CheckItem.Price * CheckItem.Quantity)));
             }
 
             return info;
