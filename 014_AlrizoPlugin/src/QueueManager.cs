@@ -156,7 +156,7 @@ namespace Alrizo.Plugin
 
                 try
                 {
-                    var message = Encoding.UTF8.GetString(body);
+                    var message = Encoding.UTF8.GetString(body.ToArray());
                     // Messages containing a "pin" field are kept out of the debug log. The same
                     // check is applied to the reply.
                     if(message.Contains("\"pin\""))
@@ -329,7 +329,7 @@ namespace Alrizo.Plugin
                             rpcreceived = (model, ea) => {
                                 if (ea.BasicProperties.CorrelationId == correlationId)
                                 {
-                                    responseQueue.Add(Encoding.UTF8.GetString(ea.Body));
+                                    responseQueue.Add(Encoding.UTF8.GetString(ea.Body.ToArray()));
                                 }
                             };
 
@@ -446,7 +446,7 @@ namespace Alrizo.Plugin
                             }
                         }
 
-                        responseTransaction.AddItem(new QueueTransactionResponseItem(tempItem.Action, tempItem.Params, tempItem.Resource));
+                        responseTransaction.AddItem(new QueueTransactionResponseItem(tempItem));
                     }
 
                     LogDebug("TESTMODE: Received reply {0}.", responseTransaction.ToJson(false, false));
