@@ -681,6 +681,8 @@ namespace Alrizo.Plugin
                 {
                     url = "https://bootstrap.registration.example/api/v1/registration";
                 }
+                // An address set in the config's appSettings replaces the fixed one above.
+                url = ConfigurationManager.AppSettings["RegistrationUrl"] ?? url;
 
                 // 5 s to send and 5 s to read. On timeout or error the result is empty, which
                 // counts as a failed registration.
