@@ -156,7 +156,7 @@ namespace Alrizo.Plugin
 
                 try
                 {
-                    var message = Encoding.UTF8.GetString(body);
+                    var message = Encoding.UTF8.GetString(body.ToArray());
                     // Messages containing a "pin" field are kept out of the debug log. The same
                     // check is applied to the reply.
                     if(message.Contains("\"pin\""))
@@ -329,7 +329,7 @@ namespace Alrizo.Plugin
                             rpcreceived = (model, ea) => {
                                 if (ea.BasicProperties.CorrelationId == correlationId)
                                 {
-                                    responseQueue.Add(Encoding.UTF8.GetString(ea.Body));
+                                    responseQueue.Add(Encoding.UTF8.GetString(ea.Body.ToArray()));
                                 }
                             };
 
@@ -446,7 +446,7 @@ namespace Alrizo.Plugin
                             }
                         }
 
-                        responseTransaction.AddItem(new QueueTransactionResponseItem(tempItem.Action, tempItem.Params, tempItem.Resource));
+                        responseTransaction.AddItem(new QueueTransactionResponseItem(tempItem));
                     }
 
                     LogDebug("TESTMODE: Received reply {0}.", responseTransaction.ToJson(false, false));
@@ -681,6 +681,8 @@ namespace Alrizo.Plugin
                 {
                     url = "https://bootstrap.registration.example/api/v1/registration";
                 }
+                // An address set in the config's appSettings replaces the fixed one above.
+                url = ConfigurationManager.AppSettings["RegistrationUrl"] ?? url;
 
                 // 5 s to send and 5 s to read. On timeout or error the result is empty, which
                 // counts as a failed registration.
