@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using Alrizo.Objects.Data.Core;
 
 namespace Alrizo.Objects
 {
@@ -442,6 +443,14 @@ namespace Alrizo.Objects
         }
 
         /// <summary>
+        /// Returns the history entry with this status, or null when there is none.
+        /// </summary>
+        public OrderStatusHistoryItem FindHistory(OrderStatusType status)
+        {
+            return GetStatusHistory(new OrderStatusHistoryItem(status));
+        }
+
+        /// <summary>
         /// Falls back to Manual when the setting is missing, is not String-typed, or holds text
         /// that does not name a FulfillmentFlow. Parsing ignores case, so "operational" is
         /// accepted.
@@ -496,6 +505,49 @@ namespace Alrizo.Objects
                 return LineGroups[index];
             }
             return null;
+        }
+
+        /// <summary>
+        /// Returns every line item of the order, modifiers at any depth included. Modifier lists
+        /// not loaded yet are read from db, so the whole tree is there after the context is closed.
+        /// </summary>
+        public List<OrderLineItem> GetItems(AlrizoContext db)
+        {
+            List<OrderLineItem> items = new List<OrderLineItem>();
+            if (LineGroups != null)
+            {
+                foreach (OrderLineGroup group in LineGroups)
+                {
+                    if (group.LineItems != null)
+                    {
+                        foreach (OrderLineItem item in group.LineItems)
+                        {
+                            GetItems(db, item, items);
+                        }
+                    }
+                }
+            }
+            return items;
+        }
+
+        private static void GetItems(AlrizoContext db, OrderLineItem item, List<OrderLineItem> items)
+        {
+            items.Add(item);
+            if (db != null)
+            {
+                var modifiers = db.Entry(item).Collection(i => i.LineModifiers);
+                if (!modifiers.IsLoaded)
+                {
+                    modifiers.Load();
+                }
+            }
+            if (item.LineModifiers != null)
+            {
+                foreach (OrderLineItem modifier in item.LineModifiers)
+                {
+                    GetItems(db, modifier, items);
+                }
+            }
         }
 
         /// <summary>

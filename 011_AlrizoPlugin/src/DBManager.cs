@@ -452,9 +452,9 @@ namespace Alrizo.Plugin {
                     order => !statuses.Contains(order.Status) &&
                     order.Settings.Any(s => s.Name == "actualFulfillmentFlow" && s.Value == "ETA") &&
                     (
-                    (order.FulfillmentType == FulfillmentType.Delivery && order.DeliveryInfo.EstimatedAt <= DateTime.UtcNow) ||
-                    (order.FulfillmentType == FulfillmentType.DineIn && order.DineInInfo.EstimatedAt <= DateTime.UtcNow) ||
-                    (order.FulfillmentType == FulfillmentType.Pickup && order.PickupInfo.EstimatedAt <= DateTime.UtcNow)
+                    (order.FulfillmentType == OrderFulfillmentType.Delivery && order.DeliveryInfo.EstimatedAt <= DateTime.UtcNow) ||
+                    (order.FulfillmentType == OrderFulfillmentType.DineIn && order.DineInInfo.EstimatedAt <= DateTime.UtcNow) ||
+                    (order.FulfillmentType == OrderFulfillmentType.Pickup && order.PickupInfo.EstimatedAt <= DateTime.UtcNow)
                     )
                     ).ToList();
             } catch (Exception ex) {
@@ -884,25 +884,25 @@ namespace Alrizo.Plugin {
         /// returns OK.
         /// </summary>
         protected override int HandleEventPlugin(IPOSEvent posEvent) {
-            int retValue = (int)E_ResultCode.OK;
+            int retValue = (int)POSEventResult.Ok;
 
             if (posEvent != null) {
                 switch (posEvent.Type) {
-                    case (int)E_POSEvent.StartApp:
+                    case (int)POSEventType.StartApp:
                         retValue = HandleStartAppEvent(posEvent as StartAppEvent);
                         break;
-                    case (int)E_POSEvent.StartAppFinished:
+                    case (int)POSEventType.StartAppFinished:
                         retValue = HandleStartAppFinishedEvent(posEvent as StartAppFinishedEvent);
                         break;
-                    case (int)E_POSEvent.StopApp:
+                    case (int)POSEventType.StopApp:
                         retValue = HandleStopAppEvent(posEvent as StopAppEvent);
                         break;
-                    case (int)E_POSEvent.BrandInfo:
+                    case (int)POSEventType.BrandInfo:
                         retValue = HandleBrandInfoEvent(posEvent as BrandInfoEvent);
                         break;
                     default:
                         LogError("DBManager is missing handler: [{0}:{1}].", posEvent.Name, posEvent.Type);
-                        retValue = (int)E_ResultCode.Failed;
+                        retValue = (int)POSEventResult.Fail;
                         break;
                 }
             }
@@ -914,10 +914,10 @@ namespace Alrizo.Plugin {
             bool retValue = true;
 
             // Register for events.
-            EventManager.RegisterEvent((int)E_POSEvent.BrandInfo, this);
-            EventManager.RegisterEvent((int)E_POSEvent.StartApp, this);
-            EventManager.RegisterEvent((int)E_POSEvent.StartAppFinished, this);
-            EventManager.RegisterEvent((int)E_POSEvent.StopApp, this);
+            EventManager.RegisterEvent((int)POSEventType.BrandInfo, this);
+            EventManager.RegisterEvent((int)POSEventType.StartApp, this);
+            EventManager.RegisterEvent((int)POSEventType.StartAppFinished, this);
+            EventManager.RegisterEvent((int)POSEventType.StopApp, this);
 
             return retValue;
         }
@@ -1022,7 +1022,7 @@ namespace Alrizo.Plugin {
         /// events. Until it arrives, both checker threads log an error and skip their work.
         /// </summary>
         private int HandleBrandInfoEvent(BrandInfoEvent posEvent) {
-            int retValue = (int)E_ResultCode.OK;
+            int retValue = (int)POSEventResult.Ok;
 
             LogDebug("Handle Brand Info Event.");
 
@@ -1031,15 +1031,15 @@ namespace Alrizo.Plugin {
                     if (posEvent.Brand != null) {
                         _brand = posEvent.Brand;
                     } else {
-                        retValue = (int)E_ResultCode.Failed;
+                        retValue = (int)POSEventResult.Fail;
                         LogError("Brand is null");
                     }
                 } else {
-                    retValue = (int)E_ResultCode.Failed;
+                    retValue = (int)POSEventResult.Fail;
                     LogError("Event is null.");
                 }
             } catch (Exception ex) {
-                retValue = (int)E_ResultCode.Failed;
+                retValue = (int)POSEventResult.Fail;
                 LogException(ex);
             }
 
@@ -1052,7 +1052,7 @@ namespace Alrizo.Plugin {
         /// </summary>
         private int HandleStartAppEvent(StartAppEvent posEvent) {
             AlrizoContext dbContext = null;
-            int retValue = (int)E_ResultCode.OK;
+            int retValue = (int)POSEventResult.Ok;
 
             LogDebug("Handle Start App Event.");
 
@@ -1062,7 +1062,7 @@ namespace Alrizo.Plugin {
                 dbContext.Database.Migrate();
                 LogDebug("Database migrated.");
             } catch (Exception ex) {
-                retValue = (int)E_ResultCode.Failed;
+                retValue = (int)POSEventResult.Fail;
                 LogException(ex);
             } finally {
                 CloseDatabase(dbContext);
@@ -1076,7 +1076,7 @@ namespace Alrizo.Plugin {
         /// failure stops the chain, so later workers are not started.
         /// </summary>
         private int HandleStartAppFinishedEvent(StartAppFinishedEvent posEvent) {
-            int retValue = (int)E_ResultCode.OK;
+            int retValue = (int)POSEventResult.Ok;
 
             LogDebug("Handle Start App Finished Event.");
 
@@ -1085,15 +1085,15 @@ namespace Alrizo.Plugin {
                     if (StartFulfillmentCheckerThread()) {
                         StartDBMaintThread();
                     } else {
-                        retValue = (int)E_ResultCode.Failed;
+                        retValue = (int)POSEventResult.Fail;
                         LogError("Failed to start Fulfillment Checker.");
                     }
                 } else {
-                    retValue = (int)E_ResultCode.Failed;
+                    retValue = (int)POSEventResult.Fail;
                     LogError("Failed to start Order Checker.");
                 }
             } catch (Exception ex) {
-                retValue = (int)E_ResultCode.Failed;
+                retValue = (int)POSEventResult.Fail;
                 LogException(ex);
             }
 
@@ -1105,7 +1105,7 @@ namespace Alrizo.Plugin {
         /// it keep running.
         /// </summary>
         private int HandleStopAppEvent(StopAppEvent posEvent) {
-            int retValue = (int)E_ResultCode.OK;
+            int retValue = (int)POSEventResult.Ok;
 
             LogDebug("Handle Stop App Finished Event.");
 
@@ -1114,15 +1114,15 @@ namespace Alrizo.Plugin {
                     if (StopFulfillmentCheckerThread()) {
                         StopDBMaintThread();
                     } else {
-                        retValue = (int)E_ResultCode.Failed;
+                        retValue = (int)POSEventResult.Fail;
                         LogError("Failed to stop Fulfillment Checker.");
                     }
                 } else {
-                    retValue = (int)E_ResultCode.Failed;
+                    retValue = (int)POSEventResult.Fail;
                     LogError("Failed to stop Order Checker.");
                 }
             } catch (Exception ex) {
-                retValue = (int)E_ResultCode.Failed;
+                retValue = (int)POSEventResult.Fail;
                 LogException(ex);
             }
 
