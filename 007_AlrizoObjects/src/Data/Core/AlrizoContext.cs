@@ -1,6 +1,7 @@
 namespace Alrizo.Objects.Data.Core
 {
     using System.Linq;
+    using Microsoft.Data.Sqlite;
     using Microsoft.EntityFrameworkCore;
 
     /// <summary>
@@ -29,7 +30,8 @@ namespace Alrizo.Objects.Data.Core
         {
             if (!optionsBuilder.IsConfigured)
             {
-                optionsBuilder.UseSqlite(_connectionString);
+                // The system's SQLite leaves foreign keys off by default; the cascades need them.
+                optionsBuilder.UseSqlite(new SqliteConnectionStringBuilder(_connectionString) { ForeignKeys = true }.ToString());
             }
         }
 
@@ -54,15 +56,24 @@ namespace Alrizo.Objects.Data.Core
                 order.HasOne(o => o.DineInInfo).WithOne(d => d.Order).HasForeignKey<OrderDineInInfo>(d => d.OrderId);
                 order.HasOne(o => o.PickupInfo).WithOne(p => p.Order).HasForeignKey<OrderPickupInfo>(p => p.OrderId);
             });
+            // Address and ContactInfo write every public member to JSON, so their links back to
+            // the fulfilment info stay unset: a loaded order then serializes without a loop.
+            modelBuilder.Entity<Address>().Ignore(a => a.DeliveryInfo);
+            modelBuilder.Entity<ContactInfo>(contact =>
+            {
+                contact.Ignore(c => c.DeliveryInfo);
+                contact.Ignore(c => c.DineInInfo);
+                contact.Ignore(c => c.PickupInfo);
+            });
             modelBuilder.Entity<OrderDeliveryInfo>(delivery =>
             {
-                delivery.HasOne(d => d.Address).WithOne(a => a.DeliveryInfo).HasForeignKey<Address>(a => a.DeliveryInfoId);
-                delivery.HasOne(d => d.ContactInfo).WithOne(c => c.DeliveryInfo).HasForeignKey<ContactInfo>(c => c.DeliveryInfoId);
+                delivery.HasOne(d => d.Address).WithOne().HasForeignKey<Address>(a => a.DeliveryInfoId);
+                delivery.HasOne(d => d.ContactInfo).WithOne().HasForeignKey<ContactInfo>(c => c.DeliveryInfoId);
             });
             modelBuilder.Entity<OrderDineInInfo>()
-                .HasOne(d => d.ContactInfo).WithOne(c => c.DineInInfo).HasForeignKey<ContactInfo>(c => c.DineInInfoId);
+                .HasOne(d => d.ContactInfo).WithOne().HasForeignKey<ContactInfo>(c => c.DineInInfoId);
             modelBuilder.Entity<OrderPickupInfo>()
-                .HasOne(p => p.ContactInfo).WithOne(c => c.PickupInfo).HasForeignKey<ContactInfo>(c => c.PickupInfoId);
+                .HasOne(p => p.ContactInfo).WithOne().HasForeignKey<ContactInfo>(c => c.PickupInfoId);
             modelBuilder.Entity<OrderLineGroup>()
                 .HasMany(g => g.LineItems).WithOne(i => i.LineGroup).HasForeignKey(i => i.OrderLineGroupId);
             modelBuilder.Entity<OrderLineItem>()

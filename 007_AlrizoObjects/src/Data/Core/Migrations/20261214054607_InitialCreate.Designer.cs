@@ -9,7 +9,7 @@ using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 namespace Alrizo.Objects.Data.Core.Migrations
 {
     [DbContext(typeof(AlrizoContext))]
-    [Migration("20261214054122_InitialCreate")]
+    [Migration("20261214054607_InitialCreate")]
     partial class InitialCreate
     {
         protected override void BuildTargetModel(ModelBuilder modelBuilder)
@@ -602,7 +602,7 @@ namespace Alrizo.Objects.Data.Core.Migrations
 
             modelBuilder.Entity("Alrizo.Objects.Address", b =>
                 {
-                    b.HasOne("Alrizo.Objects.OrderDeliveryInfo", "DeliveryInfo")
+                    b.HasOne("Alrizo.Objects.OrderDeliveryInfo", null)
                         .WithOne("Address")
                         .HasForeignKey("Alrizo.Objects.Address", "DeliveryInfoId")
                         .OnDelete(DeleteBehavior.Cascade);
@@ -610,17 +610,17 @@ namespace Alrizo.Objects.Data.Core.Migrations
 
             modelBuilder.Entity("Alrizo.Objects.ContactInfo", b =>
                 {
-                    b.HasOne("Alrizo.Objects.OrderDeliveryInfo", "DeliveryInfo")
+                    b.HasOne("Alrizo.Objects.OrderDeliveryInfo", null)
                         .WithOne("ContactInfo")
                         .HasForeignKey("Alrizo.Objects.ContactInfo", "DeliveryInfoId")
                         .OnDelete(DeleteBehavior.Cascade);
 
-                    b.HasOne("Alrizo.Objects.OrderDineInInfo", "DineInInfo")
+                    b.HasOne("Alrizo.Objects.OrderDineInInfo", null)
                         .WithOne("ContactInfo")
                         .HasForeignKey("Alrizo.Objects.ContactInfo", "DineInInfoId")
                         .OnDelete(DeleteBehavior.Cascade);
 
-                    b.HasOne("Alrizo.Objects.OrderPickupInfo", "PickupInfo")
+                    b.HasOne("Alrizo.Objects.OrderPickupInfo", null)
                         .WithOne("ContactInfo")
                         .HasForeignKey("Alrizo.Objects.ContactInfo", "PickupInfoId")
                         .OnDelete(DeleteBehavior.Cascade);
