@@ -19,55 +19,6 @@ using Xunit;
 
 namespace Alrizo.Tests
 {
-    /// <summary>
-    /// Test-only brand: BrandManager finds it through MEF like the real one, because the test
-    /// assembly is copied into a plug-in folder under the Alrizo.Brand.Plugins.*.dll pattern. It
-    /// keeps the log lines LogManager hands to the brand.
-    /// </summary>
-    public class QueueTestBrand : IBrandPlugin
-    {
-        public static string Store = "", Key = "";
-        public static readonly List<string> Lines = new List<string>();
-
-        public event SendCashTransactionHandler SendCashTransaction; public event SendCashTransactionsHandler SendCashTransactions;
-        public event SendDepartmentHandler SendDepartment; public event SendDepartmentsHandler SendDepartments;
-        public event SendDiscountHandler SendDiscount; public event SendDiscountsHandler SendDiscounts;
-        public event SendEmployeeHandler SendEmployee; public event SendEmployeesHandler SendEmployees;
-        public event SendItemHandler SendItem; public event SendItemsHandler SendItems;
-        public event SendMediaTypeHandler SendMediaType; public event SendMediaTypesHandler SendMediaTypes;
-        public event SendOrderStatusChangeHandler SendOrderStatusChange;
-        public event SendPOSObjectHandler SendPOSObject; public event SendPOSObjectsHandler SendPOSObjects;
-        public event SendRevenueCenterHandler SendRevenueCenter; public event SendRevenueCentersHandler SendRevenueCenters;
-        public event SendRevenueClassHandler SendRevenueClass; public event SendRevenueClassesHandler SendRevenueClasses;
-        public event SendSaleHandler SendSale; public event SendSalesHandler SendSales;
-        public event SendScheduleHandler SendSchedule; public event SendSchedulesHandler SendSchedules;
-        public event SendTableHandler SendTable; public event SendTablesHandler SendTables;
-        public event SendTaxHandler SendTax; public event SendTaxesHandler SendTaxes;
-        public event SendTimecardHandler SendTimecard; public event SendTimecardsHandler SendTimecards;
-        public event SendTransactionHandler SendTransaction; public event SendDeleteResourceHandler SendDeleteResource;
-
-        public string AutoConfirmUserID => ""; public string AutoConfirmUserName => "";
-        public HSL CustomDisplayColor => null;
-        public string Name => "QueueTestBrand"; public string Id => Store; public string Secret => Key;
-        public string Version => "1.0"; public string POSVersion => "2.0";
-
-        public BrandResult Cleanup() => new BrandResult(); public BrandResult Initialize() => new BrandResult();
-        public bool IsAutoConfirm(Order order) => false; public bool IsAutoFulfill(Order order) => false;
-        public void Log(LogType type, string message) { lock (Lines) Lines.Add(message); }
-        public BrandResult OrderAnticipated(Order order) => null; public BrandResult OrderCanceled(Order order) => null;
-        public BrandResult OrderConfirmationPending(Order order) => null; public BrandResult OrderConfirmed(Order order) => null;
-        public BrandResult OrderFullfilled(Order order) => null; public BrandResult OrderOutForDelivery(Order order) => null;
-        public BrandResult OrderPassthrough(string action, Order order) => null; public BrandResult OrderReadyForConfirmation(Order order) => null;
-        public BrandResult OrderReadyForPickup(Order order) => null; public BrandResult OrderRejected(Order order) => null;
-        public BrandResult OrderUnknown(Order order) => null;
-        public BrandPOSResult POSAddItem(CheckAdd add) => null; public BrandPOSResult POSAddPayment(CheckPayment payment) => null;
-        public BrandPOSResult POSLogin(AuthenticateParameters authenticate) => null; public BrandPOSResult POSPassthrough(string action, object parameters) => null;
-        public BrandPOSResult POSQueryCheck(CheckQueryParameters query) => null; public BrandPOSResult POSQueryPayment(CheckQueryPaymentParameters query) => null;
-        public BrandPOSResult POSQuerySale(SaleQueryParameters query) => null; public BrandPOSResult POSReorderItem(CheckReorderItemParameters item) => null;
-        public BrandResult POSResync(Sync parameters) => null; public BrandPOSResult POSStartCheck(CheckStart start) => null;
-        public BrandResult ResourcePassthrough(QueueTransactionItem resource) => null;
-    }
-
     /// <summary>Answers the status check's TransactionSend (the message plug-in's part) with a given status.</summary>
     class StatusAnswer : POSPlugin
     {
@@ -88,6 +39,7 @@ namespace Alrizo.Tests
     /// Needs rabbitmq-server on 127.0.0.1:5672 (guest/guest). The stand-in registration server and
     /// platform (stubs/Platform) run in-process on the address in the test config's RegistrationUrl.
     /// </summary>
+    [Collection("Platform")]
     public class QueueManagerTests : IDisposable
     {
         static readonly string PluginDir = Path.Combine(Path.GetTempPath(), "alrizo-queue-tests");
