@@ -62,7 +62,7 @@ namespace Alrizo.Tests
             Assert.True(done());
         }
 
-        static Order NewOrder(string appRef, DateTime placedAt, OrderStatusType status = OrderStatusType.Confirmed)
+        internal static Order NewOrder(string appRef, DateTime placedAt, OrderStatusType status = OrderStatusType.Confirmed)
         {
             var order = new Order("key", appRef, placedAt, OrderFulfillmentType.Pickup, 1350, "", appRef, 1350, placedAt, status, 0, 100);
             order.AddItem(appRef + "g", "Mains", appRef + "i", "POS1").AddModifier(appRef + "m1", "POS2").AddModifier(appRef + "m2", "POS3");
