@@ -202,9 +202,9 @@ namespace Alrizo.Brand.Plugins
 			// Removing before adding keeps one entry per key if the same timecard object already
 			// holds these metadata.
 			timecard.RemoveMeta(LOGINFields.IN_SESS);
-			timecard.AddMeta(LOGINFields.IN_SESS, LOGINFields.IN_SESS, Alrizo.Objects.MetadataType.SimpleInteger, tblLogin.GetInteger(LOGINFields.IN_SESS).ToString());
+			timecard.AddMeta(LOGINFields.IN_SESS, LOGINFields.IN_SESS, Alrizo.Objects.MetadataType.Number, tblLogin.GetInteger(LOGINFields.IN_SESS).ToString());
 			timecard.RemoveMeta(LOGINFields.OUT_SESS);
-			timecard.AddMeta(LOGINFields.OUT_SESS, LOGINFields.OUT_SESS, Alrizo.Objects.MetadataType.SimpleInteger, tblLogin.GetInteger(LOGINFields.OUT_SESS).ToString());
+			timecard.AddMeta(LOGINFields.OUT_SESS, LOGINFields.OUT_SESS, Alrizo.Objects.MetadataType.Number, tblLogin.GetInteger(LOGINFields.OUT_SESS).ToString());
 			
 			int hourlyRate = RMHelpers.AlrizoPrice(tblLogin.GetDouble(LOGINFields.HRLY_RATE));
 			var sOutTime = tblLogin.GetTrimString(LOGINFields.OUT_TIME);

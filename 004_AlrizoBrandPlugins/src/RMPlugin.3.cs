@@ -126,7 +126,7 @@ namespace Alrizo.Brand.Plugins
                     else
                     {
                         // This will work for dive-in employees as well
-                        billNumbers = GetBillNumbersForTable( TableNumber, CheckStatusType.open, out recno );
+                        billNumbers = GetBillNumbersForTable( TableNumber, CheckStatusType.Open, out recno );
                         if ( billNumbers.Count == 0 )
                         {
                             throw new Exception( string.Format( "No open checks found for table {0}", TableNumber ) );
@@ -393,7 +393,7 @@ namespace Alrizo.Brand.Plugins
                     // This will work for dive-in employees as well
                     billNumbers = GetBillNumbersForTable(
                          Convert.ToInt32( TableId )
-                        , CheckStatusType.open
+                        , CheckStatusType.Open
                         , out recno
                     );
                 }
@@ -598,7 +598,7 @@ namespace Alrizo.Brand.Plugins
                     // For credit cards the tip is folded into the amount and cleared. For example,
                     // 20.00 plus a 3.00 tip is sent as 23.00 with tip 0. This changes the payment
                     // object itself.
-                    if( payment_tip.checkPayment.PaymentType == CheckPaymentType.creditCard )
+                    if( payment_tip.checkPayment.PaymentType == CheckPaymentType.Credit )
                     {
                         payment_tip.checkPayment.Amount += payment_tip.checkPayment.Tip;
                         payment_tip.checkPayment.Tip = 0;

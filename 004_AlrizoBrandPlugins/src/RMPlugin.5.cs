@@ -822,7 +822,7 @@ namespace Alrizo.Brand.Plugins
                   value,
                   vat
                 );
-                tax.AddMeta("TAX_ROUND", "TAX_ROUND", MetadataType.INT, pagesFile.GetTrimString(TAXTBLFields.TAX_ROUND));
+                tax.AddMeta("TAX_ROUND", "TAX_ROUND", MetadataType.Number, pagesFile.GetTrimString(TAXTBLFields.TAX_ROUND));
                 taxes.Add(tax);
               }
               pagesFile.Skip();

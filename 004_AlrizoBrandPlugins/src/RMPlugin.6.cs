@@ -11,8 +11,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
 using System.Xml.Serialization;
-using static Alrizo.Brand.Interfaces.PluginConsts;
-using TabItem = Alrizo.Objects.TabItem;
 
 namespace Alrizo.Brand.Plugins
 {

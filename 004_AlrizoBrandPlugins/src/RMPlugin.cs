@@ -6,10 +6,8 @@ using System.IO;
 using System.Diagnostics;
 using System.Reflection;
 using Apollo;
-using Alrizo.Utils;
 using Alrizo.Objects;
 using Alrizo.Brand.Interfaces;
-using Alrizo.Plaf;
 
 namespace Alrizo.Brand.Plugins
 {
@@ -367,7 +365,7 @@ namespace Alrizo.Brand.Plugins
          return paramsList;
       }
 
-      private SYNC_PROCESS_RESULTS ProcessEverything(string Params, Alrizo.Brand.Interfaces.SyncAct action, ApolloTable tblSyncDet, Int32 SyncId)
+      private SYNC_PROCESS_RESULTS ProcessEverything(string Params, SyncAct action, ApolloTable tblSyncDet, Int32 SyncId)
       {
          SYNC_PROCESS_RESULTS spResults = new SYNC_PROCESS_RESULTS();
          List<string> paramsList = null;
@@ -383,7 +381,7 @@ namespace Alrizo.Brand.Plugins
          return spResults;
       }
 
-      private SYNC_PROCESS_RESULTS ProcessNonTransactional(string Params, Alrizo.Brand.Interfaces.SyncAct action, ApolloTable tblSyncDet, Int32 SyncId)
+      private SYNC_PROCESS_RESULTS ProcessNonTransactional(string Params, SyncAct action, ApolloTable tblSyncDet, Int32 SyncId)
       {
          SYNC_PROCESS_RESULTS spResults = new SYNC_PROCESS_RESULTS();
 
@@ -400,7 +398,7 @@ namespace Alrizo.Brand.Plugins
          return spResults;
       }
 
-      private SYNC_PROCESS_RESULTS ProcessSingleItemSync(string Params, Alrizo.Brand.Interfaces.SyncAct action, ApolloTable tblSyncDet, Int32 SyncId)
+      private SYNC_PROCESS_RESULTS ProcessSingleItemSync(string Params, SyncAct action, ApolloTable tblSyncDet, Int32 SyncId)
       {
          SYNC_PROCESS_RESULTS spResults = new SYNC_PROCESS_RESULTS();
          try
@@ -484,7 +482,7 @@ namespace Alrizo.Brand.Plugins
             return new BrandResult();
       }
 
-      private SYNC_PROCESS_RESULTS ProcessTransactional(string Params, Alrizo.Brand.Interfaces.SyncAct action, ApolloTable tblSyncDet, Int32 SyncId)
+      private SYNC_PROCESS_RESULTS ProcessTransactional(string Params, SyncAct action, ApolloTable tblSyncDet, Int32 SyncId)
       {
          SYNC_PROCESS_RESULTS spResults = new SYNC_PROCESS_RESULTS();
 
@@ -575,18 +573,18 @@ namespace Alrizo.Brand.Plugins
 
             SYNC_PROCESS_RESULTS spResults = new SYNC_PROCESS_RESULTS();
             spResults.syncSuccess = SyncSuccess.NotCompletedYet;
-            Alrizo.Brand.Interfaces.SyncAct action = Alrizo.Brand.Interfaces.RMHelpers.IntToSyncAction(
+            SyncAct action = RMHelpers.IntToSyncAction(
                (int)tblLHSync.GetInteger(LHSYNCFields.SYNC_ACT));
             spResults.Note = "";
 
             //starts the process
             tblLHSync.PutDate(LHSYNCFields.SYNC_DATE, DateTime.Now);
             tblLHSync.PutString(LHSYNCFields.SYNC_TIME, DateTime.Now.ToString(RMConsts.DBF_TIME_FORMAT));
-            tblLHSync.PutInteger(LHSYNCFields.SYNC_RES, (int)SyncResult.Running);
+            tblLHSync.PutInteger(LHSYNCFields.SYNC_RES, (int)SyncRes.InProgress);
             tblLHSync.Commit();
 
 
-            SYNC_TYPE syncType = Alrizo.Brand.Interfaces.RMHelpers.IntToSyncType((int)tblLHSync.GetInteger(LHSYNCFields.SYNC_TYPE));
+            SYNC_TYPE syncType = RMHelpers.IntToSyncType((int)tblLHSync.GetInteger(LHSYNCFields.SYNC_TYPE));
             string sParams = tblLHSync.GetTrimString(LHSYNCFields.PARAMS);
 
             try
@@ -623,7 +621,7 @@ namespace Alrizo.Brand.Plugins
                tblLHSync.PutString(LHSYNCFields.END_TIME, DateTime.Now.ToString(RMConsts.DBF_TIME_FORMAT));
                tblLHSync.PutString(LHSYNCFields.SYNC_NOTE, spResults.Note);
                tblLHSync.PutInteger(LHSYNCFields.SYNC_SUCC, (int)spResults.syncSuccess);
-               tblLHSync.PutInteger(LHSYNCFields.SYNC_RES, (int)SyncResult.Completed);
+               tblLHSync.PutInteger(LHSYNCFields.SYNC_RES, (int)SyncRes.Complete);
                tblLHSync.Commit();
             }
          }

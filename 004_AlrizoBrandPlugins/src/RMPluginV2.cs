@@ -62,12 +62,19 @@ namespace Alrizo.Brand.Plugins
 		InProgress,
 		Complete
 	}
+	/// <summary>
+	/// LHSYNC's SYNC_ACT. None and Default are the plain upsert-and-delete sync; INVALID is what
+	/// RMHelpers.IntToSyncAction gives for a number with no member.
+	/// </summary>
 	public enum SyncAct
 	{
 		UpsertAndDelete,
 		Upsert,
 		Delete,
-		RangeDelete
+		RangeDelete,
+		None = UpsertAndDelete,
+		Default = UpsertAndDelete,
+		INVALID = -1
 	}
 
 	/// <summary>

@@ -569,7 +569,7 @@ namespace Alrizo.Brand.Plugins
             // The entry is removed before it is added, so the sale never holds two SESSION_NO
             // entries.
             thisSale.AddMeta(SLSFields.SESSION_NO, SLSFields.SESSION_NO
-                , Alrizo.Objects.MetadataType.Integer
+                , Alrizo.Objects.MetadataType.Number
                 , data.tblSLS.GetInteger(SLSFields.SESSION_NO).ToString());
 
             return thisSale;
@@ -592,13 +592,13 @@ namespace Alrizo.Brand.Plugins
                 if(_amount > 0)
                 {
                     if(tblPOUT.GetInteger(POUTFields.PO_TYPE) == 0) //error, due bill
-                        _ct.TransactionType = Alrizo.Objects.CashTransactionType.PayIn;
+                        _ct.TransactionType = Alrizo.Objects.CashTransactionType.CashIn;
                     else
-                        _ct.TransactionType = Alrizo.Objects.CashTransactionType.MiscExpense;
+                        _ct.TransactionType = Alrizo.Objects.CashTransactionType.CashOut;
                 }
                 else
                 {
-                    _ct.TransactionType = Alrizo.Objects.CashTransactionType.PayOut;
+                    _ct.TransactionType = Alrizo.Objects.CashTransactionType.CashOut;
                 }
                 cashTransactions.Add(_ct);
                 tblPOUT.Skip(1);
@@ -652,7 +652,7 @@ namespace Alrizo.Brand.Plugins
                 cashTransactions.Add(new Alrizo.Objects.CashTransaction(_cashPaid
                     , "CASH_RECEIVED_" + tblPmt.TableName + tblSLS.GetTrimString(SLSFields.BILL_NO)
                     , RMHelpers.GetDateTimeFromDBF(tblSLS, SLSFields.BILL_DATE, SLSFields.BILL_TIME)
-                    , Alrizo.Objects.CashTransactionType.Sale));
+                    , Alrizo.Objects.CashTransactionType.CashReceived));
 
             if (_cashChange > 0)
                 cashTransactions.Add(new Alrizo.Objects.CashTransaction(_cashChange
@@ -680,7 +680,7 @@ namespace Alrizo.Brand.Plugins
                 cashTransactions.Add(new Alrizo.Objects.CashTransaction(_cashTipDiff
                         , "CASH_TIPS_" + tblPmt.TableName + tblSLS.GetTrimString(SLSFields.BILL_NO)
                         , RMHelpers.GetDateTimeFromDBF(tblSLS, SLSFields.BILL_DATE, SLSFields.BILL_TIME)
-                        , Alrizo.Objects.CashTransactionType.SaleTip));
+                        , Alrizo.Objects.CashTransactionType.CashTips));
         }
 
         private static void OnNewDataSet(object sender, NewDataSetEventArgs e)
@@ -728,7 +728,7 @@ namespace Alrizo.Brand.Plugins
                     RMHelpers.AlrizoPrice(tblDRAW.GetDouble(DRAWFields.CASH_DECL))
                     , "CASH_COUNTED_" + tblDRAW.TableName + tblDRAW.RecNo.ToString()
                     , RMHelpers.GetDateTimeFromDBF(tblDRAW, DRAWFields.START_DATE, DRAWFields.START_TIME)
-                    , Alrizo.Objects.CashTransactionType.EndDayCash));
+                    , Alrizo.Objects.CashTransactionType.CashCounted));
                 tblDRAW.Skip(1);
             }
         }
