@@ -171,7 +171,7 @@ namespace Alrizo.Brand.Plugins
             var menuLastWrite = File.GetLastWriteTime(dbName + RMTables.MENU);
             var pagesLastWrite = File.GetLastWriteTime(dbName + RMTables.PAGES);
             var sidelistLastWrite = File.GetLastWriteTime(dbName + RMTables.SIDELIST);
-            var modsetLastWrite = File.GetLastWriteTime(dbName + RMTables.MODDET);
+            var modsetLastWrite = File.GetLastWriteTime(dbName + RMTables.MODSET);
             var moddetLastWrite = File.GetLastWriteTime(dbName + RMTables.MODDET);
             var webmenuLastWrite = File.GetLastWriteTime(dbName + RMTables.WEBMENU);
 

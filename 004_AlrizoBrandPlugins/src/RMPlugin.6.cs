@@ -481,19 +481,19 @@ namespace Alrizo.Brand.Plugins
                 item = new QueueTransactionItem(obj, info);
             else
                 item = new QueueTransactionItem(info, null, info);
-            SendToListener(item.ToJson(true));
+            SendToListener(item.ToJson(true, true));
         }
 
         private void SendToListener(Order order, string info)
         {
             QueueTransactionItem item = null;
             item = new QueueTransactionItem(order, info);
-            SendToListener(item.ToJson(true));
+            SendToListener(item.ToJson(true, true));
         }
 
         private void SendToListener(QueueTransactionItem item, string info)
         {
-            SendToListener(item.ToJson(true));
+            SendToListener(item.ToJson(true, true));
         }
         private void SendToListener(Sync sync, string info)
         {
@@ -502,7 +502,7 @@ namespace Alrizo.Brand.Plugins
                 item = new QueueTransactionItem(sync, info);
             else
                 item = new QueueTransactionItem(info, null, "sync");
-            SendToListener(item.ToJson(true));
+            SendToListener(item.ToJson(true, true));
         }
 
         private void SendToListener(AuthenticateParameters authenticate, string info)
@@ -512,7 +512,7 @@ namespace Alrizo.Brand.Plugins
                 item = new QueueTransactionItem(authenticate, info);
             else
                 item = new QueueTransactionItem(info, null, "login");
-            SendToListener(item.ToJson(true));
+            SendToListener(item.ToJson(true, true));
         }
 
         private void SendToListener(CheckPayment payment, string info)
@@ -522,7 +522,7 @@ namespace Alrizo.Brand.Plugins
                 item = new QueueTransactionItem(payment, info);
             else
                 item = new QueueTransactionItem(info, null, "addPayment");
-            SendToListener(item.ToJson(true));
+            SendToListener(item.ToJson(true, true));
         }
 
         private void SendToListener(CheckQueryParameters query, string info)
@@ -532,7 +532,7 @@ namespace Alrizo.Brand.Plugins
                 item = new QueueTransactionItem(query, info);
             else
                 item = new QueueTransactionItem(info, null, "queryCheck");
-            SendToListener(item.ToJson(true));
+            SendToListener(item.ToJson(true, true));
         }
 
         private void SendToListener(CheckReorderItemParameters reorder, string info)
@@ -542,7 +542,7 @@ namespace Alrizo.Brand.Plugins
                 item = new QueueTransactionItem(reorder, info);
             else
                 item = new QueueTransactionItem(info, null, "reorderItem");
-            SendToListener(item.ToJson(true));
+            SendToListener(item.ToJson(true, true));
         }
 
         /// <summary>

@@ -157,7 +157,16 @@ namespace Alrizo.Objects
     public enum SalePaymentTenderType
     {
         [System.Runtime.Serialization.EnumMember(Value = "CASH")]
-        Cash
+        Cash,
+
+        [System.Runtime.Serialization.EnumMember(Value = "CREDIT")]
+        Credit,
+
+        [System.Runtime.Serialization.EnumMember(Value = "GIFT")]
+        Gift,
+
+        [System.Runtime.Serialization.EnumMember(Value = "OTHER")]
+        Other
     }
 
     /// <summary>
