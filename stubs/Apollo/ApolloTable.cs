@@ -1,6 +1,12 @@
-// Stand-in for the outside Apollo dBASE engine: a small xBase engine over real .DBF files,
-// with only the members the RM brand plug-in calls.
+// Stand-in for the outside Apollo dBASE engine: a small xBase engine over real dBASE III .DBF
+// files (header, field descriptors, fixed-length records with the deleted flag; field types C, N,
+// F, D and L), with only the members the RM brand plug-in calls. Indexes are not kept: Index and
+// IndexOpen leave the table in record order.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
 
 namespace Apollo
 {
@@ -12,46 +18,349 @@ namespace Apollo
 
 	public class ApolloTable
 	{
+		class Field { public string Name; public char Type; public int Offset, Length, Decimals; }
+
+		static readonly Encoding Enc = Encoding.GetEncoding(28591);
+		static int lastWorkArea;
+
+		FileStream file;
+		bool writable, dirty, eof, bof;
+		int headerLength, recordLength, recNo;
+		byte[] record;
+		readonly Dictionary<string, Field> fields = new Dictionary<string, Field>(StringComparer.OrdinalIgnoreCase);
+		List<int> scope;	// record numbers of the last Query; null = every record
+		bool century = true;
+		int epoch = 1900;
+
 		public string DatabaseName { get; set; }
 		public string TableName { get; set; }
 		public ApolloTableType TableType { get; set; }
 
-		public void SetEpoch(int year) { throw new NotImplementedException(); }
-		public void SetCentury(bool on) { throw new NotImplementedException(); }
-		public void ErrorLevel(ApolloErrorLevel level) { throw new NotImplementedException(); }
-		public int Open() { throw new NotImplementedException(); }
-		public void Close() { throw new NotImplementedException(); }
+		public void SetEpoch(int year) { epoch = year; }
+		public void SetCentury(bool on) { century = on; }
+		// Errors show as exceptions from the member called; an open that fails returns 0.
+		public void ErrorLevel(ApolloErrorLevel level) { }
 
-		public int RecNo { get { throw new NotImplementedException(); } }
-		public int RecCount() { throw new NotImplementedException(); }
-		public void GoTop() { throw new NotImplementedException(); }
-		public void GoBottom() { throw new NotImplementedException(); }
-		public void Go(int recNo) { throw new NotImplementedException(); }
-		public void Skip(int count = 1) { throw new NotImplementedException(); }
-		public bool EOF() { throw new NotImplementedException(); }
-		public bool BOF() { throw new NotImplementedException(); }
-		public bool Deleted() { throw new NotImplementedException(); }
+		public int Open()
+		{
+			Close();
+			string path = FindFile((DatabaseName ?? "") + TableName);
+			try
+			{
+				try { file = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite); writable = true; }
+				catch (UnauthorizedAccessException) { file = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite); writable = false; }
+				byte[] h = ReadAt(0, 32);
+				headerLength = BitConverter.ToUInt16(h, 8);
+				recordLength = BitConverter.ToUInt16(h, 10);
+				byte[] desc = ReadAt(32, headerLength - 32);
+				int offset = 1;
+				for (int p = 0; p + 32 <= desc.Length && desc[p] != 0x0D; p += 32)
+				{
+					Field f = new Field { Name = Enc.GetString(desc, p, 11).TrimEnd('\0', ' '), Type = (char)desc[p + 11], Offset = offset, Length = desc[p + 16], Decimals = desc[p + 17] };
+					if (f.Type == 'C' && f.Decimals > 0) f.Length += f.Decimals * 256;	// long character fields
+					fields[f.Name] = f;
+					offset += f.Length;
+				}
+				if (offset != recordLength) throw new InvalidDataException("Bad DBF header: " + path);
+			}
+			catch
+			{
+				Close();
+				return 0;
+			}
+			GoTop();
+			return ++lastWorkArea;
+		}
 
-		public int IsNull(string field) { throw new NotImplementedException(); }
-		public string GetString(string field) { throw new NotImplementedException(); }
-		public string GetTrimString(string field) { throw new NotImplementedException(); }
-		public string GetDateString(string field) { throw new NotImplementedException(); }
-		public int GetInteger(string field) { throw new NotImplementedException(); }
-		public double GetDouble(string field) { throw new NotImplementedException(); }
-		public bool GetBoolean(string field) { throw new NotImplementedException(); }
+		public void Close()
+		{
+			if (file == null) return;
+			Flush();
+			file.Dispose();
+			file = null;
+			fields.Clear();
+			scope = null;
+		}
 
-		public bool Locate(string expression, int direction, bool continueSearch) { throw new NotImplementedException(); }
-		public void Query(string expression) { throw new NotImplementedException(); }
-		public int QueryRecCount() { throw new NotImplementedException(); }
+		// xBase names in upper case with '\' separators: the file is matched case-insensitively too.
+		static string FindFile(string path)
+		{
+			if (Path.DirectorySeparatorChar == '/') path = path.Replace('\\', '/');
+			if (File.Exists(path)) return path;
+			string dir = Path.GetDirectoryName(path);
+			if (string.IsNullOrEmpty(dir)) dir = ".";
+			if (Directory.Exists(dir))
+				foreach (string f in Directory.GetFiles(dir))
+					if (string.Equals(Path.GetFileName(f), Path.GetFileName(path), StringComparison.OrdinalIgnoreCase)) return f;
+			return path;
+		}
 
-		public void Append() { throw new NotImplementedException(); }
-		public void PutString(string field, string value) { throw new NotImplementedException(); }
-		public void PutInteger(string field, int value) { throw new NotImplementedException(); }
-		public void PutDate(string field, DateTime value) { throw new NotImplementedException(); }
-		public void PutBoolean(string field, bool value) { throw new NotImplementedException(); }
-		public void Commit() { throw new NotImplementedException(); }
+		byte[] ReadAt(long pos, int count)
+		{
+			byte[] b = new byte[count];
+			file.Position = pos;
+			int n = 0, r;
+			while (n < count && (r = file.Read(b, n, count - n)) > 0) n += r;
+			if (n < count) throw new EndOfStreamException();
+			return b;
+		}
 
-		public void Index(string indexFile, string keyExpression, ApolloIndexOptions options, bool unique, string condition) { throw new NotImplementedException(); }
-		public void IndexOpen(string indexFile) { throw new NotImplementedException(); }
+		void WriteAt(long pos, byte[] b)
+		{
+			if (!writable) throw new IOException(TableName + " is read-only");
+			file.Position = pos;
+			file.Write(b, 0, b.Length);
+		}
+
+		Stream Table { get { if (file == null) throw new InvalidOperationException("Table " + TableName + " is not open"); return file; } }
+
+		// --- moving ---
+
+		public int RecNo { get { var t = Table; return recNo; } }
+
+		public int RecCount() { var t = Table; return BitConverter.ToInt32(ReadAt(4, 4), 0); }
+
+		public bool EOF() { var t = Table; return eof; }
+
+		public bool BOF() { var t = Table; return bof; }
+
+		public bool Deleted() { var t = Table; return !eof && record[0] == '*'; }
+
+		void Load(int n)
+		{
+			Flush();
+			int count = RecCount();
+			eof = n < 1 || n > count;
+			recNo = eof ? count + 1 : n;
+			record = eof ? Blank() : ReadAt(headerLength + (long)(n - 1) * recordLength, recordLength);
+		}
+
+		byte[] Blank()
+		{
+			byte[] b = new byte[recordLength];
+			for (int i = 0; i < b.Length; i++) b[i] = (byte)' ';
+			return b;
+		}
+
+		// The records in reach: the last Query's, else all, in record order.
+		IList<int> Scope()
+		{
+			if (scope != null) return scope;
+			int count = RecCount();
+			int[] all = new int[count];
+			for (int i = 0; i < count; i++) all[i] = i + 1;
+			return all;
+		}
+
+		public void GoTop()
+		{
+			IList<int> s = Scope();
+			Load(s.Count > 0 ? s[0] : 0);
+			bof = s.Count == 0;
+		}
+
+		public void GoBottom()
+		{
+			IList<int> s = Scope();
+			Load(s.Count > 0 ? s[s.Count - 1] : 0);
+			bof = s.Count == 0;
+		}
+
+		public void Go(int recNo)
+		{
+			Load(recNo);
+			bof = false;
+		}
+
+		public void Skip(int count = 1)
+		{
+			IList<int> s = Scope();
+			int at = recNo;
+			bof = false;
+			for (; count > 0 && !eof; count--)
+			{
+				int next = 0;
+				foreach (int r in s) if (r > at) { next = r; break; }
+				Load(next);
+				at = recNo;
+			}
+			for (; count < 0; count++)
+			{
+				int prev = 0;
+				for (int i = s.Count - 1; i >= 0; i--) if (s[i] < at) { prev = s[i]; break; }
+				if (prev == 0)
+				{	// before the first record: stay on it with BOF set
+					Load(s.Count > 0 ? s[0] : 0);
+					bof = true;
+					break;
+				}
+				Load(prev);
+				at = recNo;
+			}
+		}
+
+		// --- reading ---
+
+		Field Fld(string name)
+		{
+			var t = Table;
+			Field f;
+			if (!fields.TryGetValue(name ?? "", out f)) throw new ArgumentException("No field " + name + " in " + TableName);
+			return f;
+		}
+
+		public string GetString(string field)
+		{
+			Field f = Fld(field);
+			return Enc.GetString(record, f.Offset, f.Length);
+		}
+
+		public string GetTrimString(string field) { return GetString(field).Trim(); }
+
+		// Less than zero when the field holds nothing (all blanks).
+		public int IsNull(string field) { return GetString(field).Trim().Length == 0 ? -1 : 0; }
+
+		public string GetDateString(string field)
+		{
+			string s = GetString(field).Trim();
+			DateTime d;
+			if (!DateTime.TryParseExact(s, "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d)) return "";
+			return d.ToString(century ? "MM/dd/yyyy" : "MM/dd/yy", CultureInfo.InvariantCulture);
+		}
+
+		public double GetDouble(string field)
+		{
+			double d;
+			return double.TryParse(GetString(field).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0;
+		}
+
+		public int GetInteger(string field) { return (int)GetDouble(field); }
+
+		public bool GetBoolean(string field)
+		{
+			string s = GetString(field).Trim().ToUpperInvariant();
+			return s == "T" || s == "Y" || (Fld(field).Type != 'L' && GetDouble(field) != 0);
+		}
+
+		// --- writing ---
+
+		public void Append()
+		{
+			Flush();
+			int count = RecCount() + 1;
+			byte[] b = Blank();
+			WriteAt(headerLength + (long)(count - 1) * recordLength, b);
+			WriteAt(headerLength + (long)count * recordLength, new byte[] { 0x1A });
+			WriteAt(4, BitConverter.GetBytes(count));
+			StampHeader();
+			recNo = count;
+			record = b;
+			eof = bof = false;
+		}
+
+		void Put(string field, string text)
+		{
+			Field f = Fld(field);
+			if (eof) throw new InvalidOperationException("No current record in " + TableName);
+			if (text.Length > f.Length) text = (f.Type == 'N' || f.Type == 'F') ? new string('*', f.Length) : text.Substring(0, f.Length);
+			text = (f.Type == 'N' || f.Type == 'F') ? text.PadLeft(f.Length) : text.PadRight(f.Length);
+			Enc.GetBytes(text, 0, f.Length, record, f.Offset);
+			dirty = true;
+		}
+
+		public void PutString(string field, string value)
+		{
+			Field f = Fld(field);
+			double d;
+			if ((f.Type == 'N' || f.Type == 'F') && double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+				value = d.ToString("F" + f.Decimals, CultureInfo.InvariantCulture);
+			Put(field, value ?? "");
+		}
+
+		public void PutInteger(string field, int value)
+		{
+			Field f = Fld(field);
+			Put(field, f.Type == 'L' ? (value != 0 ? "T" : "F") : value.ToString("F" + (f.Type == 'C' ? 0 : f.Decimals), CultureInfo.InvariantCulture));
+		}
+
+		// DateTime.MinValue writes an empty date.
+		public void PutDate(string field, DateTime value)
+		{
+			Put(field, value == DateTime.MinValue ? "" : value.ToString("yyyyMMdd", CultureInfo.InvariantCulture));
+		}
+
+		public void PutBoolean(string field, bool value) { Put(field, value ? "T" : "F"); }
+
+		public void Commit() { var t = Table; Flush(); }
+
+		void Flush()
+		{
+			if (!dirty || eof) return;
+			dirty = false;
+			WriteAt(headerLength + (long)(recNo - 1) * recordLength, record);
+			StampHeader();
+			file.Flush();
+		}
+
+		void StampHeader()
+		{
+			DateTime now = DateTime.Now;
+			WriteAt(1, new byte[] { (byte)(now.Year - 1900), (byte)now.Month, (byte)now.Day });
+		}
+
+		// --- indexes: not kept, the table stays in record order ---
+
+		public void Index(string indexFile, string keyExpression, ApolloIndexOptions options, bool unique, string condition) { var t = Table; }
+
+		public void IndexOpen(string indexFile) { var t = Table; }
+
+		// --- filters ---
+
+		// Sets the records in reach to those matching the expression and goes to the first.
+		public void Query(string expression)
+		{
+			var t = Table;
+			Filter match = new Filter(expression);
+			scope = null;
+			List<int> found = new List<int>();
+			int count = RecCount();
+			for (int n = 1; n <= count; n++)
+			{
+				Load(n);
+				if (match.Test(this)) found.Add(n);
+			}
+			scope = found;
+			GoTop();
+		}
+
+		public int QueryRecCount() { var t = Table; return Scope().Count; }
+
+		// Goes to the first record in reach matching the expression (after the current one when
+		// continueSearch), else to EOF.
+		public bool Locate(string expression, int direction, bool continueSearch)
+		{
+			Filter match = new Filter(expression);
+			IList<int> s = Scope();
+			int from = continueSearch ? recNo : 0;
+			foreach (int n in s)
+			{
+				if (n <= from) continue;
+				Load(n);
+				if (match.Test(this)) { bof = false; return true; }
+			}
+			Load(0);
+			return false;
+		}
+
+		// A field's value as the filter compares it: number for N/F, bool for L, text otherwise.
+		internal object Value(string field)
+		{
+			Field f = Fld(field);
+			if (f.Type == 'N' || f.Type == 'F') return GetDouble(field);
+			if (f.Type == 'L') return GetBoolean(field);
+			return GetString(field).TrimEnd();
+		}
+
+		internal bool HasField(string name) { return fields.ContainsKey(name); }
 	}
 }
