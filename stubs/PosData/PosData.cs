@@ -3,7 +3,8 @@
 // version) and the three program files Initialize looks for (POSLink.exe, rmpos.exe, rmwin.exe:
 // copies of this exe, so they carry its file version). The tables hold only the columns the
 // plug-in reads or writes. Store data: year suffix 25, sales (month) suffix 2506; session 1
-// (closed, bill 1001) on 2025-06-01, session 2 (open, bill 1002 open at table 7) on 2025-06-02.
+// (closed, bill 1001 at table 1) on 2025-06-01, session 2 (open, bill 1002 open at table 2) on
+// 2025-06-02.
 // Usage: mono PosData.exe <folder>
 using System;
 using System.Collections.Generic;
@@ -15,10 +16,14 @@ public static class PosData
 {
 	const string Items = "BILL_NO:N8 REF_NO:N6 SEAT_NO:N2 QUANTY:N8.2 PRICE_PAID:N10.2 RAW_PRICE:N10.2 DEL_CODE:N2 DISC_NO:N4 HASH_STAT:N2 "
 		+ "ITEM_ADJ:N10.2 DISC_ADJ:N10.2 MODOF:N6 MODSCREEN:N4 SPEC_INST:C40 PRC_ADJ:L TWO4ONE:L ORD_DATE:D ORD_TIME:C8\n";
-	const string Payments = "BILL_NO:N8 PAY_TYPE:N3 RECEIVED:N10.2 BASE_AMT:N10.2 TIP_AMT:N10.2 CASH_BACK:N10.2 DISC_RATE:N6.2 SURCHARGE:N10.2\n";
+	const string Payments = "BILL_NO:N8 PAY_TYPE:N3 RECEIVED:N10.2 BASE_AMT:N10.2 TIP_AMT:N10.2 CASH_BACK:N10.2 DISC_RATE:N6.2 SURCHARGE:N10.2 "
+		+ "CRED_CARD:C20 CRED_NAME:C30 CRED_EXP:C5 CRED_AUTH:C10 LAST4:C4 EMVINV_NO:C10 CRED_TOKEN:C40\n";
+	const string Taxes = "TAX_DESC:C20 TAX_PCT:N7.3 TAX_ROUND:N1 TAX_VAT:L\n";
 
 	// "=FILE field:type ..." starts a table (types Cn, Nn, Nn.d, D, L); the lines after it are rows,
-	// values split by '|' (dates yyyyMMdd, logicals T/F, {pin:NNNN} the stored form of a PIN).
+	// values split by '|' (missing trailing values are blank; dates yyyyMMdd, logicals T/F,
+	// {pin:NNNN} the stored form of a PIN). MENU, WEBMENU, PAGES, STAT11 and BARTAB are read by
+	// record number (Go), so their REF_NO / PAGE_NUM / TABLE_NO equal the record number.
 	const string Tables =
 "=CONFIG.DBF REST_NAME:C30 YEAR_SUFX:C2 SALES_SUFX:C4 SESSION_NO:N6 BILL_NO:N8\n" +
 "Stand-in Grill|25|2506|2|1002\n" +
@@ -29,11 +34,12 @@ public static class PosData
 "1|2|20250601|09:30:00|20250601|09:30:05|20250601|09:30:09|RMWIN||2|0|Done|1\n" +
 "=SYNCDET.DBF SYNC_ID:N8 SYNC_OBJ:N4 START_DATE:D START_TIME:C8 END_DATE:D END_TIME:C8 ERR_MSG:C100 DET_ERR:C254 IS_ERROR:L\n" +
 "1|1|20250601|09:30:05|20250601|09:30:09|||F\n" +
-"=EMPLOYEE.DBF EMP_NO:N4 EMP_NAME:C20 EMP_NAME2:C20 EMP_PSWD:C20 EMP_ACTIVE:L EMP_LOG:L\n" +
-"1|Ann Manager|Ann|{pin:1111}|T|T\n" +
-"2|Bob Server|Bob|{pin:2222}|T|F\n" +
-"3|Carl Former|Carl|{pin:3333}|F|F\n" +
-"9999|Online Orders|Online|{pin:9999}|T|T\n" +
+"=EMPLOYEE.DBF EMP_NO:N4 EMP_NAME:C20 EMP_NAME2:C20 EMP_PSWD:C20 EMP_ACTIVE:L EMP_LOG:L EMP_EMAIL:C40 EMP_PHONE:C15 " +
+	"EMP_JC1:N3 EMP_JC2:N3 EMP_JC3:N3 EMP_JC4:N3 EMP_JC5:N3 ST_ALL:L ST_REORD:L\n" +
+"1|Ann Manager|Ann|{pin:1111}|T|T|ann@example.com|5550111|1|2|0|0|0|T|T\n" +
+"2|Bob Server|Bob|{pin:2222}|T|F||5550122|2|0|0|0|0|F|T\n" +
+"3|Carl Former|Carl|{pin:3333}|F|F|||2|0|0|0|0|F|F\n" +
+"9999|Online Orders|Online|{pin:9999}|T|T|||2|0|0|0|0|T|T\n" +
 "=JOBCLASS.DBF JOB_NO:N3 JOB_DESC:C20\n" +
 "1|Manager\n" +
 "2|Server\n" +
@@ -51,16 +57,17 @@ public static class PosData
 "2|1|1|20250602|09:00:00|100.00|0\n" +
 "=SLS2506.DBF BILL_NO:N8 SESSION_NO:N6 DATE:D OPEN_TIME:C8 BILL_DATE:D BILL_TIME:C8 SALE_TYPE:N2 SALE_AREA:N2 REV_CENTER:N2 TABLE:N4 " +
 	"SEAT_NO:N2 PEOPLE_NO:N3 WAITER:N4 WAITER0:N4 SETTLE_EMP:N4 START_STN:N3 SETTLE_STN:N3 CUST_ID:N8 TRANS_ID:N8 TAX_TABLE:C2 DISC_TYPE:N2 " +
-	"NOTE:C60 TOTAL:N10.2 TAXES:N10.2 RECEIVED:N10.2 AUTO_GRAT:N10.2 SURCHARGE:N10.2 SURCHARGE0:N10.2 CASHDUE:N10.2 NCASHDUE:N10.2 CASHTOTAL:N10.2 NCASHTOTAL:N10.2\n" +
-"1001|1|20250601|12:10:00|20250601|12:55:00|1|1|1|5|0|2|2|2|2|1|1|0|0|1|0||21.60|1.60|25.00|0|0|0|0|0|21.60|21.60\n" +
-"1002|2|20250602|12:00:00|||1|1|1|7|0|3|1|1|0|1|0|0|0|1|0||12.96|0.96|0|0|0|0|12.96|12.96|12.96|12.96\n" +
+	"NOTE:C60 TOTAL:N10.2 TAXES:N10.2 RECEIVED:N10.2 AUTO_GRAT:N10.2 SURCHARGE:N10.2 SURCHARGE0:N10.2 CASHDUE:N10.2 NCASHDUE:N10.2 CASHTOTAL:N10.2 NCASHTOTAL:N10.2 " +
+	"PAY_TYPE:N3 HIDDEN:L\n" +
+"1001|1|20250601|12:10:00|20250601|12:55:00|1|1|1|1|0|2|2|2|2|1|1|0|0|1|0||21.60|1.60|25.00|0|0|0|0|0|21.60|21.60|1|F\n" +
+"1002|2|20250602|12:00:00|||1|1|1|2|0|3|1|1|0|1|0|0|0|1|0||12.96|0.96|0|0|0|0|12.96|12.96|12.96|12.96|0|F\n" +
 "=SDET2506.DBF " + Items +
-"1001|101|1|1|12.00|12.00|0|0|0|0|0|0|0||F|F|20250601|12:12:00\n" +
-"1001|102|1|1|4.00|4.00|0|0|0|0|0|0|0||F|F|20250601|12:12:00\n" +
-"1001|201|2|2|4.00|2.00|0|0|0|0|0|0|0||F|F|20250601|12:13:00\n" +
+"1001|1|1|1|12.00|12.00|0|0|0|0|0|0|0||F|F|20250601|12:12:00\n" +
+"1001|2|1|1|4.00|4.00|0|0|0|0|0|0|0||F|F|20250601|12:12:00\n" +
+"1001|3|2|2|4.00|2.00|0|0|0|0|0|0|0||F|F|20250601|12:13:00\n" +
 "=IDEL2506.DBF " + Items +
-"=T11_7.DBF " + Items +
-"1002|101|1|1|12.00|12.00|0|0|0|0|0|0|0|no onions|F|F|20250602|12:02:00\n" +
+"=T11_2.DBF " + Items +
+"1002|1|1|1|12.00|12.00|0|0|0|0|0|0|0|no onions|F|F|20250602|12:02:00\n" +
 "=TX1002.DBF " + Items +
 "=PMT2506.DBF " + Payments +
 "1001|1|25.00|21.60|3.40|0|0|0\n" +
@@ -70,12 +77,13 @@ public static class PosData
 "=DSC2506.DBF BILL_NO:N8 DISC_NO:N4 DISC_TYPE:N2 DISC_AMT:N10.2\n" +
 "=POUT2506.DBF SESSION_NO:N6 PO_TYPE:N2 PO_AMOUNT:N10.2 PO_DATE:D PO_TIME:C8\n" +
 "1|1|10.00|20250601|15:00:00\n" +
-"=MENU.DBF REF_NO:N6 DESCRIPT:C30 PAGE_NUM:N4\n" +
-"101|Burger|1\n" +
-"102|Fries|1\n" +
-"201|Soda|2\n" +
-"=WEBMENU.DBF REF_NO:N6 OOALIAS:C30\n" +
-"101|Classic Burger\n" +
+"=MENU.DBF REF_NO:N6 DESCRIPT:C30 PAGE_NUM:N4 ALIAS_REF:N6 WEB_ITEM:L INACTIVE:L PRICE1:N10.2 PRICE2:N10.2 PRICE3:N10.2 PRICE4:N10.2 " +
+	"PRICE5:N10.2 PRICE6:N10.2 PRICE7:N10.2 PRICE8:N10.2 PRICE9:N10.2 PRICE10:N10.2 PRICE11:N10.2 PRICE12:N10.2 PRICE13:N10.2 PRICE14:N10.2\n" +
+"1|Burger|1|0|T|F|12.00|13.00\n" +
+"2|Fries|1|0|T|F|4.00\n" +
+"3|Soda|1|0|F|F|2.00\n" +
+"=WEBMENU.DBF REF_NO:N6 OOALIAS:C30 LONG_DESC:C100\n" +
+"1|Classic Burger|Beef burger with lettuce and tomato\n" +
 "=PAGES.DBF PAGE_NUM:N4 PAGE_NAME:C20 PAGE_TYPE:N2 INACTIVE:L OOALIAS:C30\n" +
 "1|Food|1|F|\n" +
 "2|Drinks|2|F|\n" +
@@ -84,6 +92,10 @@ public static class PosData
 "2|Beverage|1|\n" +
 "=PAGESCHD.DBF GRP_SCHED:C4 TASK_FREQ:N2 TASK_DATA:N4 START_TIME:C8 END_TIME:C8\n" +
 "1|0|0|11:00:00|22:00:00\n" +
+"=SIDESEL.DBF REF_NO:N6 SIDE_REF:N4 MODSCREEN:N2\n" +
+"=MODSET.DBF MSET_ID:N4 MSET_NAME:C20\n" +
+"=MODDET.DBF MSET_ID:N4 REF_NO:N6 SEQ_NO:N3\n" +
+"=SIDELIST.DBF SIDE_STR:C60 SEQ_NO:N3\n" +
 "=PIZZADEF.DBF MENU_PAGE:N4\n" +
 "=CUSTOMER.DBF CUST_ID:N8 LAST_NAME:C30 EMAIL:C50\n" +
 "1|Smith|smith@example.com\n" +
@@ -100,20 +112,22 @@ public static class PosData
 "1|Happy Hour\n" +
 "=COUPONS.DBF COU_REF:N4 COU_NAME:C20\n" +
 "1|Free Soda\n" +
-"=TIPOPAG.DBF TPAGO_NO:N3 TPAGO_NAME:C20\n" +
-"1|Cash\n" +
-"2|Visa\n" +
-"=TAXTBL.DBF TAX_DESC:C20 TAX_PCT:N7.3 TAX_ROUND:C1 TAX_VAT:L\n" +
-"Sales Tax|8.000|N|F\n" +
-"=REVCENT.DBF REV_CENTER:N2 RC_NAME:C20\n" +
-"1|Dining\n" +
-"2|Online\n" +
+"=TIPOPAG.DBF TPAGO_NO:N3 TPAGO_NAME:C20 SUBCASHDUE:L DEBIT_FLAG:L GC_FLAG:L VMC_FLAG:L\n" +
+"1|Cash|F|F|F|F\n" +
+"2|Visa|F|F|F|T\n" +
+"=TAXTBL.DBF " + Taxes +
+"Sales Tax|8.000|0|F\n" +
+"=TAXTBL2.DBF " + Taxes +
+"Liquor Tax|2.000|0|F\n" +
+"=REVCENT.DBF REV_CENTER:N2 RC_NAME:C20 RC_CASHPRG:N2\n" +
+"1|Dining|0\n" +
+"2|Online|0\n" +
 "=STAT11.DBF TABLE_NO:N4 TABLE_NAME:C10 TABLE_DESC:C20 TABLE_GRP:N2 BTN_SHAPE:N2 TABLE_ENAB:L TABLE_LOCK:L\n" +
-"5|T5|Window|1|1|T|F\n" +
-"7|T7|Patio|1|1|T|F\n" +
+"1|T1|Window|1|1|T|F\n" +
+"2|T2|Patio|1|1|T|F\n" +
 "=TBLGRP01.DBF TCFG_NO:N2 TCFG_DESC:C20\n" +
 "1|Main Room\n" +
-"=BARTAB.DBF BTAB_SREC:N8\n";
+"=BARTAB.DBF BTAB_SREC:N8 BTAB_STN:N3\n";
 
 	static readonly Encoding Enc = Encoding.GetEncoding(28591);
 
@@ -150,7 +164,9 @@ public static class PosData
 	// own PIN encoding is in no file here, so this folder follows the plug-in.
 	static string Pin(string pin)
 	{
-		return pin;
+		char[] c = pin.ToCharArray();
+		for (int i = 0; i < c.Length; i++) c[i] = (char)(c[i] + 17 + i);
+		return new string(c);
 	}
 
 	// dBASE III table: 32-byte header, 32-byte field descriptors, 0x0D, fixed-length records
@@ -191,11 +207,11 @@ public static class PosData
 			w.Write((byte)0x0D);
 			foreach (string[] row in rows)
 			{
-				if (row.Length != defs.Count) throw new FormatException(path + ": a row of " + row.Length + " values for " + defs.Count + " fields");
+				if (row.Length > defs.Count) throw new FormatException(path + ": a row of " + row.Length + " values for " + defs.Count + " fields");
 				var rec = new StringBuilder(" ");
 				for (int i = 0; i < defs.Count; i++)
 				{
-					string v = row[i];
+					string v = i < row.Length ? row[i] : "";
 					if (v.StartsWith("{pin:")) v = Pin(v.Substring(5, v.Length - 6));
 					bool number = defs[i].Item2 == 'N';
 					if (number && v.Length > 0) v = double.Parse(v, CultureInfo.InvariantCulture).ToString("F" + defs[i].Item4, CultureInfo.InvariantCulture);
