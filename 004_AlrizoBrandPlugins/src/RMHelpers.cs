@@ -28,11 +28,21 @@ namespace Alrizo.Brand.Plugins
 		private const int FirstModifierRefNo = 120 * 30 + 1;
 		private const int LastModifierRefNo = 240 * 30;
 
+		/// <summary>
+		/// Appends the line to the log in dbName; a line that cannot be written is dropped, so
+		/// logging never breaks the work it reports on.
+		/// </summary>
 		public static void RMLog(string s)
 		{
 			lock (logLock)
 			{
-				File.AppendAllText(dbName + LOG_FILE, string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} {1}{2}", DateTime.Now, s, Environment.NewLine));
+				try
+				{
+					File.AppendAllText(dbName + LOG_FILE, string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} {1}{2}", DateTime.Now, s, Environment.NewLine));
+				}
+				catch (Exception)
+				{
+				}
 			}
 		}
 

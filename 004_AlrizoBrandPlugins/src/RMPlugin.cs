@@ -646,10 +646,10 @@ namespace Alrizo.Brand.Plugins
                   path = path + "\\";
 
             if (path.Length == 0)
-               RMLog("WARNING: RMPath not defined in AlrizoAgent.exe.config");
+               RMHelpers.RMLog("WARNING: RMPath not defined in AlrizoAgent.exe.config");
 
             if (!Directory.Exists(path))
-               RMLog(string.Format("WARNING: The defined RMPath ({0}) does not exist!", path));
+               RMHelpers.RMLog(string.Format("WARNING: The defined RMPath ({0}) does not exist!", path));
 
             return path;
          }
