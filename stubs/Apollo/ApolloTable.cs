@@ -28,7 +28,7 @@ namespace Apollo
 		int headerLength, recordLength, recNo;
 		byte[] record;
 		readonly Dictionary<string, Field> fields = new Dictionary<string, Field>(StringComparer.OrdinalIgnoreCase);
-		List<int> scope;	// record numbers of the last Query; null = every record
+		List<int> scope;	// the records in reach: those of the last Query, in record order; null = all
 		bool century = true;
 		int epoch = 1900;
 
@@ -142,28 +142,16 @@ namespace Apollo
 			return b;
 		}
 
-		// The records in reach: the last Query's, else all, in record order.
-		IList<int> Scope()
-		{
-			if (scope != null) return scope;
-			int count = RecCount();
-			int[] all = new int[count];
-			for (int i = 0; i < count; i++) all[i] = i + 1;
-			return all;
-		}
-
 		public void GoTop()
 		{
-			IList<int> s = Scope();
-			Load(s.Count > 0 ? s[0] : 0);
-			bof = s.Count == 0;
+			Load(Next(0));
+			bof = eof;
 		}
 
 		public void GoBottom()
 		{
-			IList<int> s = Scope();
-			Load(s.Count > 0 ? s[s.Count - 1] : 0);
-			bof = s.Count == 0;
+			Load(Prev(int.MaxValue));
+			bof = eof;
 		}
 
 		public void Go(int recNo)
@@ -174,29 +162,35 @@ namespace Apollo
 
 		public void Skip(int count = 1)
 		{
-			IList<int> s = Scope();
-			int at = recNo;
 			bof = false;
 			for (; count > 0 && !eof; count--)
-			{
-				int next = 0;
-				foreach (int r in s) if (r > at) { next = r; break; }
-				Load(next);
-				at = recNo;
-			}
+				Load(Next(recNo));
 			for (; count < 0; count++)
 			{
-				int prev = 0;
-				for (int i = s.Count - 1; i >= 0; i--) if (s[i] < at) { prev = s[i]; break; }
+				int prev = Prev(recNo);
 				if (prev == 0)
 				{	// before the first record: stay on it with BOF set
-					Load(s.Count > 0 ? s[0] : 0);
+					GoTop();
 					bof = true;
 					break;
 				}
 				Load(prev);
-				at = recNo;
 			}
+		}
+
+		// The record in reach after / before record n; 0 when there is none.
+		int Next(int n)
+		{
+			if (scope == null) return n < RecCount() ? n + 1 : 0;
+			foreach (int r in scope) if (r > n) return r;
+			return 0;
+		}
+
+		int Prev(int n)
+		{
+			if (scope == null) return Math.Min(n - 1, RecCount());
+			for (int i = scope.Count - 1; i >= 0; i--) if (scope[i] < n) return scope[i];
+			return 0;
 		}
 
 		// --- reading ---
@@ -333,18 +327,15 @@ namespace Apollo
 			GoTop();
 		}
 
-		public int QueryRecCount() { var t = Table; return Scope().Count; }
+		public int QueryRecCount() { var t = Table; return scope == null ? RecCount() : scope.Count; }
 
 		// Goes to the first record in reach matching the expression (after the current one when
 		// continueSearch), else to EOF.
 		public bool Locate(string expression, int direction, bool continueSearch)
 		{
 			Filter match = new Filter(expression);
-			IList<int> s = Scope();
-			int from = continueSearch ? recNo : 0;
-			foreach (int n in s)
+			for (int n = Next(continueSearch ? RecNo : 0); n != 0; n = Next(n))
 			{
-				if (n <= from) continue;
 				Load(n);
 				if (match.Test(this)) { bof = false; return true; }
 			}
