@@ -203,10 +203,12 @@ namespace Apollo
 			return f;
 		}
 
+		// Character fields as stored (padded); a number as its text, without the padding.
 		public string GetString(string field)
 		{
 			Field f = Fld(field);
-			return Enc.GetString(record, f.Offset, f.Length);
+			string s = Enc.GetString(record, f.Offset, f.Length);
+			return f.Type == 'N' || f.Type == 'F' ? s.Trim() : s;
 		}
 
 		public string GetTrimString(string field) { return GetString(field).Trim(); }

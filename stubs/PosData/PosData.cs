@@ -84,9 +84,9 @@ public static class PosData
 "3|Soda|1|0|F|F|2.00\n" +
 "=WEBMENU.DBF REF_NO:N6 OOALIAS:C30 LONG_DESC:C100\n" +
 "1|Classic Burger|Beef burger with lettuce and tomato\n" +
-"=PAGES.DBF PAGE_NUM:N4 PAGE_NAME:C20 PAGE_TYPE:N2 INACTIVE:L OOALIAS:C30\n" +
-"1|Food|1|F|\n" +
-"2|Drinks|2|F|\n" +
+"=PAGES.DBF PAGE_NUM:N4 PAGE_NAME:C20 PAGE_TYPE:N2 INACTIVE:L OOALIAS:C30 GRP_SCHED:C4\n" +
+"1|Food|1|F||1\n" +
+"2|Drinks|2|F||0\n" +
 "=PAGETYPE.DBF PAGE_TYPE:N2 PAGE_DESC:C20 TAXCODE:C2 TAXCODE2:C2\n" +
 "1|Food|1|\n" +
 "2|Beverage|1|\n" +
