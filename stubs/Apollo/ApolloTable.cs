@@ -69,7 +69,7 @@ namespace Apollo
 				return 0;
 			}
 			GoTop();
-			return ++lastWorkArea;
+			return System.Threading.Interlocked.Increment(ref lastWorkArea);
 		}
 
 		public void Close()
