@@ -870,15 +870,25 @@ namespace Alrizo.Plugin
                     {
                         if (result.IsError == false)
                         {
+                            _brand.SendCashTransaction -= SendCashTransaction;
+                            _brand.SendCashTransactions -= SendCashTransactions;
                             _brand.SendDepartment -= SendDepartment;
                             _brand.SendDepartments -= SendDepartments;
+                            _brand.SendDiscount -= SendDiscount;
+                            _brand.SendDiscounts -= SendDiscounts;
                             _brand.SendEmployee -= SendEmployee;
                             _brand.SendEmployees -= SendEmployees;
                             _brand.SendItem -= SendItem;
                             _brand.SendItems -= SendItems;
+                            _brand.SendMediaType -= SendMediaType;
+                            _brand.SendMediaTypes -= SendMediaTypes;
                             _brand.SendOrderStatusChange -= SendOrderStatusChange;
+                            _brand.SendPOSObject -= SendPOSObject;
+                            _brand.SendPOSObjects -= SendPOSObjects;
                             _brand.SendRevenueCenter -= SendRevenueCenter;
                             _brand.SendRevenueCenters -= SendRevenueCenters;
+                            _brand.SendRevenueClass -= SendRevenueClass;
+                            _brand.SendRevenueClasses -= SendRevenueClasses;
                             _brand.SendSale -= SendSale;
                             _brand.SendSales -= SendSales;
                             _brand.SendSchedule -= SendSchedule;
