@@ -6,7 +6,8 @@
 //      .upstream); a request whose guid or storeId is empty gets an "error" answer.
 //  (b) The ordering platform at the far end of the queues: consumes each registered store's
 //      upstream queue, logs what it received (headers and body) and answers on the message's
-//      ReplyTo with {"status":"ok","response":[...]}, one response item per request item; and
+//      ReplyTo with {"status":"ok","response":[...]}, one response item per request item (with
+//      the item's params, as stored); and
 //      sends a downstream request read from a JSON file with a ReplyTo and prints the reply.
 // Run:  mono Platform.exe                      serve until Enter / Ctrl-C
 //       mono Platform.exe send <file.json> <storeId> [seconds]   one downstream request
@@ -142,7 +143,7 @@ namespace Alrizo.Stubs
                     var transaction = JObject.Parse(body);
                     foreach (var item in (transaction["request"] as JArray) ?? new JArray())
                     {
-                        response.Add(new JObject { ["id"] = item["id"], ["action"] = item["action"], ["resource"] = item["resource"], ["status"] = "ok" });
+                        response.Add(new JObject { ["id"] = item["id"], ["action"] = item["action"], ["resource"] = item["resource"], ["status"] = "ok", ["params"] = item["params"] });
                     }
                     var reply = new JObject { ["id"] = transaction["id"], ["status"] = "ok", ["response"] = response };
                     if (!string.IsNullOrEmpty(ea.BasicProperties.ReplyTo))
