@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using Alrizo.Brand.Interfaces;
 using Alrizo.Objects;
 
@@ -15,6 +18,14 @@ namespace Alrizo.Tests
         public static string Store = "", Key = "";
         public static readonly List<string> Lines = new List<string>();
         public static readonly List<string> Calls = new List<string>();
+        /// <summary>The brand method the last order reached, and the instance BrandManager loaded last.</summary>
+        public static string OrderMethod = "";
+        public static QueueTestBrand Current;
+
+        public QueueTestBrand() { Current = this; }
+
+        /// <summary>The handlers on one of its Send* events (null when none), called as the brand's own code would.</summary>
+        public Delegate Handler(string send) => (Delegate)typeof(QueueTestBrand).GetField(send, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
 
         public event SendCashTransactionHandler SendCashTransaction; public event SendCashTransactionsHandler SendCashTransactions;
         public event SendDepartmentHandler SendDepartment; public event SendDepartmentsHandler SendDepartments;
@@ -46,7 +57,7 @@ namespace Alrizo.Tests
         }
 
         static void Call(string call) { lock (Calls) Calls.Add(call); }
-        static BrandResult Order(Order order) { Call("order " + order.AppRef + " " + order.Status); return new BrandResult(); }
+        static BrandResult Order(Order order, [CallerMemberName] string method = "") { OrderMethod = method; Call("order " + order.AppRef + " " + order.Status); return new BrandResult(); }
         static BrandPOSResult POS(string call, CheckActionResponse response) { var r = POS(call); r.SetPOSResult(response); return r; }
         static BrandPOSResult POS(string call) { Call(call); return new BrandPOSResult(); }
 
