@@ -126,6 +126,29 @@ namespace Alrizo.Tests
             return JObject.Parse(received.Response);
         }
 
+        /// <summary>
+        /// Stands where the queue plug-in stands (type Queue): keeps each upstream message and
+        /// answers it as the platform does, "ok" item by item.
+        /// </summary>
+        public class Upstream : POSPlugin
+        {
+            public static readonly List<JObject> Sent = new List<JObject>();
+
+            public override string Name => "Upstream";
+            public override int Type => POSPluginType.Queue;
+            protected override bool CleanupPlugin() => true;
+            protected override bool InitializePlugin() => EventManager.RegisterEvent(POSEventType.MessageSend, this);
+
+            protected override int HandleEventPlugin(IPOSEvent posEvent)
+            {
+                var message = JObject.Parse(((MessageSendEvent)posEvent).Message);
+                lock (Sent) Sent.Add(message);
+                var items = message["request"].Select(item => new JObject { ["action"] = item["action"], ["resource"] = item["resource"], ["params"] = item["params"], ["status"] = "ok" });
+                ((MessageSendEvent)posEvent).Response = new JObject { ["id"] = message["id"], ["status"] = "ok", ["response"] = new JArray(items) }.ToString();
+                return POSEventResult.Ok;
+            }
+        }
+
         static void Stop()
         {
             if (Events != null)
