@@ -85,11 +85,14 @@ namespace Alrizo.Brand.Plugins
         }
 
         /// <summary>
-        /// The lines of the open check on the current SLS row: a table's check is in T11_ followed by
-        /// the table number, any other in TX followed by the last six digits of the bill number.
+        /// The lines of the check on the current SLS row: of an open check, a table's are in T11_
+        /// followed by the table number, any other's in TX followed by the last six digits of the bill
+        /// number; of a closed check, in the SDET table of the same suffix as the SLS table.
         /// </summary>
         private ApolloTable CreateTXTable(ApolloTable tblSLS)
         {
+            if (!string.IsNullOrEmpty(tblSLS.GetTrimString(SLSFields.BILL_TIME)))
+                return CreateTable("SDET" + tblSLS.TableName.Substring(3));
             if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.DINE_IN)
                 return CreateTable(string.Format("T11_{0}.DBF", tblSLS.GetInteger(SLSFields.TABLE)));
             return CreateTable(string.Format("TX{0}.DBF", OpenCheckFileNo((int)tblSLS.GetInteger(SLSFields.BILL_NO))));
