@@ -68,10 +68,14 @@ public static class PosData
 "=IDEL2506.DBF " + Items +
 "=T11_2.DBF " + Items +
 "1002|1|1|1|12.00|12.00|0|0|0|0|0|0|0|no onions|F|F|20250602|12:02:00\n" +
+// a no-charge modifier (REF_NO 3601, modifier screen 1 of item 1) on bill 1002's burger
+"1002|3601|1|1|0|0|0|0|0|0|0|1|1||F|F|20250602|12:02:00\n" +
 "=TX1002.DBF " + Items +
 "=PMT2506.DBF " + Payments +
 "1001|1|25.00|21.60|3.40|0|0|0\n" +
 "=PX1002.DBF " + Payments +
+// bill 1002 part paid by card, tip 1.00
+"1002|2|6.00|5.00|1.00|0|0|0|VISA|ANN SMITH|12/27|A1B2C3|4242\n" +
 "=TAX2506.DBF BILL_NO:N8 TAX_NO:N2 TAX_AMT:N10.2\n" +
 "1001|1|1.60\n" +
 "=DSC2506.DBF BILL_NO:N8 DISC_NO:N4 DISC_TYPE:N2 DISC_AMT:N10.2\n" +
