@@ -1018,7 +1018,7 @@ namespace Alrizo.Brand.Plugins
          // as the original string, not reformatted.
          try
          {
-            Convert.ToInt32(rmDiscountID);
+            Int32.Parse(rmDiscountID);
          }
          catch
          {
