@@ -78,7 +78,9 @@ namespace Alrizo.Tests
         public void Dispose()
         {
             Run(() => Stop());
-            AppDomain.Unload(_domain);
+            // The stopped domain is left loaded: under Mono 6.8 the next agent domain crashes the
+            // process (SIGSEGV while EF Core builds its model in DBManager's StartApp) once one has
+            // been unloaded.
             File.Delete(_config);
             File.Delete(_entry);
             Directory.Delete(Pos, true);
