@@ -40,6 +40,7 @@ namespace Alrizo.Tests
 
         static void WithPosLink(string fail, Action body)
         {
+            string dir = Environment.GetEnvironmentVariable("POSLINK_DIR"), failed = Environment.GetEnvironmentVariable("POSLINK_FAIL");
             Environment.SetEnvironmentVariable("POSLINK_DIR", Path.Combine(AgentDomain.PosFolder, "poslink"));
             Environment.SetEnvironmentVariable("POSLINK_FAIL", fail);
             try
@@ -48,8 +49,8 @@ namespace Alrizo.Tests
             }
             finally
             {
-                Environment.SetEnvironmentVariable("POSLINK_DIR", null);
-                Environment.SetEnvironmentVariable("POSLINK_FAIL", null);
+                Environment.SetEnvironmentVariable("POSLINK_DIR", dir);
+                Environment.SetEnvironmentVariable("POSLINK_FAIL", failed);
             }
         }
 
