@@ -40,7 +40,7 @@ namespace Alrizo.Tests
             }
             finally
             {
-                AppDomain.Unload(agent);
+                // Not unloaded: see AgentDomain.Dispose.
                 File.Delete(config);
                 Directory.Delete(pos, true);
             }
