@@ -91,7 +91,7 @@ namespace Alrizo.Brand.Plugins
             ((Timer)source).Enabled = false;
             try
             {
-                MonitorRequestTable();
+                lock (lhSyncLock) MonitorRequestTable();
             }
             finally
             {
@@ -697,7 +697,7 @@ namespace Alrizo.Brand.Plugins
                     HandleBrandResult(br, tblSyncDet, ref nSuccCount, ref nFailCount);
 
                     AddStartOperation(tblSyncDet, SyncId, ObjectSyncType.RevenueClass);
-                    br = BuildAndSendRevenueCenterParams(null, action);
+                    br = BuildAndSendRevenueClassParams(null, action);
                     HandleBrandResult(br, tblSyncDet, ref nSuccCount, ref nFailCount);
 
 

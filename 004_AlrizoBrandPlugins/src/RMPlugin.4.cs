@@ -946,18 +946,7 @@ namespace Alrizo.Brand.Plugins
 
         private BrandResult BuildAndSendSale(Sync parameters)
         {
-            List<string> sessions = new List<string>();
-            if (parameters != null)
-            {
-                try
-                {
-                    sessions.Add(parameters.Key);
-                }
-                catch(Exception)
-                {
-
-                }
-            }
+            List<string> sessions = GetSessionsListFromSyncParameters(parameters);
             return BuildAndSendSaleParams(sessions, SyncAct.Upsert, true);
         }
 

@@ -68,6 +68,9 @@ namespace Alrizo.Brand.Plugins
 
       System.IO.FileSystemWatcher watcher = null;
       System.IO.FileSystemWatcher lhSyncWatcher = null;
+      // The watcher raises its events on several threads at once: one check of LHSYNC at a time,
+      // so a pending request is taken up once.
+      readonly object lhSyncLock = new object();
       DateTime lastChange;
 
       public void ConfigMonitor()
@@ -91,7 +94,7 @@ namespace Alrizo.Brand.Plugins
          RMLog("LHSync modified. Checking for new requests...");
          try
          {
-            MonitorRequestTable();
+            lock (lhSyncLock) MonitorRequestTable();
          }
          catch { }
       }
