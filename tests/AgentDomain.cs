@@ -78,7 +78,8 @@ namespace Alrizo.Tests
         public void Dispose()
         {
             Run(() => Stop());
-            AppDomain.Unload(_domain);
+            // Not unloaded: under Mono an agent domain whose DBManager starts EF Core after another
+            // such domain was unloaded crashes the test process (in DBManager's StartApp migration).
             File.Delete(_config);
             File.Delete(_entry);
             Directory.Delete(Pos, true);
