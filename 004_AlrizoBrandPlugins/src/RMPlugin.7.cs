@@ -76,6 +76,12 @@ namespace Alrizo.Brand.Plugins
             return chkNo;
         }
 
+        // A bill is closed once it has a BILL_TIME.
+        private static bool IsClosed(ApolloTable tblSLS)
+        {
+            return !string.IsNullOrEmpty(tblSLS.GetTrimString(SLSFields.BILL_TIME));
+        }
+
         /// <summary>
         /// The payments of an open check: PX followed by the last six digits of the bill number.
         /// </summary>
@@ -91,7 +97,7 @@ namespace Alrizo.Brand.Plugins
         /// </summary>
         private ApolloTable CreateTXTable(ApolloTable tblSLS)
         {
-            if (!string.IsNullOrEmpty(tblSLS.GetTrimString(SLSFields.BILL_TIME)))
+            if (IsClosed(tblSLS))
                 return CreateTable("SDET" + tblSLS.TableName.Substring(3));
             if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.DINE_IN)
                 return CreateTable(string.Format("T11_{0}.DBF", tblSLS.GetInteger(SLSFields.TABLE)));
@@ -105,7 +111,7 @@ namespace Alrizo.Brand.Plugins
         private ApolloTable CreatePaymentsTable(ApolloTable tblSLS)
         {
             int billNo = (int)tblSLS.GetInteger(SLSFields.BILL_NO);
-            if (string.IsNullOrEmpty(tblSLS.GetTrimString(SLSFields.BILL_TIME)))
+            if (!IsClosed(tblSLS))
                 return CreatePXTable(billNo);
 
             ApolloTable tblPayments = CreateTable("PMT" + tblSLS.TableName.Substring(3));
@@ -135,9 +141,7 @@ namespace Alrizo.Brand.Plugins
 
         private static bool IsCheckStatus(ApolloTable tblSLS, CheckStatusType status)
         {
-            // A bill is closed once it has a BILL_TIME.
-            bool closed = !string.IsNullOrEmpty(tblSLS.GetTrimString(SLSFields.BILL_TIME));
-            return status == CheckStatusType.All || (status == CheckStatusType.Closed) == closed;
+            return status == CheckStatusType.All || (status == CheckStatusType.Closed) == IsClosed(tblSLS);
         }
 
         /// <summary>
