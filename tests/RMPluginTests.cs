@@ -12,57 +12,23 @@ using Xunit;
 namespace Alrizo.Tests
 {
     /// <summary>
-    /// The RM brand plug-in (out/Plugins) loaded by BrandManager over the stand-in POS folder. The
-    /// agent runs as AlrizoAgent.exe in a domain of its own with its own config file (mono-service
-    /// does the same), and the plug-in reads RMPath from that config and watches the entry
-    /// executable's config; so the test makes such a domain, enters it by running PosData.exe
-    /// (which writes the POS folder) and joins the plug-ins there.
+    /// The RM brand plug-in (out/Plugins) loaded by BrandManager over the stand-in POS folder, in
+    /// the agent's own domain and config (AgentDomain).
     /// </summary>
     public class RMPluginTests
     {
         [Fact]
         public void LoadBrandInitializeFirstLHSyncCheckAndCleanupOverThePOSFolder()
         {
-            string bin = AppDomain.CurrentDomain.BaseDirectory;
-            string pos = Path.Combine(Path.GetTempPath(), "alrizo-rm-" + Guid.NewGuid().ToString("N"));
-            string config = pos + ".config";
-            File.WriteAllText(config, "<configuration><appSettings>"
-                + "<add key=\"RMPath\" value=\"" + pos + "\" /><add key=\"Name\" value=\"RM Test Grill\" />"
-                + "</appSettings></configuration>");
-            AppDomain agent = AppDomain.CreateDomain("agent", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });
-            try
+            using (var agent = new AgentDomain())
             {
-                Assert.Equal(0, agent.ExecuteAssembly(Path.Combine(bin, "PosData.exe"), new[] { pos }));
-                agent.SetData("PluginDirectory", Path.GetFullPath(Path.Combine(bin, "..", "..", "out", "Plugins")));
-                agent.DoCallBack(RunAgent);
-                string failure = (string)agent.GetData("Failure");
-                Assert.True(failure == null, failure);
-            }
-            finally
-            {
-                // Not unloaded: see AgentDomain.Dispose.
-                File.Delete(config);
-                Directory.Delete(pos, true);
-            }
-        }
-
-        // Runs in the agent domain; xunit's exceptions do not cross domains, so a failure comes
-        // back as text.
-        static void RunAgent()
-        {
-            try
-            {
-                Agent();
-            }
-            catch (Exception e)
-            {
-                AppDomain.CurrentDomain.SetData("Failure", e.ToString());
+                agent.Run(Agent);
             }
         }
 
         static void Agent()
         {
-            string pos = System.Configuration.ConfigurationManager.AppSettings["RMPath"];
+            string pos = AgentDomain.PosFolder;
             var log = new MemoryAppender();
             log4net.Config.BasicConfigurator.Configure(log);
 
@@ -77,7 +43,7 @@ namespace Alrizo.Tests
             lhsync.Close();
 
             var cancel = new CancellationTokenSource();
-            var events = new EventManager(1, cancel.Token, pos, "", 1, 1, 7, (string)AppDomain.CurrentDomain.GetData("PluginDirectory"), "", true, 5, false, "1.0");
+            var events = new EventManager(1, cancel.Token, pos, "", 1, 1, 7, AgentDomain.Plugins, "", true, 5, false, "1.0");
             events.AddPlugin(new LogManager());
             events.AddPlugin(new BrandManager());
             Assert.True(events.Initialize());
