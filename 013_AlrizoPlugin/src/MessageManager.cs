@@ -1462,8 +1462,8 @@ namespace Alrizo.Plugin
 
         /// <summary>
         /// When the brand's fulfillment flow is Operational, the brand decides per order between
-        /// ETA (fulfilled automatically once the estimate passes) and Manual. Any other flow is copied through unchanged. A null order is
-        /// ignored.
+        /// ETA (fulfilled automatically once the estimate passes) and Manual. Any other flow is
+        /// copied through unchanged. A null order is ignored.
         /// </summary>
         private void UpdateActualFulfillmentFlow(ref Order order)
         {

@@ -10,14 +10,14 @@ using Alrizo.Core.Interfaces;
 using AlrizoAgent.Properties;
 using log4net;
 
-namespace Alrizo.Agent
-{
+namespace Alrizo.Agent {
     /// <summary>
     /// Builds the EventManager from the settings, adds and initializes the plug-ins found next to
     /// this assembly, and sends the start and stop events. Used by both the window and the service.
     /// </summary>
-    public class AgentService
-    {
+    public class AgentService {
+        #region Fields
+
         public const string PluginPattern = "Alrizo.Plugin.*.dll";
 
         private ILog _log;
@@ -25,24 +25,32 @@ namespace Alrizo.Agent
         private EventManager _eventManager;
         private PluginController _controller;
 
+        #endregion
+
+        #region Properties
+
         public bool IsStarted { get; private set; }
 
         public string Version => Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
-        public AgentService()
-        {
+        #endregion
+
+        #region Constructors
+
+        public AgentService() {
             _log = LogManager.GetLogger("AgentService");
         }
 
-        public bool Start()
-        {
-            if (IsStarted)
-            {
+        #endregion
+
+        #region Methods
+
+        public bool Start() {
+            if (IsStarted) {
                 return true;
             }
 
-            try
-            {
+            try {
                 var settings = Settings.Default;
                 var directory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
@@ -64,8 +72,7 @@ namespace Alrizo.Agent
 
                 _controller = new PluginController(directory, PluginPattern);
 
-                if (!_controller.Loaded || _controller.Plugins == null || _controller.Plugins.Count == 0)
-                {
+                if (!_controller.Loaded || _controller.Plugins == null || _controller.Plugins.Count == 0) {
                     _log.ErrorFormat("No plugins loaded from [{0}] pattern [{1}]. {2}", directory, PluginPattern, _controller.ErrorMessage);
                     Release();
                     return false;
@@ -73,10 +80,8 @@ namespace Alrizo.Agent
 
                 // Added in plug-in type order, so the log plug-in comes first and the events reach
                 // the plug-ins in the same order on every start.
-                foreach (var plugin in _controller.Plugins.OrderBy(p => p.Type))
-                {
-                    if (!_eventManager.AddPlugin(plugin))
-                    {
+                foreach (var plugin in _controller.Plugins.OrderBy(p => p.Type)) {
+                    if (!_eventManager.AddPlugin(plugin)) {
                         Release();
                         return false;
                     }
@@ -87,15 +92,13 @@ namespace Alrizo.Agent
                     && Send(new StartAppEvent())
                     && Send(new StartAppFinishedEvent());
 
-                if (!IsStarted)
-                {
+                if (!IsStarted) {
                     _cancel.Cancel();
                     _eventManager.Cleanup();
                     Release();
                 }
             }
-            catch (Exception e)
-            {
+            catch (Exception e) {
                 _log.Fatal("Exception", e);
                 Release();
                 IsStarted = false;
@@ -104,27 +107,22 @@ namespace Alrizo.Agent
             return IsStarted;
         }
 
-        public bool Stop()
-        {
-            if (!IsStarted)
-            {
+        public bool Stop() {
+            if (!IsStarted) {
                 return true;
             }
 
             var result = false;
 
-            try
-            {
+            try {
                 result = Send(new StopAppEvent());
                 _cancel.Cancel();
                 result = _eventManager.Cleanup() && result;
             }
-            catch (Exception e)
-            {
+            catch (Exception e) {
                 _log.Fatal("Exception", e);
             }
-            finally
-            {
+            finally {
                 Release();
                 IsStarted = false;
             }
@@ -132,15 +130,12 @@ namespace Alrizo.Agent
             return result;
         }
 
-        private static string FullPath(string directory, string path)
-        {
+        private static string FullPath(string directory, string path) {
             return string.IsNullOrWhiteSpace(path) ? path : Path.Combine(directory, path);
         }
 
-        private bool Send(IPOSEvent posEvent)
-        {
-            if (_eventManager.SendEvent(posEvent))
-            {
+        private bool Send(IPOSEvent posEvent) {
+            if (_eventManager.SendEvent(posEvent)) {
                 return true;
             }
 
@@ -148,13 +143,14 @@ namespace Alrizo.Agent
             return false;
         }
 
-        private void Release()
-        {
+        private void Release() {
             _controller?.Dispose();
             _controller = null;
             _cancel?.Dispose();
             _cancel = null;
             _eventManager = null;
         }
+
+        #endregion
     }
 }
