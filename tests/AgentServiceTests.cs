@@ -4,7 +4,6 @@ using System.Linq;
 using Alrizo.Agent;
 using Alrizo.Stubs;
 using log4net.Appender;
-using RabbitMQ.Client;
 using Xunit;
 
 namespace Alrizo.Tests
@@ -33,13 +32,7 @@ namespace Alrizo.Tests
             }
             finally
             {
-                platform.Stop();
-                using (var connection = new ConnectionFactory { HostName = "127.0.0.1" }.CreateConnection())
-                using (var channel = connection.CreateModel())
-                {
-                    channel.QueueDelete(platform.DownstreamQueue(Store));
-                    channel.QueueDelete(platform.UpstreamQueue(Store));
-                }
+                StandInPlatform.StopAndDeleteQueues(platform, Store);
             }
         }
 

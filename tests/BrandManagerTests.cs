@@ -15,7 +15,6 @@ using Alrizo.Plugin;
 using Alrizo.Stubs;
 using log4net.Appender;
 using Newtonsoft.Json.Linq;
-using RabbitMQ.Client;
 using Xunit;
 
 namespace Alrizo.Tests
@@ -54,16 +53,7 @@ namespace Alrizo.Tests
             _events?.SendEvent(new StopAppEvent());
             _events?.Cleanup();
             _cancel.Cancel();
-            if (_platform != null)
-            {
-                _platform.Stop();
-                using (var connection = new ConnectionFactory { HostName = "127.0.0.1" }.CreateConnection())
-                using (var channel = connection.CreateModel())
-                {
-                    channel.QueueDelete(_platform.DownstreamQueue(_store));
-                    channel.QueueDelete(_platform.UpstreamQueue(_store));
-                }
-            }
+            if (_platform != null) StandInPlatform.StopAndDeleteQueues(_platform, _store);
             try { Directory.Delete(_dir, true); } catch (IOException) { }
         }
 

@@ -11,7 +11,6 @@ using Alrizo.Objects;
 using Alrizo.Plugin;
 using Alrizo.Stubs;
 using Newtonsoft.Json.Linq;
-using RabbitMQ.Client;
 using Xunit;
 
 namespace Alrizo.Tests
@@ -67,13 +66,7 @@ namespace Alrizo.Tests
             _events.SendEvent(new StopAppEvent());
             _events.Cleanup();
             _cancel.Cancel();
-            _platform.Stop();
-            using (var connection = new ConnectionFactory { HostName = "127.0.0.1" }.CreateConnection())
-            using (var channel = connection.CreateModel())
-            {
-                channel.QueueDelete(_platform.DownstreamQueue(_store));
-                channel.QueueDelete(_platform.UpstreamQueue(_store));
-            }
+            StandInPlatform.StopAndDeleteQueues(_platform, _store);
             try { Directory.Delete(_dir, true); } catch (IOException) { }
         }
 

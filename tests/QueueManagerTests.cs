@@ -71,13 +71,7 @@ namespace Alrizo.Tests
             _events?.SendEvent(new StopAppEvent());
             _events?.Cleanup();
             _cancel.Cancel();
-            _platform.Stop();
-            using (var connection = new ConnectionFactory { HostName = "127.0.0.1" }.CreateConnection())
-            using (var channel = connection.CreateModel())
-            {
-                channel.QueueDelete(_platform.DownstreamQueue(_store));
-                channel.QueueDelete(_platform.UpstreamQueue(_store));
-            }
+            StandInPlatform.StopAndDeleteQueues(_platform, _store);
         }
 
         /// <summary>The plug-ins joined as the agent does: LogManager first, Initialize, LoadBrand.</summary>

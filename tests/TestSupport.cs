@@ -4,6 +4,8 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using Alrizo.Brand.Interfaces;
 using Alrizo.Objects;
+using Alrizo.Stubs;
+using RabbitMQ.Client;
 
 namespace Alrizo.Tests
 {
@@ -100,5 +102,20 @@ namespace Alrizo.Tests
         }
         public BrandResult POSResync(Sync parameters) { Call("POSResync " + parameters?.Resource); return new BrandResult(); }
         public BrandResult ResourcePassthrough(QueueTransactionItem resource) { Call("ResourcePassthrough " + resource.Action + " " + resource.Resource); return new BrandResult(); }
+    }
+
+    static class StandInPlatform
+    {
+        /// <summary>Stops the stand-in platform and deletes the store's two queues on the local broker.</summary>
+        public static void StopAndDeleteQueues(Platform platform, string store)
+        {
+            platform.Stop();
+            using (var connection = new ConnectionFactory { HostName = "127.0.0.1" }.CreateConnection())
+            using (var channel = connection.CreateModel())
+            {
+                channel.QueueDelete(platform.DownstreamQueue(store));
+                channel.QueueDelete(platform.UpstreamQueue(store));
+            }
+        }
     }
 }
