@@ -161,13 +161,13 @@ namespace Alrizo.Tests
             }
         }
 
-        /// <summary>Sets bill 1002's amount due (SLS NCASHDUE) as the POS would after a payment.</summary>
-        static void SetAmountDue(string due)
+        /// <summary>Sets a field of bill 1002 (SLS) as the POS would: its amount due NCASHDUE after a payment, its BILL_TIME when closed.</summary>
+        static void SetBill(string field, string value)
         {
             var sls = new ApolloTable { DatabaseName = AgentDomain.PosFolder, TableName = "SLS2506.DBF" };
             Assert.NotEqual(0, sls.Open());
             Assert.True(sls.Locate("BILL_NO==1002", 0, false));
-            sls.PutString("NCASHDUE", due);
+            sls.PutString(field, value);
             sls.Commit();
             sls.Close();
         }
@@ -180,7 +180,20 @@ namespace Alrizo.Tests
 
         static void AddPayment(string[] a)
         {
-            SetAmountDue(a[1]);
+            SetBill("NCASHDUE", a[1]);
+            // The till closes the bill it finalizes: the check answered is the one read after that.
+            bool finalize = a[3].Contains("FinalizeCheck");
+            var till = new System.Threading.Thread(() =>
+            {
+                var sent = PosLink;
+                for (int i = 0; i < 200; i++, System.Threading.Thread.Sleep(50))
+                    lock (sent)
+                        if (sent.Any(r => r.StartsWith("<FinalizeCheck")))
+                            break;
+                SetBill("BILL_TIME", "13:00:00");
+            });
+            if (finalize)
+                till.Start();
             try
             {
                 var result = Pos("addPayment", "{'checkId':'1002','employeeId':'1','amount':796,'tip':100,'paymentType':'" + a[0] + "'}", out var requests);
@@ -192,10 +205,14 @@ namespace Alrizo.Tests
                 Assert.Equal("", (string)result["errorMessage"]);
                 Assert.Equal("1002", (string)result["check"]["id"]);
                 Assert.Equal((int)(double.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture) * 100), (int)result["check"]["amountDue"]);
+                Assert.Equal(finalize ? "CLOSED" : "OPEN", (string)result["check"]["status"]);
             }
             finally
             {
-                SetAmountDue("12.96");
+                if (finalize)
+                    till.Join();
+                SetBill("BILL_TIME", "");
+                SetBill("NCASHDUE", "12.96");
             }
         }
 
@@ -226,6 +243,7 @@ namespace Alrizo.Tests
                 Assert.Equal("CLOSED", (string)check["status"]);
                 Assert.Equal("Burger,Fries,Soda", Names(check["items"], "name"));
                 Assert.Equal("CASH 2500 0", string.Join(" ", new[] { "paymentType", "amount", "tip" }.Select(f => (string)check["payments"].Single()[f])));
+                Assert.Equal(2500, (int)check["amountPaid"]);   // the cash tip once
                 Assert.Equal(160, (int)check["taxes"]);
             }
         }

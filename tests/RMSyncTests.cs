@@ -34,16 +34,16 @@ namespace Alrizo.Tests
             }
         }
 
-        /// <summary>The upstream recorder; answers "error" to a message of the resource in Fail.</summary>
+        /// <summary>The upstream recorder; answers "error" to a message of a resource in Fail.</summary>
         public class Platform : AgentDomain.Upstream
         {
-            public static string Fail;
+            public static string[] Fail = { };
 
             protected override int HandleEventPlugin(IPOSEvent posEvent)
             {
                 int result = base.HandleEventPlugin(posEvent);
                 var send = (MessageSendEvent)posEvent;
-                if (JObject.Parse(send.Message)["request"].Any(item => (string)item["resource"] == Fail))
+                if (JObject.Parse(send.Message)["request"].Any(item => Fail.Contains((string)item["resource"])))
                 {
                     var response = JObject.Parse(send.Response);
                     response["status"] = "error";
@@ -64,10 +64,14 @@ namespace Alrizo.Tests
         [InlineData("item", "{key:'1'}", 1, "1", "description", "Beef burger with lettuce and tomato")]
         [InlineData("revenueCenter", "{key:'2'}", 1, "2", "name", "Online")]
         [InlineData("sale", "{startDate:'2025-06-01T10:00:00',endDate:'2025-06-01T20:00:00'}", 1, "SLS2506.DBF_1001", "guestCount", "2")]
+        // Within the open session 2, which has no end yet.
+        [InlineData("sale", "{startDate:'2025-06-02T10:00:00',endDate:'2025-06-02T20:00:00'}", 1, "SLS2506.DBF_1002", "guestCount", "3")]
         // The old schedules 1_1..39_9 are deleted first (351 items, 71 batches).
         [InlineData("schedule", "{}", 352, "1_1", "scheduleType", "DAILY")]
         [InlineData("tax", "{key:'2_1'}", 1, "2_1", "name", "Liquor Tax")]
         [InlineData("timecard", "{startDate:'2025-06-01T10:00:00',endDate:'2025-06-01T20:00:00'}", 2, "LOGIN25.DBF_1,LOGIN25.DBF_2", "employeeId", "1")]
+        // 14 h 10 min less a paid rest of 10 min and the 5 min past its limit, unpaid: 50100 s of work.
+        [InlineData("timecard", "{startDate:'2025-06-01T10:00:00',endDate:'2025-06-01T20:00:00'}", 2, "LOGIN25.DBF_1,LOGIN25.DBF_2", "segments[2].duration", "50100")]
         [InlineData("cashTransaction", "{startDate:'2025-06-01T10:00:00',endDate:'2025-06-01T20:00:00'}", 4,
             "POUT2506.DBF1,STARTING_CASH_DRAW25.DBF1,CASH_COUNTED_DRAW25.DBF1,CASH_RECEIVED_PMT2506.DBF1001", "amount", "1000")]
         [InlineData("discount", "{key:'COUPON_1'}", 1, "COUPON_1", "name", "Free Soda")]
@@ -130,20 +134,20 @@ namespace Alrizo.Tests
 
         static void SyncEverything()
         {
-            // stEverything, Upsert; the platform refuses the media types.
-            Platform.Fail = "mediaType";
+            // stEverything, Upsert; the platform refuses the revenue centers, taxes and media types.
+            Platform.Fail = new[] { "revenueCenter", "tax", "mediaType" };
             try
             {
-                Assert.Equal(2, Request(10, 3, 1, ""));     // PartiallySuccessful: 16 sent, 1 failed
+                Assert.Equal(2, Request(10, 3, 1, ""));     // PartiallySuccessful: 14 sent, 3 failed
                 var details = Details(10);
                 Assert.Equal(Everything, details.Select(d => (int)d[0]));
                 Assert.All(details, d => Assert.NotEqual("", d[2]));
-                Assert.Equal(new[] { 10 }, details.Where(d => (bool)d[3]).Select(d => (int)d[0]));
-                Assert.Equal("Response is [error].", details.Single(d => (int)d[0] == 10)[1]);
+                Assert.Equal(new[] { 7, 1, 10 }, details.Where(d => (bool)d[3]).Select(d => (int)d[0]));
+                Assert.All(details.Where(d => (bool)d[3]), d => Assert.Equal("Response is [error].", d[1]));
             }
             finally
             {
-                Platform.Fail = null;
+                Platform.Fail = new string[0];
             }
             var sent = Sent();
             Assert.Equal(new[] { "cashTransaction", "customer", "department", "discount", "employee", "item", "job", "mediaType", "menu",
@@ -153,6 +157,16 @@ namespace Alrizo.Tests
             // No sessions given: those of the last closed session (1).
             Assert.Equal(new[] { "upsert:SLS2506.DBF_1001" }, sent["sale"]);
             Assert.Equal(new[] { "upsert:LOGIN25.DBF_1", "upsert:LOGIN25.DBF_2" }, sent["timecard"]);
+        }
+
+        [Fact]
+        public void LHSyncTransactionalSendsTheSalesOfTheSessionsFromTheLowestNumberToTheHighest()
+        {
+            _agent.Domain.Run(() =>
+            {
+                Assert.Equal(1, Request(12, 2, 1, "2,10"));     // stTransactional, Upsert: sessions 2 to 10
+                Assert.Equal(new[] { "upsert:SLS2506.DBF_1002" }, Sent()["sale"]);
+            });
         }
 
         [Fact]

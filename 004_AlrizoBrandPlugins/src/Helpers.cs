@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 
 
@@ -27,8 +28,9 @@ namespace Alrizo.Brand.Plugins
 					sTime = "00:00:00";
 				}
 				// The date string must come back as MM/dd/yyyy, otherwise ParseExact throws. The
-				// century setting in _CreateTable supports the four-digit year.
-				return DateTime.ParseExact(sDate + " " + sTime, @"MM/dd/yyyy HH:mm:ss", null);
+				// century setting in _CreateTable supports the four-digit year. The separators are
+				// the invariant ones, whatever the locale.
+				return DateTime.ParseExact(sDate + " " + sTime, @"MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
 			}
 		}
 
@@ -117,7 +119,7 @@ namespace Alrizo.Brand.Plugins
 			ApolloTable aTable = CreateTable(dbName, RMTables.CONFIG);
 			try
 			{
-				YYSufx = aTable.GetTrimString(CONFIGFields.YEAR_SUFX);
+				YYSufx = aTable?.GetTrimString(CONFIGFields.YEAR_SUFX);
 			}
 			finally
 			{

@@ -83,9 +83,9 @@ namespace Alrizo.Brand.Plugins
                         var sStart = tblPageSchd.GetTrimString(PAGESCHDFields.START_TIME);
                         var sEnd = tblPageSchd.GetTrimString(PAGESCHDFields.END_TIME);
                         // ParseExact with only a time format gives today's date, so StartTime and
-                        // EndTime carry just a usable time of day.
-                        DateTime start = DateTime.ParseExact(sStart, "HH:mm:ss", null, DateTimeStyles.None).ToLocalTime();
-                        DateTime end = DateTime.ParseExact(sEnd, "HH:mm:ss", null, DateTimeStyles.None).ToLocalTime();
+                        // EndTime carry just a usable time of day, read as local time.
+                        DateTime start = DateTime.ParseExact(sStart, "HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal).ToLocalTime();
+                        DateTime end = DateTime.ParseExact(sEnd, "HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal).ToLocalTime();
                         schd.StartTime = start;
                         schd.EndTime = end;
                         if (freq == 0)
@@ -145,8 +145,9 @@ namespace Alrizo.Brand.Plugins
 							lsSchd.Add(schd);
 						}
 					}
-					catch
+					catch (Exception ex)
 					{
+                        RMHelpers.RMLog("WARNING: can not add schedule " + schdId + ": " + ex.Message);
 					}
                 }
 
@@ -277,6 +278,7 @@ namespace Alrizo.Brand.Plugins
 												if(seconds > timeLimit)
 												{
 													timecard.AddSegment(Guid.NewGuid().ToString(), Alrizo.Objects.TimecardSegmentType.Break, seconds - timeLimit, 0, 0);
+													totalBreakTime += seconds - timeLimit;
 													seconds = timeLimit;
 												}
 											}
@@ -284,8 +286,8 @@ namespace Alrizo.Brand.Plugins
 									}
                                 }
 
-								// Only the capped part counts toward totalBreakTime, so the unpaid
-								// excess stays inside the regular work segment.
+								// The capped part counts toward totalBreakTime here, the unpaid
+								// excess above, so neither stays inside the regular work segment.
 								totalBreakTime += seconds;
 
 								timecard.AddSegment(Guid.NewGuid().ToString(), Alrizo.Objects.TimecardSegmentType.Break, seconds, breakPaid ? hourlyRate : 0, breakPaid ? (int)Math.Round((seconds/3600.0)*hourlyRate) : 0);

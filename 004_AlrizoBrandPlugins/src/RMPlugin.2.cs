@@ -818,6 +818,8 @@ namespace Alrizo.Brand.Plugins
                             // Waits one second after finalizing before reading the check again.
                             Thread.Sleep(1000);
                             listNewChecks = GetChecksForBillNumbers(new List<int>() { (check_no) }, shift_id.ToString(), emp);
+                            if (listNewChecks.Count > 0)
+                                cpr.Check = listNewChecks[0];
                         }
                     }
                 }

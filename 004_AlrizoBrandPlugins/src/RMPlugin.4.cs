@@ -136,7 +136,7 @@ namespace Alrizo.Brand.Plugins
             if (string.IsNullOrEmpty(sTime))
                 sTime = "00:00:00";
 
-            DateTime res = DateTime.ParseExact(sDate + " " + sTime, "MM/dd/yyyy HH:mm:ss", null);
+            DateTime res = DateTime.ParseExact(sDate + " " + sTime, "MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             return res.ToUniversalTime();
         }
 
@@ -461,9 +461,9 @@ namespace Alrizo.Brand.Plugins
                             {
                                 totalCashTipsPayed += currentPayment.checkPayment.Tip;
                                 // Cash tips are folded into the cash amount and zeroed, so a cash
-                                // payment reports one amount. totalTipsPayed still counts them, so
-                                // AmountPaid below adds the tips in twice for cash. Ordering
-                                // matters: the tip must be read before it is cleared.
+                                // payment reports one amount; AmountPaid below leaves them out of
+                                // the tips it adds. Ordering matters: the tip must be read before
+                                // it is cleared.
                                 currentPayment.checkPayment.Amount += currentPayment.checkPayment.Tip;
                                 sumPaymentWithTipsAndSurcharge += currentPayment.checkPayment.Amount;
                                 currentPayment.checkPayment.Tip = 0;
@@ -478,7 +478,7 @@ namespace Alrizo.Brand.Plugins
                         // Payment amounts are integer hundredths. For example, 1250 becomes 12.50
                         // here, then passes back through AlrizoPrice.
                         realPaidSumFromAmountPaid = (double)billAmountPaid / 100;
-                        realPaidSumFromTipAmount = (double)totalTipsPayed / 100;
+                        realPaidSumFromTipAmount = (double)(totalTipsPayed - totalCashTipsPayed) / 100;
 
 
                         newCheck.OrderType = RMHelpers.GetOrderTypeString((int)tblSLS.GetInteger(SLSFields.SALE_TYPE));
@@ -817,11 +817,13 @@ namespace Alrizo.Brand.Plugins
 
                     sendResult = OnSendItems("upsert", itemsToSend);
                     // Under Default, the result of the delete call replaces the result of the
-                    // upsert, so an upsert error is not returned.
+                    // upsert only when the upsert succeeded, so an upsert error is returned.
                     if (action == SyncAct.Default)
                     {
                         RMLog(String.Format("Sending delete action on {0} items...", listDeleteItems.Count));
-                        sendResult = OnSendItems("delete", listDeleteItems);
+                        BrandResult deleteResult = OnSendItems("delete", listDeleteItems);
+                        if (!sendResult.IsError)
+                            sendResult = deleteResult;
                     }
                 }
 
@@ -928,7 +930,7 @@ namespace Alrizo.Brand.Plugins
                         RMLog(rc.ToString());
                     }
 
-                    OnSendRevenueCenters("upsert", revCenters);
+                    sendResult = OnSendRevenueCenters("upsert", revCenters);
                 }
                 finally
                 {
@@ -967,10 +969,9 @@ namespace Alrizo.Brand.Plugins
                     sessions.Add(lastNotClosedSession.ToString());
                 }
 
-                // This is a string sort. Sessions[0] and the last entry bound the rebuild range,
-                // which is correct only when the numbers have equal length. For example, "9" sorts
-                // after "10".
-                sessions.Sort((x, y) => x.CompareTo(y));
+                // Session numbers sort by length, then as strings, so "9" sorts before "10".
+                // Sessions[0] and the last entry bound the rebuild range.
+                sessions.Sort((x, y) => x.Length != y.Length ? x.Length.CompareTo(y.Length) : x.CompareTo(y));
 
                 if (rebuildTransactionalData)
                 {

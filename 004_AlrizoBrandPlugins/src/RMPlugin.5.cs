@@ -838,12 +838,12 @@ namespace Alrizo.Brand.Plugins
         {
           RMLog(t.ToString());
         }
-        // Nothing is sent for any action other than Upsert, None or Delete, and the returned
-        // result never reflects the send outcome.
+        // Nothing is sent for any action other than Upsert, None or Delete; the returned result
+        // is the send outcome.
         if (action == SyncAct.Upsert || action == SyncAct.None)
-          OnSendTaxes("upsert", taxes);
+          result = OnSendTaxes("upsert", taxes);
         if (action == SyncAct.Delete)
-          OnSendTaxes("delete", taxes);
+          result = OnSendTaxes("delete", taxes);
         RMLog("Done sending taxes!");
       }
       catch (Exception ex)

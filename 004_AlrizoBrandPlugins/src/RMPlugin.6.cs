@@ -133,9 +133,10 @@ namespace Alrizo.Brand.Plugins
                     sessions = new List<string>();
                     sessions.Add(repData.LastClosedSession().ToString());
                 }
-                // Sessions are compared as strings, so "10" sorts before "9"; the first and last
-                // entries then give the range passed to BuildTransactionalData.
-                sessions.Sort((x, y) => x.CompareTo(y));
+                // Session numbers are compared by length, then as strings, so "9" sorts before
+                // "10"; the first and last entries then give the range passed to
+                // BuildTransactionalData.
+                sessions.Sort((x, y) => x.Length != y.Length ? x.Length.CompareTo(y.Length) : x.CompareTo(y));
 
                 // Both bounds default to the last closed session; if parsing the sorted list
                 // fails, the empty catch below keeps these defaults.
@@ -400,8 +401,7 @@ namespace Alrizo.Brand.Plugins
             }
             catch (Exception ex)
             {
-                // Unlike the other senders, this catch only logs and does not set an error on the
-                // result, so callers see success.
+                result.SetError(String.Format("Exception: [{0}]", ex.Message));
                 this.RMLog(string.Format("Exception in SendRecenueClass: [{0}]", ex.Message));
             }
             return result;
@@ -471,6 +471,7 @@ namespace Alrizo.Brand.Plugins
             }
             catch (Exception ex)
             {
+                pipe?.Dispose();
             }
         }
 

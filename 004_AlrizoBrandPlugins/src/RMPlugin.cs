@@ -414,7 +414,7 @@ namespace Alrizo.Brand.Plugins
                paramsList = ParseParams(Params);
             }
 
-            if (paramsList.Count > 0)
+            if (paramsList != null && paramsList.Count > 0)
             {
                List<string> lstItems = new List<string>();
                List<string> lstDepts = new List<string>();

@@ -71,7 +71,8 @@ namespace Alrizo.Brand.Plugins
 
 		/// <summary>
 		/// Returns only sessions that span the whole requested range. A session from 1 Mar to 3 Mar
-		/// matches a range of 2 Mar to 2 Mar but not one of 2 Mar to 4 Mar.
+		/// matches a range of 2 Mar to 2 Mar but not one of 2 Mar to 4 Mar; the open session has no
+		/// end yet and matches any range from its start on.
 		/// </summary>
 		public List<RepRecord> RecordsForDateRange(DateTime dateStart, DateTime dateEnd)
 		{
@@ -79,7 +80,7 @@ namespace Alrizo.Brand.Plugins
 			foreach(RepRecord repRec in this.Records)
 			{
 
-				if (repRec.StartDate <= dateStart && repRec.EndDate >= dateEnd)
+				if (repRec.StartDate <= dateStart && (repRec.EndDate >= dateEnd || repRec.SesssionOpen))
 				{
 					tempRecords.Add(repRec);
 				}
