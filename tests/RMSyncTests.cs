@@ -88,6 +88,22 @@ namespace Alrizo.Tests
             _agent.Domain.Run(new Resync { Resource = resource, Params = parameters, Count = count, Ids = ids, Field = field, Value = value }.Run);
         }
 
+        [Fact]
+        public void ItemResyncRebuildsTheItemsWhenOnlyTheModifierSetTableChanged()
+        {
+            _agent.Domain.Run(() =>
+            {
+                var item = new Resync { Resource = "item", Params = "{key:'1'}", Count = 1, Ids = "1" };
+                item.Run();
+                File.SetLastWriteTime(AgentDomain.PosFolder + "MODSET.DBF", DateTime.Now.AddMinutes(1));
+                long seen = new FileInfo(AgentDomain.PosFolder + "RMPlugin.log").Length;
+                item.Run();
+                string log = File.ReadAllText(AgentDomain.PosFolder + "RMPlugin.log").Substring((int)seen);
+                Assert.Contains("Building Menu....", log);
+                Assert.DoesNotContain("Menu items have not been modified", log);
+            });
+        }
+
         [Serializable]
         sealed class Resync
         {
