@@ -135,6 +135,17 @@ namespace Alrizo.Tests
         }
 
         [Fact]
+        public void AnOrderGivenAnIdKeepsItInJsonAndInTheStore()
+        {
+            var db = Start();
+            var order = new Order("key", "A5", DateTime.Now, OrderFulfillmentType.Pickup, 100, "order-5", "A5", 100, DateTime.Now, OrderStatusType.New, 0, 0);
+
+            Assert.Equal("order-5", JsonObject.FromJson<Order>(order.ToJson(false, false)).Id);
+            Assert.True(db.OrderInsert(order));
+            Assert.Equal("order-5", db.OrderGet("key", "A5").Id);
+        }
+
+        [Fact]
         public void UpsertPathRewritesAnOrderInOneTransaction()
         {
             // As MessageManager does it: read, delete and insert again through one context.

@@ -20,12 +20,14 @@ namespace Alrizo.Objects
         [Description("A unique identifier for the object")]
         public override string Id
         {
-            // Until both AppKey and AppRef are non-blank, Id reads as the empty-GUID string. After
-            // that it is the MD5-based hash of AppKey followed directly by AppRef.
+            // An id given to the constructor or set (from JSON or the database) is kept. Without
+            // one, Id reads as the empty-GUID string until both AppKey and AppRef are non-blank,
+            // and after that it is the MD5-based hash of AppKey followed directly by AppRef.
             get
             {
                 var emptyGuid = Guid.Empty;
-                if (string.IsNullOrWhiteSpace(AppKey) || string.IsNullOrWhiteSpace(AppRef))
+                if ((string.IsNullOrWhiteSpace(_id) || emptyGuid.ToString().Equals(_id)) &&
+                    (string.IsNullOrWhiteSpace(AppKey) || string.IsNullOrWhiteSpace(AppRef)))
                 {
                     // Nothing is cached here, so setting AppKey and AppRef later still produces
                     // the hash on the next read.
@@ -39,6 +41,10 @@ namespace Alrizo.Objects
                     _id = (Alrizo.Objects.DataModel.CalculateMD5Hash<Order>($"{AppKey}{AppRef}")).ToString();
                 }
                 return _id;
+            }
+            set
+            {
+                _id = value;
             }
         }
         /// <summary>
@@ -219,6 +225,7 @@ namespace Alrizo.Objects
             // Collections passed in are stored by reference, not copied. The Add methods below
             // call Add on them directly, so a null list passed here makes those calls throw
             // NullReferenceException.
+            _id = id;
             AppKey = appKey;
             AppRef = appRef;
             Coupons = coupons;
