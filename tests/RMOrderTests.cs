@@ -108,10 +108,11 @@ namespace Alrizo.Tests
             Assert.Contains("POSLink returned error for AddOrder: Table 12 is locked", RMLog);
             var item = AgentDomain.Upstream.Sent.Single()["request"].Single();
             Assert.Equal("upsert orderStatusChangeRequest", item["action"] + " " + item["resource"]);
-            Assert.Equal("key R2 REJECTED Table 12 is locked", string.Join(" ", new[] { "appKey", "appRef", "status", "message" }.Select(k => (string)item["params"][k])));
+            Assert.Equal("key R2 REJECTED INTERNAL_ERROR Table 12 is locked", string.Join(" ", new[] { "appKey", "appRef", "status", "reason", "message" }.Select(k => (string)item["params"][k])));
             var stored = Db.OrderStatusChangeRequestGet("key", "R2", null);
             Assert.Equal((string)item["params"]["id"], stored.Id);
             Assert.Equal(OrderStatusType.Rejected, stored.Status);
+            Assert.Equal(OrderStatusReasonCode.InternalError, stored.Reason);
             Assert.True(stored.RequestSent);
             Assert.Equal(OrderStatusType.ReadyForConfirmation, Db.OrderGet("key", "R2").Status);
         });

@@ -82,6 +82,19 @@ namespace Alrizo.Objects
         }
 
         /// <summary>
+        /// Gets or sets the reason code.
+        /// </summary>
+        /// <value>The reason code of a rejection; null when there is none.</value>
+        [JsonProperty(NullValueHandling = NullValueHandling.Ignore)]
+        [Description("This field is only used for rejections. The reason code for the rejection.")]
+        [DisplayName("Reason")]
+        public OrderStatusReasonCode? Reason
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
         /// Gets or sets the pos user ID.
         /// </summary>
         /// <value>The pos user ID.</value>
@@ -180,12 +193,11 @@ namespace Alrizo.Objects
             string posUserID,
             string posUserName)
         {
-            // The reason argument is accepted but not stored in any property, so only the message
-            // reaches the request.
             return new OrderStatusChangeRequest(OrderStatusType.Rejected)
                        {
                            AppKey = appKey,
                            AppRef = appRef,
+                           Reason = reason,
                            Message = message,
                            PosUserId = posUserID,
                            PosUserName = posUserName

@@ -460,6 +460,9 @@ namespace Alrizo.Objects.Data.Core.Migrations
                     b.Property<string>("PosUserName")
                         .HasColumnType("TEXT");
 
+                    b.Property<int?>("Reason")
+                        .HasColumnType("INTEGER");
+
                     b.Property<bool>("RequestSent")
                         .HasColumnType("INTEGER");
 
