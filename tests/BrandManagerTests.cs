@@ -217,6 +217,19 @@ namespace Alrizo.Tests
         }
 
         [Fact]
+        public void A_sale_whose_item_has_a_discount_from_AddDiscount_goes_upstream()
+        {
+            var brand = Upstream();
+            var sale = new Sale("s1", SaleType.Sale, DateTime.Today, "e1");
+            sale.AddItem("g1", "Food", "si1", "i1", 1, SaleType.Sale).AddDiscount("sd1", "Promo", 100);
+
+            var sent = ((SendSaleHandler)brand.Handler("SendSale"))("upsert", sale);
+
+            Assert.False(sent.IsError, sent.ErrorMessage);
+            Assert.Equal("Promo", (string)UpstreamBodies().Single()["request"].Single().SelectToken("params.itemGroups[0].items[0].discounts[0].name"));
+        }
+
+        [Fact]
         public void A_range_delete_goes_upstream_as_rangeDelete_and_a_status_change_as_an_OrderStatusChangeEvent()
         {
             var brand = Upstream();

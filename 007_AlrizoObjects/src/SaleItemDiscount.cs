@@ -35,11 +35,13 @@ namespace Alrizo.Objects
         }
         
         /// <summary>
-        /// DiscountId is never set here and stays null, though the JSON marks it required.
+        /// DiscountId starts empty, which still satisfies the required JSON property, until the
+        /// caller sets the id of the referenced Discount.
         /// </summary>
         public SaleItemDiscount(int amount, string name, string id, string saleItemId):base(id)
         {
             Amount = amount;
+            DiscountId = "";
             Name = name;
             SaleItemId = saleItemId;
         }
