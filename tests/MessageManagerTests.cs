@@ -195,6 +195,19 @@ namespace Alrizo.Tests
         }
 
         [Fact]
+        public void The_logged_reply_of_a_transaction_with_a_login_keeps_each_items_own_result()
+        {
+            // The login makes the reply secure, so each item is rebuilt for the log.
+            Ask("{\"request\":[{\"action\":\"login\",\"resource\":\"pos\",\"params\":{\"pin\":\"42\"}},{\"action\":\"upsert\",\"resource\":\"table\",\"params\":{\"name\":\"Patio\"}}]}");
+
+            string logged = null;
+            Assert.True(Until(() => { lock (QueueTestBrand.Lines) logged = QueueTestBrand.Lines.LastOrDefault(l => l.StartsWith("Response\n")); return logged != null; }));
+            var table = JObject.Parse(logged.Substring(9))["response"].Single(item => (string)item["resource"] == "table");
+            Assert.Equal("Patio", (string)table["params"]["name"]);
+            Assert.Equal(JTokenType.Null, table["result"].Type);
+        }
+
+        [Fact]
         public void A_failed_item_is_left_out_of_the_reply_and_marks_it_error_without_stopping_the_rest()
         {
             var reply = Ask("{\"request\":[{\"action\":\"upsert\",\"resource\":\"orderStatusChangeResponse\",\"params\":{\"appKey\":\"key\",\"appRef\":\"none\",\"requestId\":\"r\",\"success\":true}},{\"action\":\"ping\",\"resource\":\"pos\"}]}");

@@ -249,9 +249,9 @@ namespace Alrizo.Objects
                     // Params without a null check.
                     return FromJson<RangeDeleteParameters>(item.Params.ToString());
                 default:
-                    // In the default case Params is read even when response is true, so Result is
-                    // never used for resources other than "pos".
-                    return FromJsonType(item.Params, item.Resource);
+                    // Result when response is true and Params otherwise, as for "pos"; a null one
+                    // gives null.
+                    return FromJsonType(response ? item.Result : item.Params, item.Resource);
             }
         }
 
