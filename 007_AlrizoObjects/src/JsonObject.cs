@@ -245,9 +245,9 @@ namespace Alrizo.Objects
                     {
                         return FromJson<RangeDeleteResponse>(item.Result.ToString());
                     }
-                    // This branch also covers response being true with a null Result, and it reads
-                    // Params without a null check.
-                    return FromJson<RangeDeleteParameters>(item.Params.ToString());
+                    // This branch also covers response being true with a null Result; without Params
+                    // it gives null.
+                    return item.Params == null ? null : FromJson<RangeDeleteParameters>(item.Params.ToString());
                 default:
                     // Result when response is true and Params otherwise, as for "pos"; a null one
                     // gives null.
