@@ -232,6 +232,16 @@ namespace Alrizo.Objects
                             return FromJson<CheckStart>(item.Params.ToString());
                         }
                         break;
+                    case ActionTypes.RANGE_DELETE:
+                        if (response && item.Result != null)
+                        {
+                            return FromJson<RangeDeleteResponse>(item.Result.ToString());
+                        }
+                        else if (!response && item.Params != null)
+                        {
+                            return FromJson<RangeDeleteParameters>(item.Params.ToString());
+                        }
+                        break;
                 }
                 return null;
             }
