@@ -36,6 +36,7 @@ namespace Alrizo.Objects
         /// </summary>
         protected LastUpdateCheck(DateTime order) : base(Guid.NewGuid().ToString())
         {
+            OrderTable = order;
         }
         #endregion Life cycle
     }
