@@ -7,7 +7,7 @@ namespace Alrizo.Objects {
     /// Defines an <see cref="SupplementalFee" />.
     /// </summary>
     [JsonObject(MemberSerialization.OptIn)]
-    public class SupplementalFeeItem : MetaDataModel<CheckItem> {
+    public class SupplementalFeeItem : MetaDataModel<SupplementalFeeItem> {
         /// <summary>
         /// Gets or sets the name.
         /// </summary>
