@@ -54,14 +54,14 @@ namespace Alrizo.Objects
         }
 
         /// <summary>
-        /// Two groups are equal when the hash codes of their Ids are equal. Name and items play no
-        /// part, and a null argument is never equal.
+        /// Two groups are equal when their Ids are equal. Name and items play no part, and a null
+        /// argument is never equal.
         /// </summary>
         public bool Equals(OrderLineGroup other)
         {
             if (other != null)
             {
-                return GetHashCode().Equals(other.GetHashCode());
+                return Id.Equals(other.Id);
             }
             return false;
         }
