@@ -16,10 +16,9 @@ namespace Alrizo.Objects
         [Description("The name of the section")]
         public string Name { get; set; }
 
-        /// <summary>
-        /// Without JsonProperty this property is never serialized or read back under opt-in
-        /// serialization.
-        /// </summary>
+        [JsonProperty]
+        [DisplayName("Section Id")]
+        [Description("The id of the section")]
         public string SectionId { get; set; }
 
         /// <summary>
