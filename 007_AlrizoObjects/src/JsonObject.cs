@@ -232,6 +232,16 @@ namespace Alrizo.Objects
                             return FromJson<CheckStart>(item.Params.ToString());
                         }
                         break;
+                    case ActionTypes.RANGE_DELETE:
+                        if (response && item.Result != null)
+                        {
+                            return FromJson<RangeDeleteResponse>(item.Result.ToString());
+                        }
+                        else if (!response && item.Params != null)
+                        {
+                            return FromJson<RangeDeleteParameters>(item.Params.ToString());
+                        }
+                        break;
                 }
                 return null;
             }
@@ -245,13 +255,13 @@ namespace Alrizo.Objects
                     {
                         return FromJson<RangeDeleteResponse>(item.Result.ToString());
                     }
-                    // This branch also covers response being true with a null Result, and it reads
-                    // Params without a null check.
-                    return FromJson<RangeDeleteParameters>(item.Params.ToString());
+                    // This branch also covers response being true with a null Result; without Params
+                    // it gives null.
+                    return item.Params == null ? null : FromJson<RangeDeleteParameters>(item.Params.ToString());
                 default:
-                    // In the default case Params is read even when response is true, so Result is
-                    // never used for resources other than "pos".
-                    return FromJsonType(item.Params, item.Resource);
+                    // Result when response is true and Params otherwise, as for "pos"; a null one
+                    // gives null.
+                    return FromJsonType(response ? item.Result : item.Params, item.Resource);
             }
         }
 

@@ -20,12 +20,14 @@ namespace Alrizo.Objects
         [Description("A unique identifier for the object")]
         public override string Id
         {
-            // Until both AppKey and AppRef are non-blank, Id reads as the empty-GUID string. After
-            // that it is the MD5-based hash of AppKey followed directly by AppRef.
+            // An id given to the constructor or set (from JSON or the database) is kept. Without
+            // one, Id reads as the empty-GUID string until both AppKey and AppRef are non-blank,
+            // and after that it is the MD5-based hash of AppKey followed directly by AppRef.
             get
             {
                 var emptyGuid = Guid.Empty;
-                if (string.IsNullOrWhiteSpace(AppKey) || string.IsNullOrWhiteSpace(AppRef))
+                if ((string.IsNullOrWhiteSpace(_id) || emptyGuid.ToString().Equals(_id)) &&
+                    (string.IsNullOrWhiteSpace(AppKey) || string.IsNullOrWhiteSpace(AppRef)))
                 {
                     // Nothing is cached here, so setting AppKey and AppRef later still produces
                     // the hash on the next read.
@@ -39,6 +41,10 @@ namespace Alrizo.Objects
                     _id = (Alrizo.Objects.DataModel.CalculateMD5Hash<Order>($"{AppKey}{AppRef}")).ToString();
                 }
                 return _id;
+            }
+            set
+            {
+                _id = value;
             }
         }
         /// <summary>
@@ -219,6 +225,7 @@ namespace Alrizo.Objects
             // Collections passed in are stored by reference, not copied. The Add methods below
             // call Add on them directly, so a null list passed here makes those calls throw
             // NullReferenceException.
+            _id = id;
             AppKey = appKey;
             AppRef = appRef;
             Coupons = coupons;
@@ -316,28 +323,12 @@ namespace Alrizo.Objects
         }
 
         /// <summary>
-        /// The payment receives fixed gateway, card and transaction values and a TipAmount of 100,
-        /// whatever arguments are passed, before it is appended.
+        /// The payment carries only the values passed; its sub type, tip and gateway data are left
+        /// for the caller to set on the returned payment.
         /// </summary>
         public OrderPayment AddPayment(string id, OrderPaymentType paymentType, int amount)
         {
             OrderPayment payment = new OrderPayment(id, paymentType, amount);
-            payment.PaymentSubType = "GATEWAY";
-            payment.TipAmount = 100;
-            var gateway = new OrderPaymentGatewayData();
-            var card = new OrderPaymentCard();
-            var transaction = new OrderPaymentTransaction();
-            card.Type = OrderCardType.GC;
-            card.Last4Digits = "1234";
-            card.ExpirationDate = "0324";
-            card.HolderName = "TEST CARD";
-            card.Token = "4111wfs54gbmk8wd";
-            transaction.AuthorizationCode = "OK710W";
-            transaction.Invoice = "0019202953";
-            gateway.Transaction = transaction;
-            gateway.Card = card;
-            gateway.UniversalToken = "NotRealyAToken";
-            payment.GatewayData = gateway;
             AddPayment(payment);
             return payment;
         }
