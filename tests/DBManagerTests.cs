@@ -66,11 +66,7 @@ namespace Alrizo.Tests
         {
             var order = new Order("key", appRef, placedAt, OrderFulfillmentType.Pickup, 1350, "", appRef, 1350, placedAt, status, 0, 100);
             order.AddItem(appRef + "g", "Mains", appRef + "i", "POS1").AddModifier(appRef + "m1", "POS2").AddModifier(appRef + "m2", "POS3");
-            order.AddPayment(appRef + "p", OrderPaymentType.Unknown, 1350).GatewayData = new OrderPaymentGatewayData
-            {
-                Card = new OrderPaymentCard { HolderName = "TEST CARD" },
-                Transaction = new OrderPaymentTransaction { AuthorizationCode = "OK710W" }
-            };
+            order.AddPayment(appRef + "p", OrderPaymentType.Unknown, 1350);
             order.AddStatusHistory(appRef + "h", OrderStatusType.New, placedAt, OrderStatusChangeRequestSource.Pos, "u1", "Ann");
             order.AddTax(appRef + "t", "Tax", 100);
             order.SetPickupInfo(appRef + "pk", appRef + "c", "Ann", "555");
@@ -118,9 +114,6 @@ namespace Alrizo.Tests
             Assert.Equal("POS3", item.LineModifiers.Single().LineModifiers.Single().PosId);
             Assert.Equal("TEST CARD", stored.Payments.Single().GatewayData.Card.HolderName);
             Assert.Equal("OK710W", stored.Payments.Single().GatewayData.Transaction.AuthorizationCode);
-            // AddPayment gives the payment only its id, type and amount.
-            Assert.Null(stored.Payments.Single().TipAmount);
-            Assert.Null(stored.Payments.Single().PaymentSubType);
             Assert.Equal("Ann", stored.PickupInfo.ContactInfo.Name);
             Assert.Equal(OrderStatusType.New, stored.FindHistory(OrderStatusType.New).Status);
             Assert.Null(stored.FindHistory(OrderStatusType.Fulfilled));

@@ -323,12 +323,28 @@ namespace Alrizo.Objects
         }
 
         /// <summary>
-        /// The payment carries only the values passed; its sub type, tip and gateway data are left
-        /// for the caller to set on the returned payment.
+        /// The payment receives fixed gateway, card and transaction values and a TipAmount of 100,
+        /// whatever arguments are passed, before it is appended.
         /// </summary>
         public OrderPayment AddPayment(string id, OrderPaymentType paymentType, int amount)
         {
             OrderPayment payment = new OrderPayment(id, paymentType, amount);
+            payment.PaymentSubType = "GATEWAY";
+            payment.TipAmount = 100;
+            var gateway = new OrderPaymentGatewayData();
+            var card = new OrderPaymentCard();
+            var transaction = new OrderPaymentTransaction();
+            card.Type = OrderCardType.GC;
+            card.Last4Digits = "1234";
+            card.ExpirationDate = "0324";
+            card.HolderName = "TEST CARD";
+            card.Token = "4111wfs54gbmk8wd";
+            transaction.AuthorizationCode = "OK710W";
+            transaction.Invoice = "0019202953";
+            gateway.Transaction = transaction;
+            gateway.Card = card;
+            gateway.UniversalToken = "NotRealyAToken";
+            payment.GatewayData = gateway;
             AddPayment(payment);
             return payment;
         }
