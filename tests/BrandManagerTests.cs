@@ -199,6 +199,18 @@ namespace Alrizo.Tests
         }
 
         [Fact]
+        public void A_resync_the_brand_throws_on_is_logged_on_its_thread()
+        {
+            Agent(true);
+
+            Assert.True(_events.SendEvent(new POSResyncEvent(new Sync { Resource = "fail" })));
+
+            bool logged() => Log.GetEvents().Any(e => e.ExceptionObject?.Message == "resync failed");
+            for (int i = 0; i < 50 && !logged(); i++) Thread.Sleep(100);
+            Assert.True(logged());
+        }
+
+        [Fact]
         public void A_brand_send_of_one_item_and_of_a_list_goes_upstream_in_batches_and_the_item_results_come_back()
         {
             var brand = Upstream();

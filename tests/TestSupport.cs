@@ -100,7 +100,12 @@ namespace Alrizo.Tests
             var response = new CheckQueryResponse(); response.AddCheck(new Check { Id = action });
             var r = POS("POSPassthrough"); r.POSResult.Params = response; return r;
         }
-        public BrandResult POSResync(Sync parameters) { Call("POSResync " + parameters?.Resource); return new BrandResult(); }
+        public BrandResult POSResync(Sync parameters)
+        {
+            Call("POSResync " + parameters?.Resource);
+            if (parameters?.Resource == "fail") throw new InvalidOperationException("resync failed");
+            return new BrandResult();
+        }
         public BrandResult ResourcePassthrough(QueueTransactionItem resource) { Call("ResourcePassthrough " + resource.Action + " " + resource.Resource); return new BrandResult(); }
     }
 

@@ -1404,14 +1404,26 @@ namespace Alrizo.Plugin
         }
         /// <summary>
         /// This is the thread body for a resync. It holds no result, and the brand's return value
-        /// is not reported back to the event.
+        /// is not reported back to the event. A brand that throws is logged here, and a brand that
+        /// StopApp cleared in the meantime gets no call.
         /// </summary>
         private void SendPOSResyncToBrandProc(object parmeters)
         {
             // The 'as' cast yields null rather than throwing when the parameters are not a Sync.
             Sync parms = parmeters as Sync;
+            IBrandPlugin brand = _brand;
 
-            _brand.POSResync(parms);
+            try
+            {
+                if (brand != null)
+                {
+                    brand.POSResync(parms);
+                }
+            }
+            catch (Exception e)
+            {
+                LogException(e);
+            }
         }
         private int SendPOSStartCheckToBrand(POSStartCheckEvent posEvent)
         {
