@@ -193,11 +193,11 @@ namespace Alrizo.Tests
         }
 
         [Fact]
-        public void FulfillmentCheckerRequestsApprovalForDueEtaOrdersOnly()
+        public void FulfillmentCheckerRequestsApprovalForDuePendingEtaOrdersOnly()
         {
             var db = Start();
             var past = DateTime.UtcNow.AddMinutes(-5);
-            Order Eta(string appRef, DateTime estimate, OrderStatusType status = OrderStatusType.Confirmed, OrderFulfillmentType type = OrderFulfillmentType.Pickup)
+            Order Eta(string appRef, DateTime estimate, OrderStatusType status = OrderStatusType.PendingPaymentActionRequired, OrderFulfillmentType type = OrderFulfillmentType.Pickup)
             {
                 var order = NewOrder(appRef, past, status);
                 order.FulfillmentType = type;
@@ -214,7 +214,8 @@ namespace Alrizo.Tests
             Eta("delivery", past, type: OrderFulfillmentType.Delivery);
             Eta("dinein", past, type: OrderFulfillmentType.DineIn);
             Eta("later", DateTime.UtcNow.AddHours(1));
-            Eta("pending", past, OrderStatusType.PendingPaymentActionRequired);
+            Eta("confirmed", past, OrderStatusType.Confirmed);
+            Eta("cancelled", past, OrderStatusType.Cancelled);
             db.OrderInsert(NewOrder("manual", past));
             var old = OrderStatusChangeRequest.CreateConfirmStatus("key", "due", "u1", "Ann");
             old.RequestSent = true;

@@ -405,7 +405,7 @@ namespace Alrizo.Plugin {
         }
 
         /// <summary>
-        /// Returns orders that use the "ETA" fulfilment flow, whose status is none of the pending
+        /// Returns orders that use the "ETA" fulfilment flow, whose status is one of the pending
         /// states, and whose estimate for their fulfilment type (Delivery, DineIn or Pickup) is at
         /// or before the current UTC time. The EstimatedAt values are compared with
         /// DateTime.UtcNow, so they must be stored in UTC. On an exception this returns null, not
@@ -422,8 +422,8 @@ namespace Alrizo.Plugin {
                     shouldCloseDB = true;
                 }
 
-                // The pending states are excluded, so an order that is still awaiting approval or
-                // action is never picked up here.
+                // Only an order still in a pending state is picked up here; a confirmed, settled
+                // or cancelled order is never turned into an approval request.
                 statuses = new List<OrderStatusType>() {
                     OrderStatusType.Pending,
                     OrderStatusType.PendingPaymentApproved,
@@ -449,7 +449,7 @@ namespace Alrizo.Plugin {
                     Include(order => order.Taxes).
                     Include(order => order.Tips).
                     Where(
-                    order => !statuses.Contains(order.Status) &&
+                    order => statuses.Contains(order.Status) &&
                     order.Settings.Any(s => s.Name == "actualFulfillmentFlow" && s.Value == "ETA") &&
                     (
                     (order.FulfillmentType == OrderFulfillmentType.Delivery && order.DeliveryInfo.EstimatedAt <= DateTime.UtcNow) ||
