@@ -149,6 +149,16 @@ namespace Alrizo.Tests
         }
 
         [Fact]
+        public void StartAppFinished_without_a_queue_connection_fails()
+        {
+            Agent();
+            var finished = new StartAppFinishedEvent();
+
+            Assert.False(Send(finished));
+            Assert.Equal("Unable to start consuming queues.", finished.ErrorMessage);
+        }
+
+        [Fact]
         public void A_downstream_request_is_answered_on_its_ReplyTo()
         {
             Agent();

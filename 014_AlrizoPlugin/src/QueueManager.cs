@@ -751,9 +751,9 @@ namespace Alrizo.Plugin
             {
                 consumerInfo = new ConsumerInfo("consumerInfo.dat");
 
-                // Loops until the downstream queue has no consumer. If a consumer stays attached,
-                // Start never returns.
-                while (true)
+                // Loops until the downstream queue has no consumer. Without a connection, or once
+                // the agent is cancelled, the loop ends and Start fails.
+                while ((_connection != null) && !EventManager.Cancel.IsCancellationRequested)
                 {
                     try
                     {
@@ -805,7 +805,7 @@ namespace Alrizo.Plugin
                     }
                 }
 
-                if (queueSize.ConsumerCount <= 0)
+                if ((queueSize != null) && (queueSize.ConsumerCount <= 0))
                 {
                     // Prefetch of 1 limits the broker to one unacked downstream delivery at a
                     // time.
