@@ -40,7 +40,7 @@ namespace Alrizo.Tests
         [InlineData("datetime", "Opened        01/02/2020 03:04:05PM")]
         [InlineData("date", "Opened                   01/02/2020")]
         [InlineData("time", "Opened                   03:04:05PM")]
-        [InlineData("line", "————————————————————————————————————")]
+        [InlineData("line", "———————————————————————————————————")]
         [InlineData("modifier", "    No Ice                         ")]
         public void DecorationRowsHaveTextAndCannotBeSelected(string kind, string text)
         {

@@ -46,13 +46,13 @@ namespace BoneHorseTest
             : base(null)
         {
             // set default width
-            Width = 36;
+            Width = 35;
         }
 
         /// <summary>Prints the CheckItem information for the ListBox display</summary>
         public override string ToString()
         {
-            // Width is set to 36 in the constructor, giving a line of 36 dashes, matching the
+            // Width is set to 35 in the constructor, giving a line of 35 dashes, matching the
             // 3+1+20+1+10 columns of an item row.
             return new String('—', Width);
         }
