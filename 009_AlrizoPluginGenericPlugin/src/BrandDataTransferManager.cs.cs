@@ -20,8 +20,6 @@ namespace Alrizo.Plugin.GenericPlugin
 
         protected override bool CleanupPlugin()
         {
-            // Removes one attachment of the handler; a second one added on brand load stays
-            // attached.
             AppDomain.CurrentDomain.AssemblyResolve -= AssemblyResolve;
 
             return true;
@@ -137,8 +135,9 @@ namespace Alrizo.Plugin.GenericPlugin
                     LogInfo("Brand Plugin loaded [{0}] in directory [{1}].", _brand.Name, EventManager.DataTransferPluginDirectory);
                     LogInfo("Brand Plugin version {0}.  POS Version {1}", _brand.Version, _brand.POSVersion);
 
-                    // The handler was already attached in InitializePlugin, so after a successful
-                    // load it is attached twice and runs twice per unresolved name.
+                    // The handler was already attached in InitializePlugin; it is detached first so
+                    // that it stays attached once and CleanupPlugin removes it.
+                    AppDomain.CurrentDomain.AssemblyResolve -= AssemblyResolve;
                     AppDomain.CurrentDomain.AssemblyResolve += AssemblyResolve;
                 }
                 else
