@@ -335,43 +335,48 @@ namespace Alrizo.Plugin
 
                             _rpcConsumer.Received += rpcreceived;
 
-                            var props = _rpcChannel.CreateBasicProperties();
-                            props.Persistent = true;
-                            props.CorrelationId = correlationId;
-                            props.ReplyTo = ReplyToQueue;
-                            props.Headers = new Dictionary<string, object>
+                            try
                             {
-                                {"product", posEvent.Product},
-                                {"productVersion", posEvent.ProductVersion},
-                                {"clientVersion", EventManager.Version},
-                                {"locationId", posEvent.Id},
-                                {"pluginVersion", posEvent.PluginVersion},
-                            };
+                                var props = _rpcChannel.CreateBasicProperties();
+                                props.Persistent = true;
+                                props.CorrelationId = correlationId;
+                                props.ReplyTo = ReplyToQueue;
+                                props.Headers = new Dictionary<string, object>
+                                {
+                                    {"product", posEvent.Product},
+                                    {"productVersion", posEvent.ProductVersion},
+                                    {"clientVersion", EventManager.Version},
+                                    {"locationId", posEvent.Id},
+                                    {"pluginVersion", posEvent.PluginVersion},
+                                };
 
-                            var temp = Encoding.UTF8.GetBytes(posEvent.Message);
+                                var temp = Encoding.UTF8.GetBytes(posEvent.Message);
 
-                            LogDebug("Sending {0}", posEvent.Message);
-                            _rpcChannel.BasicPublish("", _registration.UpstreamQueue, props, temp);
-                            LogDebug("Sent.  Waiting for reply.");
+                                LogDebug("Sending {0}", posEvent.Message);
+                                _rpcChannel.BasicPublish("", _registration.UpstreamQueue, props, temp);
+                                LogDebug("Sent.  Waiting for reply.");
 
-                            // Blocks the calling thread for up to UpstreamReplyToWaitSeconds. A
-                            // reply that arrives after the timeout is ignored once the handler is
-                            // removed below.
-                            if (responseQueue.TryTake(out var replyMessage, EventManager.UpstreamReplyToWaitSeconds * 1000))
-                            {
-                                LogDebug("Received reply {0}.", replyMessage);
-                                posEvent.Response = replyMessage;
+                                // Blocks the calling thread for up to UpstreamReplyToWaitSeconds.
+                                // A reply that arrives after the timeout is ignored once the
+                                // handler is removed below.
+                                if (responseQueue.TryTake(out var replyMessage, EventManager.UpstreamReplyToWaitSeconds * 1000))
+                                {
+                                    LogDebug("Received reply {0}.", replyMessage);
+                                    posEvent.Response = replyMessage;
+                                }
+                                else
+                                {
+                                    response = 0;
+                                    LogError("Failed to get response from host in [{0}] seconds.", EventManager.UpstreamReplyToWaitSeconds);
+                                    posEvent.SetError("Failed to get response from host in [{0}] seconds.", EventManager.UpstreamReplyToWaitSeconds);
+                                }
                             }
-                            else
+                            finally
                             {
-                                response = 0;
-                                LogError("Failed to get response from host in [{0}] seconds.", EventManager.UpstreamReplyToWaitSeconds);
-                                posEvent.SetError("Failed to get response from host in [{0}] seconds.", EventManager.UpstreamReplyToWaitSeconds);
+                                // The handler is detached even on timeout or a failed publish, or
+                                // every send would leave a closure on the consumer.
+                                _rpcConsumer.Received -= rpcreceived;
                             }
-
-                            // The handler must be detached even on timeout, or every send would
-                            // leave a closure on the consumer.
-                            _rpcConsumer.Received -= rpcreceived;
                         }
                         else
                         {
