@@ -165,7 +165,7 @@ namespace Alrizo.Plugin
                     temp = new UTF8Encoding(true);
                     tempValue = new StringBuilder();
 
-                    stream = new FileStream(File, FileMode.Open);
+                    stream = new FileStream(File, FileMode.Open, FileAccess.Read);
                     if (stream != null)
                     {
                         if (stream.Length > 0)
