@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
+using System.ComponentModel.Composition.Primitives;
 using System.IO;
 using System.Reflection;
 using Alrizo.Brand.Interfaces;
@@ -54,7 +55,11 @@ namespace Alrizo.Core
                 {
                     if (_container != null)
                     {
+                        // The container does not own its catalog, so the catalog is disposed
+                        // after it.
+                        ComposablePartCatalog catalog = _container.Catalog;
                         _container.Dispose();
+                        catalog.Dispose();
                         _container = null;
                     }
                 }
