@@ -1161,9 +1161,13 @@ namespace Alrizo.Plugin {
                                 if (_brand != null) {
                                     // The flag has to be saved before SendEvent. If it weren't,
                                     // OrderStatusChangeRequestGetUpdatedRecord would return this
-                                    // same row again on the next pass of the inner loop.
+                                    // same row again on the next pass of the inner loop. When it
+                                    // cannot be saved, nothing is sent and the row is tried again
+                                    // after the wait.
                                     data.RequestSent = true;
-                                    OrderStatusChangeRequestUpdate(data, tempDB);
+                                    if (!OrderStatusChangeRequestUpdate(data, tempDB)) {
+                                        break;
+                                    }
                                     orderStatusChangeEvent = new OrderStatusChangeEvent(data, false, _brand.Id, _brand.Name, _brand.POSVersion, _brand.Version);
                                     if (EventManager.SendEvent(orderStatusChangeEvent)) {
                                         if (orderStatusChangeEvent.Response != null) {
