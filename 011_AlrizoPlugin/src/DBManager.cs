@@ -958,7 +958,6 @@ namespace Alrizo.Plugin {
         private void FulfillmentCheckerThread() {
             try {
                 LogInfo("Start watching for automatic order fulfillment updates.");
-                _stopFulfillmentCheckerThread = new System.Threading.CancellationTokenSource();
                 do {
                     AlrizoContext tempDB = null;
                     List<Order> orders = null;
@@ -1139,10 +1138,6 @@ namespace Alrizo.Plugin {
         private void OrderCheckerThread() {
             try {
                 LogInfo("Start watching the order status change request table for updates.");
-                // The token source is created inside the worker thread, not in
-                // StartOrderCheckerThread. If Stop runs before this line executes, it finds no
-                // source to cancel, and the thread is ended only by the Join timeout and Abort.
-                _stopOrderCheckerThread = new System.Threading.CancellationTokenSource();
                 do {
                     AlrizoContext tempDB = null;
                     OrderStatusChangeRequest data = null;
@@ -1244,6 +1239,9 @@ namespace Alrizo.Plugin {
 
             try {
                 StopFulfillmentCheckerThread();
+                // The token source is made before the thread starts, so a Stop that comes at once
+                // finds it to cancel.
+                _stopFulfillmentCheckerThread = new System.Threading.CancellationTokenSource();
                 // These are foreground threads, so they keep the process alive until StopApp stops
                 // them.
                 _fulfillmentCheckerThread = new System.Threading.Thread(FulfillmentCheckerThread) {
@@ -1264,6 +1262,7 @@ namespace Alrizo.Plugin {
 
             try {
                 StopOrderCheckerThread();
+                _stopOrderCheckerThread = new System.Threading.CancellationTokenSource();
                 _orderCheckerThread = new System.Threading.Thread(OrderCheckerThread) {
                     IsBackground = false,
                     Priority = System.Threading.ThreadPriority.Normal
