@@ -405,7 +405,7 @@ namespace Alrizo.Plugin {
         }
 
         /// <summary>
-        /// Returns orders that use the "ETA" fulfilment flow, whose status is none of the pending
+        /// Returns orders that use the "ETA" fulfilment flow, whose status is one of the pending
         /// states, and whose estimate for their fulfilment type (Delivery, DineIn or Pickup) is at
         /// or before the current UTC time. The EstimatedAt values are compared with
         /// DateTime.UtcNow, so they must be stored in UTC. On an exception this returns null, not
@@ -422,8 +422,8 @@ namespace Alrizo.Plugin {
                     shouldCloseDB = true;
                 }
 
-                // The pending states are excluded, so an order that is still awaiting approval or
-                // action is never picked up here.
+                // Only an order still in a pending state is picked up here; a confirmed, settled
+                // or cancelled order is never turned into an approval request.
                 statuses = new List<OrderStatusType>() {
                     OrderStatusType.Pending,
                     OrderStatusType.PendingPaymentApproved,
@@ -449,7 +449,7 @@ namespace Alrizo.Plugin {
                     Include(order => order.Taxes).
                     Include(order => order.Tips).
                     Where(
-                    order => !statuses.Contains(order.Status) &&
+                    order => statuses.Contains(order.Status) &&
                     order.Settings.Any(s => s.Name == "actualFulfillmentFlow" && s.Value == "ETA") &&
                     (
                     (order.FulfillmentType == OrderFulfillmentType.Delivery && order.DeliveryInfo.EstimatedAt <= DateTime.UtcNow) ||
@@ -958,7 +958,6 @@ namespace Alrizo.Plugin {
         private void FulfillmentCheckerThread() {
             try {
                 LogInfo("Start watching for automatic order fulfillment updates.");
-                _stopFulfillmentCheckerThread = new System.Threading.CancellationTokenSource();
                 do {
                     AlrizoContext tempDB = null;
                     List<Order> orders = null;
@@ -1139,10 +1138,6 @@ namespace Alrizo.Plugin {
         private void OrderCheckerThread() {
             try {
                 LogInfo("Start watching the order status change request table for updates.");
-                // The token source is created inside the worker thread, not in
-                // StartOrderCheckerThread. If Stop runs before this line executes, it finds no
-                // source to cancel, and the thread is ended only by the Join timeout and Abort.
-                _stopOrderCheckerThread = new System.Threading.CancellationTokenSource();
                 do {
                     AlrizoContext tempDB = null;
                     OrderStatusChangeRequest data = null;
@@ -1161,9 +1156,13 @@ namespace Alrizo.Plugin {
                                 if (_brand != null) {
                                     // The flag has to be saved before SendEvent. If it weren't,
                                     // OrderStatusChangeRequestGetUpdatedRecord would return this
-                                    // same row again on the next pass of the inner loop.
+                                    // same row again on the next pass of the inner loop. When it
+                                    // cannot be saved, nothing is sent and the row is tried again
+                                    // after the wait.
                                     data.RequestSent = true;
-                                    OrderStatusChangeRequestUpdate(data, tempDB);
+                                    if (!OrderStatusChangeRequestUpdate(data, tempDB)) {
+                                        break;
+                                    }
                                     orderStatusChangeEvent = new OrderStatusChangeEvent(data, false, _brand.Id, _brand.Name, _brand.POSVersion, _brand.Version);
                                     if (EventManager.SendEvent(orderStatusChangeEvent)) {
                                         if (orderStatusChangeEvent.Response != null) {
@@ -1240,6 +1239,9 @@ namespace Alrizo.Plugin {
 
             try {
                 StopFulfillmentCheckerThread();
+                // The token source is made before the thread starts, so a Stop that comes at once
+                // finds it to cancel.
+                _stopFulfillmentCheckerThread = new System.Threading.CancellationTokenSource();
                 // These are foreground threads, so they keep the process alive until StopApp stops
                 // them.
                 _fulfillmentCheckerThread = new System.Threading.Thread(FulfillmentCheckerThread) {
@@ -1260,6 +1262,7 @@ namespace Alrizo.Plugin {
 
             try {
                 StopOrderCheckerThread();
+                _stopOrderCheckerThread = new System.Threading.CancellationTokenSource();
                 _orderCheckerThread = new System.Threading.Thread(OrderCheckerThread) {
                     IsBackground = false,
                     Priority = System.Threading.ThreadPriority.Normal

@@ -335,43 +335,48 @@ namespace Alrizo.Plugin
 
                             _rpcConsumer.Received += rpcreceived;
 
-                            var props = _rpcChannel.CreateBasicProperties();
-                            props.Persistent = true;
-                            props.CorrelationId = correlationId;
-                            props.ReplyTo = ReplyToQueue;
-                            props.Headers = new Dictionary<string, object>
+                            try
                             {
-                                {"product", posEvent.Product},
-                                {"productVersion", posEvent.ProductVersion},
-                                {"clientVersion", EventManager.Version},
-                                {"locationId", posEvent.Id},
-                                {"pluginVersion", posEvent.PluginVersion},
-                            };
+                                var props = _rpcChannel.CreateBasicProperties();
+                                props.Persistent = true;
+                                props.CorrelationId = correlationId;
+                                props.ReplyTo = ReplyToQueue;
+                                props.Headers = new Dictionary<string, object>
+                                {
+                                    {"product", posEvent.Product},
+                                    {"productVersion", posEvent.ProductVersion},
+                                    {"clientVersion", EventManager.Version},
+                                    {"locationId", posEvent.Id},
+                                    {"pluginVersion", posEvent.PluginVersion},
+                                };
 
-                            var temp = Encoding.UTF8.GetBytes(posEvent.Message);
+                                var temp = Encoding.UTF8.GetBytes(posEvent.Message);
 
-                            LogDebug("Sending {0}", posEvent.Message);
-                            _rpcChannel.BasicPublish("", _registration.UpstreamQueue, props, temp);
-                            LogDebug("Sent.  Waiting for reply.");
+                                LogDebug("Sending {0}", posEvent.Message);
+                                _rpcChannel.BasicPublish("", _registration.UpstreamQueue, props, temp);
+                                LogDebug("Sent.  Waiting for reply.");
 
-                            // Blocks the calling thread for up to UpstreamReplyToWaitSeconds. A
-                            // reply that arrives after the timeout is ignored once the handler is
-                            // removed below.
-                            if (responseQueue.TryTake(out var replyMessage, EventManager.UpstreamReplyToWaitSeconds * 1000))
-                            {
-                                LogDebug("Received reply {0}.", replyMessage);
-                                posEvent.Response = replyMessage;
+                                // Blocks the calling thread for up to UpstreamReplyToWaitSeconds.
+                                // A reply that arrives after the timeout is ignored once the
+                                // handler is removed below.
+                                if (responseQueue.TryTake(out var replyMessage, EventManager.UpstreamReplyToWaitSeconds * 1000))
+                                {
+                                    LogDebug("Received reply {0}.", replyMessage);
+                                    posEvent.Response = replyMessage;
+                                }
+                                else
+                                {
+                                    response = 0;
+                                    LogError("Failed to get response from host in [{0}] seconds.", EventManager.UpstreamReplyToWaitSeconds);
+                                    posEvent.SetError("Failed to get response from host in [{0}] seconds.", EventManager.UpstreamReplyToWaitSeconds);
+                                }
                             }
-                            else
+                            finally
                             {
-                                response = 0;
-                                LogError("Failed to get response from host in [{0}] seconds.", EventManager.UpstreamReplyToWaitSeconds);
-                                posEvent.SetError("Failed to get response from host in [{0}] seconds.", EventManager.UpstreamReplyToWaitSeconds);
+                                // The handler is detached even on timeout or a failed publish, or
+                                // every send would leave a closure on the consumer.
+                                _rpcConsumer.Received -= rpcreceived;
                             }
-
-                            // The handler must be detached even on timeout, or every send would
-                            // leave a closure on the consumer.
-                            _rpcConsumer.Received -= rpcreceived;
                         }
                         else
                         {
@@ -751,9 +756,9 @@ namespace Alrizo.Plugin
             {
                 consumerInfo = new ConsumerInfo("consumerInfo.dat");
 
-                // Loops until the downstream queue has no consumer. If a consumer stays attached,
-                // Start never returns.
-                while (true)
+                // Loops until the downstream queue has no consumer. Without a connection, or once
+                // the agent is cancelled, the loop ends and Start fails.
+                while ((_connection != null) && !EventManager.Cancel.IsCancellationRequested)
                 {
                     try
                     {
@@ -805,7 +810,7 @@ namespace Alrizo.Plugin
                     }
                 }
 
-                if (queueSize.ConsumerCount <= 0)
+                if ((queueSize != null) && (queueSize.ConsumerCount <= 0))
                 {
                     // Prefetch of 1 limits the broker to one unacked downstream delivery at a
                     // time.
