@@ -208,13 +208,12 @@ namespace Alrizo.Tests
         }
 
         [Fact]
-        public void A_failed_item_is_answered_with_its_error_and_marks_the_reply_error_without_stopping_the_rest()
+        public void A_failed_item_is_left_out_of_the_reply_and_marks_it_error_without_stopping_the_rest()
         {
             var reply = Ask("{\"request\":[{\"action\":\"upsert\",\"resource\":\"orderStatusChangeResponse\",\"params\":{\"appKey\":\"key\",\"appRef\":\"none\",\"requestId\":\"r\",\"success\":true}},{\"action\":\"ping\",\"resource\":\"pos\"}]}");
 
             Assert.Equal("error", (string)reply["status"]);
-            Assert.Equal(new[] { "orderStatusChangeResponse", "pos" }, reply["response"].Select(r => (string)r["resource"]));
-            Assert.Equal("error", (string)reply["response"][0]["status"]);
+            Assert.Equal("ping", (string)reply["response"].Single()["action"]);
         }
 
         [Fact]

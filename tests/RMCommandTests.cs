@@ -310,9 +310,9 @@ namespace Alrizo.Tests
         static void Passthrough(string[] a)
         {
             var reply = Ask("openDrawer", "{'drawer':1}", out var requests);
-            // A failed item is answered with its error, and the reply says "error".
+            // A failed item is left out of the reply, which says "error".
             Assert.Equal("error", (string)reply["status"]);
-            Assert.Equal("error", (string)reply["response"].Single()["status"]);
+            Assert.Empty(reply["response"]);
             Assert.Empty(requests);
             var root = ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository()).Root;
             var failure = root.Appenders.OfType<MemoryAppender>().Single().GetEvents().Last(e => e.ExceptionObject != null).ExceptionObject;

@@ -1425,7 +1425,7 @@ namespace Alrizo.Plugin
                 if (transaction != null)
                 {
                     // Items are handled in order and one failure does not stop the rest. A failed
-                    // item is answered with its error and marks the whole response as "error",
+                    // item is left out of the response and marks the whole response as "error",
                     // yet the method still returns true.
                     foreach (QueueTransactionItem item in transaction.Items)
                     {
@@ -1437,9 +1437,8 @@ namespace Alrizo.Plugin
                         }
                         else
                         {
-                            // Failures of single items are reported through their own item and
-                            // this status. The caller does not treat them as a failed transaction.
-                            response.AddItem(responseItem);
+                            // Failures of single items are reported only through this status. The
+                            // caller does not treat them as a failed transaction.
                             response.Status = "error";
                         }
                     }
