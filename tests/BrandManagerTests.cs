@@ -16,6 +16,7 @@ using Alrizo.Stubs;
 using log4net.Appender;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Alrizo.Tests.Wait;
 
 namespace Alrizo.Tests
 {
@@ -111,8 +112,7 @@ namespace Alrizo.Tests
             Assert.Same(QueueTestBrand.Current, typeof(DBManager).GetField("_brand", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(db));
             // DBManager gets BrandInfo after LogManager, so its line already reaches the brand.
             bool handed() { lock (QueueTestBrand.Lines) return QueueTestBrand.Lines.Contains("Handle Brand Info Event."); }
-            for (int i = 0; i < 50 && !handed(); i++) Thread.Sleep(100);
-            Assert.True(handed());
+            Assert.True(Until(handed));
         }
 
         [Fact]
@@ -206,8 +206,7 @@ namespace Alrizo.Tests
             Assert.True(_events.SendEvent(new POSResyncEvent(new Sync { Resource = "fail" })));
 
             bool logged() => Log.GetEvents().Any(e => e.ExceptionObject?.Message == "resync failed");
-            for (int i = 0; i < 50 && !logged(); i++) Thread.Sleep(100);
-            Assert.True(logged());
+            Assert.True(Until(logged));
         }
 
         [Fact]

@@ -15,6 +15,7 @@ using log4net.Appender;
 using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using Xunit;
+using static Alrizo.Tests.Wait;
 
 namespace Alrizo.Tests
 {
@@ -58,8 +59,7 @@ namespace Alrizo.Tests
 
         static void WaitFor(Func<bool> done)
         {
-            for (int i = 0; i < 150 && !done(); i++) Thread.Sleep(100);
-            Assert.True(done());
+            Assert.True(Until(done, 15000));
         }
 
         internal static Order NewOrder(string appRef, DateTime placedAt, OrderStatusType status = OrderStatusType.Confirmed)

@@ -12,6 +12,7 @@ using Alrizo.Plugin;
 using Alrizo.Stubs;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Alrizo.Tests.Wait;
 
 namespace Alrizo.Tests
 {
@@ -84,12 +85,6 @@ namespace Alrizo.Tests
 
         string PlatformLog => _platformLog.ToString();
 
-        static bool Until(Func<bool> condition)
-        {
-            for (int i = 0; i < 100 && !condition(); i++) Thread.Sleep(100);
-            return condition();
-        }
-
         [Fact]
         public void A_ping_is_answered_without_the_brand()
         {
@@ -118,7 +113,7 @@ namespace Alrizo.Tests
             Assert.Equal("ok", (string)reply["status"]);
             var item = reply["response"].Single();
             if (path != null) Assert.Equal(expected, (string)item["result"].SelectToken(path));
-            Assert.True(Until(() => Calls.Contains(call)), string.Join(",", Calls));
+            Assert.True(Until(() => Calls.Contains(call), 10000), string.Join(",", Calls));
         }
 
         [Fact]
@@ -131,10 +126,10 @@ namespace Alrizo.Tests
             Assert.Equal("ok", Upsert());
             Assert.Equal(OrderStatusType.New, _db.OrderGet("key", "A1").Status);
             Assert.Equal(new[] { "order A1 New" }, Calls);
-            Assert.True(Until(() => PlatformLog.Contains("\"resource\":\"orderStatusChangeRequest\"")), PlatformLog);
+            Assert.True(Until(() => PlatformLog.Contains("\"resource\":\"orderStatusChangeRequest\""), 10000), PlatformLog);
             Assert.Contains("\"appRef\":\"A1\"", PlatformLog);
             Assert.Contains("\"status\":\"CONFIRMED\"", PlatformLog);
-            Assert.True(Until(() => _db.OrderStatusChangeRequestGet("key", "A1", null).RequestSent));
+            Assert.True(Until(() => _db.OrderStatusChangeRequestGet("key", "A1", null).RequestSent, 10000));
 
             Assert.Equal("ok", Upsert());
             Assert.Equal(new[] { "order A1 New" }, Calls);
@@ -201,7 +196,7 @@ namespace Alrizo.Tests
             Ask("{\"request\":[{\"action\":\"login\",\"resource\":\"pos\",\"params\":{\"pin\":\"42\"}},{\"action\":\"upsert\",\"resource\":\"table\",\"params\":{\"name\":\"Patio\"}}]}");
 
             string logged = null;
-            Assert.True(Until(() => { lock (QueueTestBrand.Lines) logged = QueueTestBrand.Lines.LastOrDefault(l => l.StartsWith("Response\n")); return logged != null; }));
+            Assert.True(Until(() => { lock (QueueTestBrand.Lines) logged = QueueTestBrand.Lines.LastOrDefault(l => l.StartsWith("Response\n")); return logged != null; }, 10000));
             var table = JObject.Parse(logged.Substring(9))["response"].Single(item => (string)item["resource"] == "table");
             Assert.Equal("Patio", (string)table["params"]["name"]);
             Assert.Equal(JTokenType.Null, table["result"].Type);

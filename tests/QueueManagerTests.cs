@@ -16,6 +16,7 @@ using Alrizo.Stubs;
 using Newtonsoft.Json.Linq;
 using RabbitMQ.Client;
 using Xunit;
+using static Alrizo.Tests.Wait;
 
 namespace Alrizo.Tests
 {
@@ -98,13 +99,6 @@ namespace Alrizo.Tests
         {
             Assert.True(Send(new StartAppEvent()));
             Assert.True(Send(new StartAppFinishedEvent()));
-        }
-
-        static bool Until(Func<bool> condition, int ms = 5000)
-        {
-            var end = DateTime.Now.AddMilliseconds(ms);
-            while (!condition() && DateTime.Now < end) Thread.Sleep(50);
-            return condition();
         }
 
         string PlatformLog => _platformLog.ToString();

@@ -109,6 +109,17 @@ namespace Alrizo.Tests
         public BrandResult ResourcePassthrough(QueueTransactionItem resource) { Call("ResourcePassthrough " + resource.Action + " " + resource.Resource); return new BrandResult(); }
     }
 
+    static class Wait
+    {
+        /// <summary>Polls the condition until it holds or ms have passed; whether it holds.</summary>
+        public static bool Until(Func<bool> condition, int ms = 5000)
+        {
+            var end = DateTime.Now.AddMilliseconds(ms);
+            while (!condition() && DateTime.Now < end) System.Threading.Thread.Sleep(50);
+            return condition();
+        }
+    }
+
     static class StandInPlatform
     {
         /// <summary>Stops the stand-in platform and deletes the store's two queues on the local broker.</summary>
