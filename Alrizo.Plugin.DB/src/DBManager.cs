@@ -31,7 +31,7 @@ namespace Alrizo.Plugin {
 
         public override int Type {
             get {
-                return 5;
+                return POSPluginType.DB;
             }
         }
 
@@ -884,25 +884,25 @@ namespace Alrizo.Plugin {
         /// returns OK.
         /// </summary>
         protected override int HandleEventPlugin(IPOSEvent posEvent) {
-            int retValue = (int)POSEventResult.Ok;
+            int retValue = POSEventResult.Ok;
 
             if (posEvent != null) {
                 switch (posEvent.Type) {
-                    case (int)POSEventType.StartApp:
+                    case POSEventType.StartApp:
                         retValue = HandleStartAppEvent(posEvent as StartAppEvent);
                         break;
-                    case (int)POSEventType.StartAppFinished:
+                    case POSEventType.StartAppFinished:
                         retValue = HandleStartAppFinishedEvent(posEvent as StartAppFinishedEvent);
                         break;
-                    case (int)POSEventType.StopApp:
+                    case POSEventType.StopApp:
                         retValue = HandleStopAppEvent(posEvent as StopAppEvent);
                         break;
-                    case (int)POSEventType.BrandInfo:
+                    case POSEventType.BrandInfo:
                         retValue = HandleBrandInfoEvent(posEvent as BrandInfoEvent);
                         break;
                     default:
                         LogError("DBManager is missing handler: [{0}:{1}].", posEvent.Name, posEvent.Type);
-                        retValue = (int)POSEventResult.Fail;
+                        retValue = POSEventResult.Fail;
                         break;
                 }
             }
@@ -914,10 +914,10 @@ namespace Alrizo.Plugin {
             bool retValue = true;
 
             // Register for events.
-            EventManager.RegisterEvent((int)POSEventType.BrandInfo, this);
-            EventManager.RegisterEvent((int)POSEventType.StartApp, this);
-            EventManager.RegisterEvent((int)POSEventType.StartAppFinished, this);
-            EventManager.RegisterEvent((int)POSEventType.StopApp, this);
+            EventManager.RegisterEvent(POSEventType.BrandInfo, this);
+            EventManager.RegisterEvent(POSEventType.StartApp, this);
+            EventManager.RegisterEvent(POSEventType.StartAppFinished, this);
+            EventManager.RegisterEvent(POSEventType.StopApp, this);
 
             return retValue;
         }
@@ -1021,7 +1021,7 @@ namespace Alrizo.Plugin {
         /// events. Until it arrives, both checker threads log an error and skip their work.
         /// </summary>
         private int HandleBrandInfoEvent(BrandInfoEvent posEvent) {
-            int retValue = (int)POSEventResult.Ok;
+            int retValue = POSEventResult.Ok;
 
             LogDebug("Handle Brand Info Event.");
 
@@ -1030,15 +1030,15 @@ namespace Alrizo.Plugin {
                     if (posEvent.Brand != null) {
                         _brand = posEvent.Brand;
                     } else {
-                        retValue = (int)POSEventResult.Fail;
+                        retValue = POSEventResult.Fail;
                         LogError("Brand is null");
                     }
                 } else {
-                    retValue = (int)POSEventResult.Fail;
+                    retValue = POSEventResult.Fail;
                     LogError("Event is null.");
                 }
             } catch (Exception ex) {
-                retValue = (int)POSEventResult.Fail;
+                retValue = POSEventResult.Fail;
                 LogException(ex);
             }
 
@@ -1051,7 +1051,7 @@ namespace Alrizo.Plugin {
         /// </summary>
         private int HandleStartAppEvent(StartAppEvent posEvent) {
             AlrizoContext dbContext = null;
-            int retValue = (int)POSEventResult.Ok;
+            int retValue = POSEventResult.Ok;
 
             LogDebug("Handle Start App Event.");
 
@@ -1061,7 +1061,7 @@ namespace Alrizo.Plugin {
                 dbContext.Database.Migrate();
                 LogDebug("Database migrated.");
             } catch (Exception ex) {
-                retValue = (int)POSEventResult.Fail;
+                retValue = POSEventResult.Fail;
                 LogException(ex);
             } finally {
                 CloseDatabase(dbContext);
@@ -1075,7 +1075,7 @@ namespace Alrizo.Plugin {
         /// failure stops the chain, so later workers are not started.
         /// </summary>
         private int HandleStartAppFinishedEvent(StartAppFinishedEvent posEvent) {
-            int retValue = (int)POSEventResult.Ok;
+            int retValue = POSEventResult.Ok;
 
             LogDebug("Handle Start App Finished Event.");
 
@@ -1084,15 +1084,15 @@ namespace Alrizo.Plugin {
                     if (StartFulfillmentCheckerThread()) {
                         StartDBMaintThread();
                     } else {
-                        retValue = (int)POSEventResult.Fail;
+                        retValue = POSEventResult.Fail;
                         LogError("Failed to start Fulfillment Checker.");
                     }
                 } else {
-                    retValue = (int)POSEventResult.Fail;
+                    retValue = POSEventResult.Fail;
                     LogError("Failed to start Order Checker.");
                 }
             } catch (Exception ex) {
-                retValue = (int)POSEventResult.Fail;
+                retValue = POSEventResult.Fail;
                 LogException(ex);
             }
 
@@ -1104,7 +1104,7 @@ namespace Alrizo.Plugin {
         /// it keep running.
         /// </summary>
         private int HandleStopAppEvent(StopAppEvent posEvent) {
-            int retValue = (int)POSEventResult.Ok;
+            int retValue = POSEventResult.Ok;
 
             LogDebug("Handle Stop App Finished Event.");
 
@@ -1113,15 +1113,15 @@ namespace Alrizo.Plugin {
                     if (StopFulfillmentCheckerThread()) {
                         StopDBMaintThread();
                     } else {
-                        retValue = (int)POSEventResult.Fail;
+                        retValue = POSEventResult.Fail;
                         LogError("Failed to stop Fulfillment Checker.");
                     }
                 } else {
-                    retValue = (int)POSEventResult.Fail;
+                    retValue = POSEventResult.Fail;
                     LogError("Failed to stop Order Checker.");
                 }
             } catch (Exception ex) {
-                retValue = (int)POSEventResult.Fail;
+                retValue = POSEventResult.Fail;
                 LogException(ex);
             }
 
