@@ -18,11 +18,7 @@ namespace Alrizo.Core.Interfaces
         public const int BrandInfo = 9;
         public const int LoadBrand = 10;
 
-        /// <summary>
-        /// The leading zeros are still decimal in C#, so this is 100; order events occupy the 100
-        /// range.
-        /// </summary>
-        public const int OrderUpsert = 00100;
+        public const int OrderUpsert = 100;
         public const int OrderPassthrough = 102;
         public const int OrderStatusChange = 103;
 
