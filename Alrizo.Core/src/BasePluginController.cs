@@ -95,9 +95,9 @@ namespace Alrizo.Core
                     // The outer message is generic, so each loader failure is appended with no
                     // separator.
                     Exception[] exceptions = ((ReflectionTypeLoadException)ex).LoaderExceptions;
-                    foreach (Exception dll in exceptions)
+                    foreach (Exception loaderException in exceptions)
                     {
-                        ErrorMessage += dll.Message;
+                        ErrorMessage += loaderException.Message;
                     }
                 }
             }
