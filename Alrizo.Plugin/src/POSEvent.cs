@@ -23,7 +23,7 @@ namespace Alrizo.Plugin
         {
             ErrorMessage = "";
             HasError = false;
-            Result = 1;
+            Result = POSEventResult.Ok;
         }
 
         /// <summary>
