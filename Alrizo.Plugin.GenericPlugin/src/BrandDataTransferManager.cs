@@ -31,13 +31,13 @@ namespace Alrizo.Plugin.GenericPlugin
             {
                 switch (posEvent.Type)
                 {
-                    case (int)POSEventType.StartAppFinished:
+                    case POSEventType.StartAppFinished:
                        return HandleEventSafe<StartAppFinishedEvent>(posEvent, HandleStartAppFinishedEvent);
 
-                    case (int)POSEventType.StopApp:
+                    case POSEventType.StopApp:
                         return HandleEventSafe<StopAppEvent>(posEvent, HandleStopAppEvent);
 
-                    case (int)POSEventType.LoadBrand:
+                    case POSEventType.LoadBrand:
                         return HandleEventSafe<LoadBrandEvent>(posEvent, HandleLoadBrandEvent);
                 }
                 LogError("BrandManager is missing handler: [{0}:{1}].", posEvent.Name, posEvent.Type);
@@ -48,9 +48,9 @@ namespace Alrizo.Plugin.GenericPlugin
 
         protected override bool InitializePlugin()
         {
-            EventManager.RegisterEvent((int)POSEventType.StartAppFinished, this);
-            EventManager.RegisterEvent((int)POSEventType.LoadBrand, this);
-            EventManager.RegisterEvent((int)POSEventType.StopApp, this);
+            EventManager.RegisterEvent(POSEventType.StartAppFinished, this);
+            EventManager.RegisterEvent(POSEventType.LoadBrand, this);
+            EventManager.RegisterEvent(POSEventType.StopApp, this);
 
             AppDomain.CurrentDomain.AssemblyResolve += AssemblyResolve;
 
