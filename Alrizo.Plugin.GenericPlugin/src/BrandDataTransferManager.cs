@@ -43,7 +43,7 @@ namespace Alrizo.Plugin.GenericPlugin
                 LogError("BrandManager is missing handler: [{0}:{1}].", posEvent.Name, posEvent.Type);
             }
             // Null or unhandled events return 0, the same value as a handler that threw.
-            return 0;
+            return POSEventResult.Fail;
         }
 
         protected override bool InitializePlugin()
@@ -108,7 +108,7 @@ namespace Alrizo.Plugin.GenericPlugin
 
                 LogException(ex);
 
-                return 0;
+                return POSEventResult.Fail;
             }
         }
 
@@ -121,7 +121,7 @@ namespace Alrizo.Plugin.GenericPlugin
             // as handled.
             if (string.IsNullOrWhiteSpace(EventManager.DataTransferPluginDirectory))
             {
-                return 1;
+                return POSEventResult.Ok;
             }
 
             // The controller is disposed at the end of this block, but the plugin it found is kept
@@ -146,20 +146,20 @@ namespace Alrizo.Plugin.GenericPlugin
                 }
             }
 
-            return 1;
+            return POSEventResult.Ok;
         }
 
         private int HandleStartAppFinishedEvent(StartAppFinishedEvent posEvent)
         {
             // A null _brand means no add-on was loaded, so start and stop do nothing.
             _brand?.Initialize();
-            return 1;
+            return POSEventResult.Ok;
         }
 
         private int HandleStopAppEvent(StopAppEvent posEvent)
         {
             _brand?.Cleanup();
-            return 1;
+            return POSEventResult.Ok;
         }
     }
 }
