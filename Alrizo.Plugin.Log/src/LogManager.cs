@@ -99,7 +99,7 @@ namespace Alrizo.Plugin
 
         protected override int HandleEventPlugin(IPOSEvent posEvent)
         {
-            int response = 1;
+            int response = POSEventResult.Ok;
             if (posEvent != null)
             {
                 switch (posEvent.Type)
@@ -111,7 +111,7 @@ namespace Alrizo.Plugin
                         // This returns 0 for any event type other than BrandInfo. A null event
                         // returns 1.
                         LogError("LogManager is missing handler: [{0}:{1}].", posEvent.Name, posEvent.Type);
-                        response = 0;
+                        response = POSEventResult.Fail;
                         break;
                 }
             }
@@ -129,7 +129,7 @@ namespace Alrizo.Plugin
 
         private int HandleBrandInfoEvent(BrandInfoEvent posEvent)
         {
-            int result = 1;
+            int result = POSEventResult.Ok;
             // These calls rely on base overloads without a plugin argument; they come back through
             // LogDebug/LogError here.
             LogDebug("Handle Brand Info Event.");
@@ -145,19 +145,19 @@ namespace Alrizo.Plugin
                     }
                     else
                     {
-                        result = 0;
+                        result = POSEventResult.Fail;
                         LogError("Brand is null");
                     }
                 }
                 else
                 {
-                    result = 0;
+                    result = POSEventResult.Fail;
                     LogError("Event is null.");
                 }
             }
             catch (Exception ex)
             {
-                result = 0;
+                result = POSEventResult.Fail;
                 LogException(ex);
             }
 
