@@ -130,8 +130,8 @@ namespace Alrizo.Plugin
         private int HandleBrandInfoEvent(BrandInfoEvent posEvent)
         {
             int result = POSEventResult.Ok;
-            // These calls rely on base overloads without a plugin argument; they come back through
-            // LogDebug/LogError here.
+            // These calls go to the base overloads without a plugin argument, which write nothing
+            // here since UseLog is false.
             LogDebug("Handle Brand Info Event.");
             try
             {
