@@ -43,7 +43,7 @@ namespace BoneHorseTest
         public static decimal IntToDecimal(int value)
         {
             // convert the value
-            return (decimal)value / _divisor;
+            return value / _divisor;
         }
         #endregion
     }
