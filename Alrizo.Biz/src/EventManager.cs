@@ -326,7 +326,7 @@ namespace Alrizo.Biz
         /// </summary>
         public bool SendEvent(IPOSEvent posEvent)
         {
-            var sendNext = false;
+            var stopSending = false;
             var result = true;
 
             try
@@ -353,9 +353,7 @@ namespace Alrizo.Biz
                                 switch (handled)
                                 {
                                     case POSEventResult.Fail:
-                                        // Despite its name, this flag ends the loop so that no
-                                        // further plug-in gets the event.
-                                        sendNext = true;
+                                        stopSending = true;
                                         result = false;
                                         break;
                                     case POSEventResult.Ok:
@@ -363,7 +361,7 @@ namespace Alrizo.Biz
                                         break;
                                 }
 
-                                if (sendNext)
+                                if (stopSending)
                                 {
                                     break;
                                 }
