@@ -50,7 +50,7 @@ namespace Alrizo.Brand.Interfaces
    /// <summary>
    /// Untyped form for POS objects with no dedicated handler; objectType names the resource kind.
    /// </summary>
-   public delegate BrandResult SendPOSObjectHandler(string action, DataModel dataModels, string objectType);
+   public delegate BrandResult SendPOSObjectHandler(string action, DataModel dataModel, string objectType);
 
    public delegate BrandResult SendPOSObjectsHandler(string action, List<DataModel> dataModels, string objectType);
 
