@@ -41,7 +41,7 @@ namespace BoneHorseTest
 
         #region - Public Methods -
 
-        /// <summary>Initializes a new instance of the <see cref="CheckItemInfo" /> class.</summary>
+        /// <summary>Initializes a new instance of the <see cref="CheckLineInfo" /> class.</summary>
         public CheckLineInfo()
             : base(null)
         {

@@ -40,7 +40,7 @@ namespace BoneHorseTest
 
         #region - Public Methods -
 
-        /// <summary>Initializes a new instance of the <see cref="CheckItemInfo" /> class.</summary>
+        /// <summary>Initializes a new instance of the <see cref="CheckModifierInfo" /> class.</summary>
         public CheckModifierInfo(string name)
             : base(null)
         {

@@ -46,7 +46,7 @@ namespace BoneHorseTest
 
         #region - Public Methods -
 
-        /// <summary>Initializes a new instance of the <see cref="CheckItemInfo" /> class.</summary>
+        /// <summary>Initializes a new instance of the <see cref="CheckNameValueInfo" /> class.</summary>
         public CheckNameValueInfo(string name, DateTime value, bool date, bool time)
             : this(name, value.ToString("MM/dd/yyyy hh:mm:sstt"), true)
         {
@@ -70,19 +70,19 @@ namespace BoneHorseTest
             }
         }
 
-        /// <summary>Initializes a new instance of the <see cref="CheckItemInfo" /> class.</summary>
+        /// <summary>Initializes a new instance of the <see cref="CheckNameValueInfo" /> class.</summary>
         public CheckNameValueInfo(string name, int value)
             : this(name, value, false)
         {
         }
 
-        /// <summary>Initializes a new instance of the <see cref="CheckItemInfo" /> class.</summary>
+        /// <summary>Initializes a new instance of the <see cref="CheckNameValueInfo" /> class.</summary>
         public CheckNameValueInfo(string name, int value, bool currency)
             : this(name, (currency) ? Converter.IntToCurrency(value) : value.ToString())
         {
         }
 
-        /// <summary>Initializes a new instance of the <see cref="CheckItemInfo" /> class.</summary>
+        /// <summary>Initializes a new instance of the <see cref="CheckNameValueInfo" /> class.</summary>
         public CheckNameValueInfo(string name, string value)
             : this(name, value, false)
         {
