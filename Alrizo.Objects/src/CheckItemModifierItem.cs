@@ -53,14 +53,14 @@ namespace Alrizo.Objects {
         public void AddNestedModifierGroup(CheckItemModifierGroup modifierGroupToAdd) {
             // A null group is ignored. A group whose Name matches an existing nested group is
             // merged into it one modifier at a time, and any other group is appended.
-            CheckItemModifierGroup eItem = null;
+            CheckItemModifierGroup previousModifierGroup = null;
             if (modifierGroupToAdd != null) {
-                eItem = GetNestedModifierGroup(modifierGroupToAdd.Name);
-                if (eItem != null) {
+                previousModifierGroup = GetNestedModifierGroup(modifierGroupToAdd.Name);
+                if (previousModifierGroup != null) {
                     // Merging goes through the existing group's AddModifier, so that method's
                     // rules for its own list apply to each incoming modifier.
                     foreach (CheckItemModifierItem itemToAdd in modifierGroupToAdd.Modifiers) {
-                        eItem.AddModifier(itemToAdd);
+                        previousModifierGroup.AddModifier(itemToAdd);
                     }
                 } else {
                     this.NestedModifierGroups.Add(modifierGroupToAdd);
@@ -74,18 +74,18 @@ namespace Alrizo.Objects {
             // The lookup builds a probe group that has only Name set and searches with IndexOf. It
             // only matches if CheckItemModifierGroup's equality compares by name; otherwise this
             // returns null.
-            CheckItemModifierGroup foundModifierGroup = null;
+            CheckItemModifierGroup compareModifierGroup = null;
             int matchedIndex = -1;
-            CheckItemModifierGroup rtn = null;
-            foundModifierGroup = new CheckItemModifierGroup();
-            foundModifierGroup.Name = modifierGroup;
-            matchedIndex = NestedModifierGroups.IndexOf(foundModifierGroup);
-            // IndexOf returns -1 when there is no match, so rtn stays null and the caller appends
+            CheckItemModifierGroup returnModifierGroup = null;
+            compareModifierGroup = new CheckItemModifierGroup();
+            compareModifierGroup.Name = modifierGroup;
+            matchedIndex = NestedModifierGroups.IndexOf(compareModifierGroup);
+            // IndexOf returns -1 when there is no match, so null is returned and the caller appends
             // the group.
             if (matchedIndex >= 0) {
-                rtn = NestedModifierGroups[matchedIndex];
+                returnModifierGroup = NestedModifierGroups[matchedIndex];
             }
-            return rtn;
+            return returnModifierGroup;
         }
     }
 }
