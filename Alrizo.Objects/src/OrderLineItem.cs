@@ -230,11 +230,11 @@ namespace Alrizo.Objects
         {
             // The new modifier gets only Id and PosId; name, price and quantity stay at their
             // defaults until the caller sets them on the returned item.
-            OrderLineItem i = null;
-            i = new OrderLineItem(id, posId);
-            AddModifier(i);
+            OrderLineItem modifier = null;
+            modifier = new OrderLineItem(id, posId);
+            AddModifier(modifier);
 
-            return i;
+            return modifier;
         }
     }
 }

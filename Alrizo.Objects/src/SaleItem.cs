@@ -121,9 +121,9 @@ namespace Alrizo.Objects
         /// </summary>
         public SaleItemDiscount AddDiscount(string id, string name, int amount)
         {
-            var item = new SaleItemDiscount(amount, name, id, Id);
-            AddDiscount(item);
-            return item;
+            var discount = new SaleItemDiscount(amount, name, id, Id);
+            AddDiscount(discount);
+            return discount;
         }
 
         public void AddDiscount(SaleItemDiscount discount)

@@ -72,9 +72,9 @@ namespace Alrizo.Objects
         /// </summary>
         public TimecardSegment AddSegment(string id, TimecardSegmentType type, int duration, int rate, int pay)
         {
-            var item = new TimecardSegment(id, Id, type, duration, rate, pay);
-            Segments.Add(item);
-            return item;
+            var segment = new TimecardSegment(id, Id, type, duration, rate, pay);
+            Segments.Add(segment);
+            return segment;
         }
     }
 }
