@@ -38,7 +38,7 @@ namespace Alrizo.Objects
                 {
                     // The hash is stored in _id and kept. Changing AppKey or AppRef afterwards
                     // does not change Id unless _id is blank or equals the empty-GUID string.
-                    _id = (Alrizo.Objects.DataModel.CalculateMD5Hash<Order>($"{AppKey}{AppRef}")).ToString();
+                    _id = CalculateMD5Hash<Order>($"{AppKey}{AppRef}").ToString();
                 }
                 return _id;
             }
@@ -220,7 +220,7 @@ namespace Alrizo.Objects
             bool isTest, List<OrderLineGroup> lineGroups, string orderNumber, List<OrderPayment> payments, int paymentTotal,
             OrderPickupInfo pickupInfo, DateTime placedAt, OrderStatusType status, List<OrderSurcharge> surcharges, int surchargeTotal,
             List<OrderStatusHistoryItem> statusHistory, List<OrderTax> taxes, int taxTotal, List<OrderTip> tips, string universalToken)
-            : base(string.IsNullOrWhiteSpace(id) ? Alrizo.Objects.DataModel.CalculateMD5Hash<Order>($"{appKey}{appRef}").ToString() : id)
+            : base(string.IsNullOrWhiteSpace(id) ? CalculateMD5Hash<Order>($"{appKey}{appRef}").ToString() : id)
         {
             // Collections passed in are stored by reference, not copied. The Add methods below
             // call Add on them directly, so a null list passed here makes those calls throw
