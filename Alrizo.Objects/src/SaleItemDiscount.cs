@@ -5,10 +5,10 @@ using Newtonsoft.Json;
 namespace Alrizo.Objects
 {
     /// <summary>
-    /// Note that the base type argument is SaleDiscount, not SaleItemDiscount.
+    /// A discount on a sale item, with every field required in JSON.
     /// </summary>
     [JsonObject(MemberSerialization.OptIn)]
-    public class SaleItemDiscount : MetaDataModel<SaleDiscount>
+    public class SaleItemDiscount : MetaDataModel<SaleItemDiscount>
     {
         [JsonProperty(Required = Required.Always)]
         [DisplayName("Amount")]
