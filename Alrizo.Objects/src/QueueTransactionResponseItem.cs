@@ -77,7 +77,7 @@ namespace Alrizo.Objects
         }
 
         /// <summary>
-        /// Status stays null here; only SetError sets it in the code shown.
+        /// Status stays null here; only SetError sets it.
         /// </summary>
         public QueueTransactionResponseItem(JsonObject objectValue, string action) :
             this(action, null, "", null)
