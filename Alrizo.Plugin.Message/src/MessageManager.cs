@@ -56,19 +56,19 @@ namespace Alrizo.Plugin
             {
                 switch (posEvent.Type)
                 {
-                    case (int)POSEventType.MessageRecieved:
+                    case POSEventType.MessageRecieved:
                         result = HandleMessageRecievedEvent(posEvent as MessageRecievedEvent);
                         break;
 
-                    case (int)POSEventType.OrderStatusChange:
+                    case POSEventType.OrderStatusChange:
                         result = HandleOrderStatusChangeEvent(posEvent as OrderStatusChangeEvent);
                         break;
 
-                    case (int)POSEventType.TransactionRecieved:
+                    case POSEventType.TransactionRecieved:
                         result = HandleTransactionRecievedEvent(posEvent as TransactionRecievedEvent);
                         break;
 
-                    case (int)POSEventType.TransactionSend:
+                    case POSEventType.TransactionSend:
                         result = HandleTransactionSendEvent(posEvent as TransactionSendEvent);
                         break;
 
@@ -88,18 +88,18 @@ namespace Alrizo.Plugin
 
             // The brand manager is loaded first, and the database manager only once the brand
             // manager is found. Events are registered only when both are present.
-            _brand = EventManager.GetPlugin<BrandManager>((int)POSPluginType.Brand);
+            _brand = EventManager.GetPlugin<BrandManager>(POSPluginType.Brand);
 
             if (_brand != null)
             {
-                _db = EventManager.GetPlugin<DBManager>((int)POSPluginType.DB);
+                _db = EventManager.GetPlugin<DBManager>(POSPluginType.DB);
 
                 if (_db != null)
                 {
-                    EventManager.RegisterEvent((int)POSEventType.MessageRecieved, this);
-                    EventManager.RegisterEvent((int)POSEventType.TransactionRecieved, this);
-                    EventManager.RegisterEvent((int)POSEventType.TransactionSend, this);
-                    EventManager.RegisterEvent((int)POSEventType.OrderStatusChange, this);
+                    EventManager.RegisterEvent(POSEventType.MessageRecieved, this);
+                    EventManager.RegisterEvent(POSEventType.TransactionRecieved, this);
+                    EventManager.RegisterEvent(POSEventType.TransactionSend, this);
+                    EventManager.RegisterEvent(POSEventType.OrderStatusChange, this);
                 }
                 else
                 {
@@ -465,9 +465,9 @@ namespace Alrizo.Plugin
                                     if (transEvent.Response.Status != "ok")
                                     {
                                         result = 0;
-                                        LogError("Response is [{0}].", new object[] { transEvent.Response.Status });
-                                        posEvent.SetError("Response is [{0}].", new object[] { transEvent.Response.Status });
-                                        posEvent.Response.SetError("Response is [{0}].", new object[] { transEvent.Response.Status });
+                                        LogError("Response is [{0}].", transEvent.Response.Status);
+                                        posEvent.SetError("Response is [{0}].", transEvent.Response.Status);
+                                        posEvent.Response.SetError("Response is [{0}].", transEvent.Response.Status);
                                     }
                                 }
                                 else
