@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using Alrizo.Biz.Events;
 using Alrizo.Core.Interfaces;
 using Alrizo.Objects;
-using Alrizo.Plugin;
 using Newtonsoft.Json;
 using RabbitMQ.Client;
 using RabbitMQ.Client.Events;
@@ -35,7 +34,7 @@ namespace Alrizo.Plugin
         private EventingBasicConsumer _rpcConsumer;
         private Timer _statusCheckTimer;
         private Mutex _statusCheckMutex = new Mutex();
-        private int _statusCheckMinutes
+        private int StatusCheckMinutes
         {
             get
             {
@@ -58,7 +57,7 @@ namespace Alrizo.Plugin
         {
             get
             {
-                return 2;
+                return POSPluginType.Queue;
             }
         }
 
@@ -80,24 +79,24 @@ namespace Alrizo.Plugin
         {
             var ok = 1;
 
-                                    if (posEvent != null)
+            if (posEvent != null)
             {
                 switch (posEvent.Type)
                 {
                     // Com events
-                    case 1:
+                    case POSEventType.StartApp:
                         ok = HandleStartAppEvent(posEvent as StartAppEvent);
                         break;
 
-                    case 2:
+                    case POSEventType.StartAppFinished:
                         ok = HandleStartAppFinishedEvent(posEvent as StartAppFinishedEvent);
                         break;
 
-                    case 3:
+                    case POSEventType.StopApp:
                         ok = HandleStopAppEvent(posEvent as StopAppEvent);
                         break;
                     // Message Send Event
-                    case 8:
+                    case POSEventType.MessageSend:
                         ok = HandleMessageSendEvent(posEvent as MessageSendEvent);
                         break;
 
@@ -115,17 +114,17 @@ namespace Alrizo.Plugin
         {
             var ok = true;
 
-                        // Without the brand manager nothing is registered, because Register and
-                        // the status check read their product and secret from it.
-                        _brand = EventManager.GetPlugin<BrandManager>(4);
+            // Without the brand manager nothing is registered, because Register and
+            // the status check read their product and secret from it.
+            _brand = EventManager.GetPlugin<BrandManager>(POSPluginType.Brand);
             if (_brand != null)
             {
-                                EventManager.RegisterEvent(8, this);
+                EventManager.RegisterEvent(POSEventType.MessageSend, this);
 
                 // COM Events
-                EventManager.RegisterEvent(1, this);
-                EventManager.RegisterEvent(2, this);
-                EventManager.RegisterEvent(3, this);
+                EventManager.RegisterEvent(POSEventType.StartApp, this);
+                EventManager.RegisterEvent(POSEventType.StartAppFinished, this);
+                EventManager.RegisterEvent(POSEventType.StopApp, this);
             }
             else
             {
@@ -171,9 +170,9 @@ namespace Alrizo.Plugin
                     EventManager.SendEvent(evt);
                     response = evt.Response;
                 }
-                catch (Exception eee)
+                catch (Exception ex)
                 {
-                    LogException(eee);
+                    LogException(ex);
                 }
                 finally
                 {
@@ -206,9 +205,9 @@ namespace Alrizo.Plugin
                     }
                 }
             }
-            catch (Exception eeeee)
+            catch (Exception ex)
             {
-                LogException(eeeee);
+                LogException(ex);
             }
         }
 
@@ -350,10 +349,10 @@ namespace Alrizo.Plugin
                                     {"pluginVersion", posEvent.PluginVersion},
                                 };
 
-                                var temp = Encoding.UTF8.GetBytes(posEvent.Message);
+                                var body = Encoding.UTF8.GetBytes(posEvent.Message);
 
                                 LogDebug("Sending {0}", posEvent.Message);
-                                _rpcChannel.BasicPublish("", _registration.UpstreamQueue, props, temp);
+                                _rpcChannel.BasicPublish("", _registration.UpstreamQueue, props, body);
                                 LogDebug("Sent.  Waiting for reply.");
 
                                 // Blocks the calling thread for up to UpstreamReplyToWaitSeconds.
@@ -500,7 +499,7 @@ namespace Alrizo.Plugin
 
             for (int i = 0; !ok; i++)
             {
-                            	ok = Register();
+                ok = Register();
                 if (!ok)
                 {
                     var increment = GetNextExponentiallyBackedOffIncrement(i).First();
@@ -568,15 +567,15 @@ namespace Alrizo.Plugin
             HttpResponseMessage response = null;
             var responseMessage = "";
 
-                        try
+            try
             {
                 if (string.IsNullOrEmpty(postData) == false)
                 {
                     message = new HttpRequestMessage(HttpMethod.Post, new System.Uri(address));
-                                        message.Content = new StringContent(postData, Encoding.UTF8, "application/json");
+                    message.Content = new StringContent(postData, Encoding.UTF8, "application/json");
 
                     client = new HttpClient();
-                                        client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+                    client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
                     sendTask = client.SendAsync(message);
                     // The timeouts are in seconds. The wait only stops waiting; it does not cancel
@@ -623,12 +622,12 @@ namespace Alrizo.Plugin
                     LogError("Cancelled when communicating with the host.");
                 }
             }
-            catch (Exception eee)
+            catch (Exception ex)
             {
-                LogException(eee);
-                if(eee.InnerException != null)
+                LogException(ex);
+                if(ex.InnerException != null)
                 {
-                    if (eee.InnerException is TaskCanceledException taskx)
+                    if (ex.InnerException is TaskCanceledException taskx)
                     {
                         if (taskx.CancellationToken.IsCancellationRequested == false)
                         {
@@ -735,8 +734,7 @@ namespace Alrizo.Plugin
 
         private void SendTestModeResponse(object state)
         {
-            QueueTransaction tx;
-            if ((tx = state as QueueTransaction) != null)
+            if (state is QueueTransaction tx)
             {
                 LogDebug("TESTMODE: Received\n{0}", tx.ToJson(true, true));
                 EventManager.SendEvent(new MessageRecievedEvent(tx.ToJson(false, false)));
@@ -888,11 +886,11 @@ namespace Alrizo.Plugin
 
                 LogInfo("Start status check thread.");
 
-                if (_statusCheckMinutes > 0)
+                if (StatusCheckMinutes > 0)
                 {
                     // The first check runs one full interval after start, then repeats at the same
                     // interval.
-                    _statusCheckTimer = new Timer(new TimerCallback(StatusCheckThread), null, new TimeSpan(0, _statusCheckMinutes, 0), new TimeSpan(0, _statusCheckMinutes, 0));
+                    _statusCheckTimer = new Timer(StatusCheckThread, null, new TimeSpan(0, StatusCheckMinutes, 0), new TimeSpan(0, StatusCheckMinutes, 0));
                 }
             }
             catch (Exception ex)
