@@ -35,10 +35,10 @@ namespace Alrizo.Plugin
             {
                 var ok = false;
 
-                                                                                                // A tag loaded before a failed read never counts,
-                                                                                                // because HasError wins over a non-empty
-                                                                                                // ConsumerTag.
-                                                                                                if (HasError == false && string.IsNullOrEmpty(ConsumerTag) == false)
+                // A tag loaded before a failed read never counts,
+                // because HasError wins over a non-empty
+                // ConsumerTag.
+                if (HasError == false && string.IsNullOrEmpty(ConsumerTag) == false)
                 {
                     ok = true;
                 }
@@ -122,17 +122,17 @@ namespace Alrizo.Plugin
 
         private void AddText(FileStream stream, string value)
         {
-            UTF8Encoding temp = null;
+            UTF8Encoding encoding = null;
             byte[] bytes = null;
 
             if (stream != null)
             {
                 // The true argument only affects GetPreamble; GetBytes writes no byte order mark,
                 // so the file holds the bare UTF-8 tag.
-                temp = new UTF8Encoding(true);
-                if (temp != null)
+                encoding = new UTF8Encoding(true);
+                if (encoding != null)
                 {
-                    bytes = temp.GetBytes(value);
+                    bytes = encoding.GetBytes(value);
                     if (bytes != null
                     && bytes.Length > 0)
                     {
@@ -149,8 +149,8 @@ namespace Alrizo.Plugin
         private void ReadValue()
         {
             byte[] bytes = null;
-            UTF8Encoding temp = null;
-            StringBuilder tempValue = null;
+            UTF8Encoding encoding = null;
+            StringBuilder text = null;
             FileStream stream = null;
 
             ErrorMessage = "";
@@ -162,8 +162,8 @@ namespace Alrizo.Plugin
                 FileInfo fileInfo = new FileInfo(File);
                 if (fileInfo.Exists)
                 {
-                    temp = new UTF8Encoding(true);
-                    tempValue = new StringBuilder();
+                    encoding = new UTF8Encoding(true);
+                    text = new StringBuilder();
 
                     stream = new FileStream(File, FileMode.Open, FileAccess.Read);
                     if (stream != null)
@@ -175,10 +175,10 @@ namespace Alrizo.Plugin
                             // pass. A short read would therefore append stale trailing bytes.
                             while (stream.Read(bytes, 0, bytes.Length) > 0)
                             {
-                                tempValue.Append(temp.GetString(bytes));
+                                text.Append(encoding.GetString(bytes));
                             }
 
-                            Value = tempValue.ToString();
+                            Value = text.ToString();
                         }
                         else
                         {
