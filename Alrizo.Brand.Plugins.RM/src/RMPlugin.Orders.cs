@@ -766,17 +766,17 @@ namespace Alrizo.Brand.Plugins
                 if (cashPaymentID == null)
                     cashPaymentID = "1";
                 int emp = Convert.ToInt32(payment.EmployeeId);
-                int change_id = 0;
-                int cashier_id = 0;
-                int terminal_id = 0;
-                int input_id = 0;
-                int server_id = 0;
-                int shift_id = 0;
+                int saleArea = 0;
+                int saleType = 0;
+                int tableNo = 0;
+                int seatNo = 0;
+                int transNo = 0;
+                int slsRecNo = 0;
 
                 int check_no = Convert.ToInt32(payment.CheckId);
-                // Reads the check's stored cashier, terminal, server, input and shift so the
+                // Reads the check's stored sale area, sale type, table, seat and transaction so the
                 // payment is posted under the same context as the check.
-                GetCheckDetails(check_no, out change_id, out cashier_id, out terminal_id, out input_id, out server_id, out shift_id);
+                GetCheckDetails(check_no, out saleArea, out saleType, out tableNo, out seatNo, out transNo, out slsRecNo);
 
                 PosLink RM = new PosLink(dbName);
                 XmlDocument xmlPayment = JsonConvert.DeserializeXmlNode(payment.ToString(), "CheckPayment");
@@ -794,11 +794,11 @@ namespace Alrizo.Brand.Plugins
                 rmOrderRequest += @"</RMRequest>";
                 // A till error is thrown, so it reaches the catch block and is reported both on
                 // the result and on the payment response.
-                if (!RM.AlrizoOperation(emp, cashier_id, change_id, terminal_id, server_id, input_id, RMStation, rmOrderRequest))
+                if (!RM.AlrizoOperation(emp, saleType, saleArea, tableNo, transNo, seatNo, RMStation, rmOrderRequest))
                 {
                     throw new Exception(RM.PosLinkMessageResult);
                 }
-                List<Check> listNewChecks = GetChecksForBillNumbers(new List<int>() { (check_no) }, shift_id.ToString(), emp);
+                List<Check> listNewChecks = GetChecksForBillNumbers(new List<int>() { (check_no) }, slsRecNo.ToString(), emp);
                 if (listNewChecks.Count > 0)
                 {
                     cpr.Check = listNewChecks[0];
@@ -808,7 +808,7 @@ namespace Alrizo.Brand.Plugins
                     if (cpr.Check.AmountDue == 0)
                     {
                         RMLog(string.Format("Amount due = 0. Finalizing check {0}...", check_no));
-                        if (!RM.FinalizeCheck(emp, cashier_id, change_id, terminal_id, server_id, input_id, RMStation))
+                        if (!RM.FinalizeCheck(emp, saleType, saleArea, tableNo, transNo, seatNo, RMStation))
                         {
                             RMLog(string.Format("Could not finalize bill_no {0}. POSLink result = {1}", check_no, RM.PosLinkMessageResult));
                         }
@@ -817,7 +817,7 @@ namespace Alrizo.Brand.Plugins
                             RMLog("Check finalized!");
                             // Waits one second after finalizing before reading the check again.
                             Thread.Sleep(1000);
-                            listNewChecks = GetChecksForBillNumbers(new List<int>() { (check_no) }, shift_id.ToString(), emp);
+                            listNewChecks = GetChecksForBillNumbers(new List<int>() { (check_no) }, slsRecNo.ToString(), emp);
                             if (listNewChecks.Count > 0)
                                 cpr.Check = listNewChecks[0];
                         }

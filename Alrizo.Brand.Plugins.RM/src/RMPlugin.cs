@@ -1101,7 +1101,7 @@ namespace Alrizo.Brand.Plugins
             string sCheckNumber = itemParams.CheckId;
             // The check id must be numeric; if it is not, the conversion throws and the request
             // fails with that message.
-            int iCheckRecNo = Convert.ToInt32(sCheckNumber);
+            int iBillNo = Convert.ToInt32(sCheckNumber);
 
             string sEmployee = itemParams.EmployeeId;
             int iEmployee;
@@ -1131,12 +1131,12 @@ namespace Alrizo.Brand.Plugins
                // A check item id has the form "recno-refno"; the part before the first '-' is the
                // item record number and the part after it is the item reference number. An id with
                // no '-' aborts the whole reorder before anything is sent.
-               int iDotIndex = item.CheckItemId.IndexOf('-');
-               if (iDotIndex < 0)
+               int iDashIndex = item.CheckItemId.IndexOf('-');
+               if (iDashIndex < 0)
                   throw new Exception("Unknown item identifier: " + item.CheckItemId);
 
-               string sItemRefNo = item.CheckItemId.Substring(iDotIndex + 1);
-               string sItemRecNo = item.CheckItemId.Substring(0, iDotIndex);
+               string sItemRefNo = item.CheckItemId.Substring(iDashIndex + 1);
+               string sItemRecNo = item.CheckItemId.Substring(0, iDashIndex);
 
                sParams += "<Item>";
                // Both parts of the item id come from the caller, so they are escaped before being
@@ -1154,28 +1154,28 @@ namespace Alrizo.Brand.Plugins
 
             PosLink pl = new PosLink(dbName);
 
-            Int32 revCenter;
-            Int32 guestCount;
-            Int32 checkRecNo;
-            Int32 billNo;
-            Int32 opNo;
-            Int32 iCheckEmployee;
-            this.GetCheckDetails(iCheckRecNo, out revCenter, out checkRecNo, out guestCount, out billNo, out opNo, out iCheckEmployee);
-            // The operation is sent with the check's own record number, revenue center, guest
-            // count, op and bill numbers as read from the check, but with the requesting employee;
-            // the check's employee is kept only to fetch the check back afterwards.
-            if (!pl.AlrizoOperation(iEmployee, checkRecNo, revCenter, (Int16)guestCount, opNo,
-               billNo, this.RMStation, sParams))
+            Int32 saleArea;
+            Int32 tableNo;
+            Int32 saleType;
+            Int32 seatNo;
+            Int32 transNo;
+            Int32 slsRecNo;
+            this.GetCheckDetails(iBillNo, out saleArea, out saleType, out tableNo, out seatNo, out transNo, out slsRecNo);
+            // The operation is sent with the check's own sale type, sale area, table, transaction
+            // and seat numbers as read from the check, but with the requesting employee; the SLS
+            // record number is kept only to fetch the check back afterwards.
+            if (!pl.AlrizoOperation(iEmployee, saleType, saleArea, (Int16)tableNo, transNo,
+               seatNo, this.RMStation, sParams))
             {
                throw new Exception(pl.PosLinkMessageResult);
             }
 
             //Get the modified check from Brand
-            List<Int32> billNumbers = new List<int>() { iCheckRecNo };
+            List<Int32> billNumbers = new List<int>() { iBillNo };
             // The updated check is fetched again by its record number so the response carries the
             // check as it stands after the reorder. If nothing comes back, the response has no
             // check but is not marked as an error.
-            List<Check> checkResult = this.GetChecksForBillNumbers(billNumbers, iCheckEmployee.ToString(), 9999);
+            List<Check> checkResult = this.GetChecksForBillNumbers(billNumbers, slsRecNo.ToString(), 9999);
 
             if (checkResult.Count > 0)
                reorderResponse.Check = checkResult[0];
