@@ -965,8 +965,8 @@ namespace Alrizo.Brand.Plugins
                     RepData repData = new RepData(dbName);
                     repData.RefreshData();
 
-                    int lastNotClosedSession = repData.LastClosedSession();
-                    sessions.Add(lastNotClosedSession.ToString());
+                    int lastClosedSession = repData.LastClosedSession();
+                    sessions.Add(lastClosedSession.ToString());
                 }
 
                 // Session numbers sort by length, then as strings, so "9" sorts before "10".

@@ -140,15 +140,15 @@ namespace Alrizo.Brand.Plugins
 
                 // Both bounds default to the last closed session; if parsing the sorted list
                 // fails, the empty catch below keeps these defaults.
-                int lastClosedSession = repData.LastClosedSession();
-                int lastClosedSessionBeforeSync = repData.LastClosedSession();
+                int firstSession = repData.LastClosedSession();
+                int lastSession = repData.LastClosedSession();
 
                 try
                 {
                     // The first sorted entry becomes the lower bound and the last entry the upper
-                    // bound, even though the names suggest otherwise.
-                    lastClosedSession = Convert.ToInt32(sessions[0]);
-                    lastClosedSessionBeforeSync = Convert.ToInt32(sessions[sessions.Count() - 1]);
+                    // bound.
+                    firstSession = Convert.ToInt32(sessions[0]);
+                    lastSession = Convert.ToInt32(sessions[sessions.Count() - 1]);
                 }
                 catch
                 {
@@ -158,7 +158,7 @@ namespace Alrizo.Brand.Plugins
                     // Transactional data is rebuilt for the session range before
                     // GetCashTransactions reads it; when the flag is false, whatever data was
                     // built earlier is sent.
-                    SaleHelpers.BuildTransactionalData(lastClosedSession, lastClosedSessionBeforeSync);
+                    SaleHelpers.BuildTransactionalData(firstSession, lastSession);
                 }
 
                 cashTransactionsToSync = SaleHelpers.GetCashTransactions();
