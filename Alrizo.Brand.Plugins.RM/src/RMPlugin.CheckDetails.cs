@@ -329,11 +329,11 @@ namespace Alrizo.Brand.Plugins
                                     check.Subtotal = check.Subtotal + AlrizoPrice(convPriceReal * convPriceQty); // modifier sum
 
 
-                                    CheckItemModifierItem cm2 = new CheckItemModifierItem();
-                                    cm2.ItemId = tblTX.GetTrimString(TXFields.REF_NO);
-                                    cm2.Name = ModifierName;
-                                    cm2.Quantity = item.Quantity;
-                                    cg.Modifiers.Add(cm2);
+                                    CheckItemModifierItem modifierItem = new CheckItemModifierItem();
+                                    modifierItem.ItemId = tblTX.GetTrimString(TXFields.REF_NO);
+                                    modifierItem.Name = ModifierName;
+                                    modifierItem.Quantity = item.Quantity;
+                                    cg.Modifiers.Add(modifierItem);
 
                                     tblTX.Skip(1);
 
@@ -543,7 +543,7 @@ namespace Alrizo.Brand.Plugins
 
                         FillItemDetailsInCheck(newCheck, nCurrentBillNo, tblSLS, tblMenu, tblWebMenu);
 
-                        int nSufReal = AlrizoPrice(tblSLS.GetDouble(SLSFields.SURCHARGE));
+                        int nSurchargeReal = AlrizoPrice(tblSLS.GetDouble(SLSFields.SURCHARGE));
                         int nSurchargeReal0 = AlrizoPrice(tblSLS.GetDouble(SLSFields.SURCHARGE0));
 
                         // This overrides the totals set earlier, and AmountDue and Total are
@@ -566,7 +566,7 @@ namespace Alrizo.Brand.Plugins
                             // surcharge. Only a negative result is recorded, as a positive
                             // DiscountTotal. For example, SLS 18.00, items 20.00 and surcharge 0
                             // give -2.00, so DiscountTotal is 2.00 and Subtotal becomes 18.00.
-                            int nDiscount = nSubTotal - (int)newCheck.Subtotal - nSufReal;
+                            int nDiscount = nSubTotal - (int)newCheck.Subtotal - nSurchargeReal;
                             if (nDiscount < 0)
                             {
                                 newCheck.DiscountTotal = Math.Abs(nDiscount);
@@ -575,7 +575,7 @@ namespace Alrizo.Brand.Plugins
                         }
 
 
-                        int dProgram = RMHelpers.GetRevCenterAdvantageProgram(tblRevenueCenters, (int)tblSLS.GetInteger(SLSFields.REV_CENTER));
+                        int advantageProgram = RMHelpers.GetRevCenterAdvantageProgram(tblRevenueCenters, (int)tblSLS.GetInteger(SLSFields.REV_CENTER));
 
                         // The fee entry is attached only under the supplemental-fee program, even
                         // though it is built for any nonzero SURCHARGE0.
@@ -584,7 +584,7 @@ namespace Alrizo.Brand.Plugins
                             SupplementalFeeItem supp = new SupplementalFeeItem();
                             supp.Name = SurchargesText;
                             supp.Amount = (float)nSurchargeReal0;
-                            if (dProgram == RMConsts.ADv_PRG_SUPP_FEE)
+                            if (advantageProgram == RMConsts.ADv_PRG_SUPP_FEE)
                             {
                                 newCheck.SupplementalFee = new List<SupplementalFeeItem>();
                                 newCheck.SupplementalFee.Add(supp);
@@ -592,15 +592,15 @@ namespace Alrizo.Brand.Plugins
                         }
 
                         newCheck.AdvantageType = RMConsts.ADVANTAGE_TYPE_EMPTY_STRING;
-                        if (dProgram == RMConsts.ADV_PRG_DUAL_PRICING)
+                        if (advantageProgram == RMConsts.ADV_PRG_DUAL_PRICING)
                         {
                             newCheck.AdvantageType = RMConsts.ADVANTAGE_TYPE_DUAL_PRICING;
                         }
-                        if (dProgram == RMConsts.ADV_PRG_CASH_DISCOUNT)
+                        if (advantageProgram == RMConsts.ADV_PRG_CASH_DISCOUNT)
                         {
                             newCheck.AdvantageType = RMConsts.ADVANTAGE_TYPE_CASH_DISCOUNT;
                         }
-                        if (dProgram == RMConsts.ADv_PRG_SUPP_FEE)
+                        if (advantageProgram == RMConsts.ADv_PRG_SUPP_FEE)
                         {
                             newCheck.AdvantageType = RMConsts.ADVANTAGE_TYPE_SUPPLEMENTAL_FEE;
                         }
@@ -616,7 +616,7 @@ namespace Alrizo.Brand.Plugins
 
                         // A program value of 0 means no program, and the split cash and non-cash
                         // totals are left unset.
-                        if (dProgram != 0)
+                        if (advantageProgram != 0)
                         {
                             newCheck.NonCashTotal = AlrizoPrice(tblSLS.GetDouble(SLSFields.NCASHTOTAL));
                             newCheck.CashTotal = AlrizoPrice(tblSLS.GetDouble(SLSFields.CASHTOTAL));

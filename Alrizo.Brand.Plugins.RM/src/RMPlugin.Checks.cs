@@ -97,10 +97,10 @@ namespace Alrizo.Brand.Plugins
                     // SLS record number of the order, and that record holds the bill number.
                     if (bar_no!= "")
                     {
-                        int batId = 0;
-                        // If bar_no is not numeric, batId stays 0 and the cursor is moved to
+                        int tabId = 0;
+                        // If bar_no is not numeric, tabId stays 0 and the cursor is moved to
                         // record 0.
-                        Int32.TryParse(bar_no, out batId);
+                        Int32.TryParse(bar_no, out tabId);
                         billNumbers = new List<int>();
 
                         //get the BARTAB
@@ -108,7 +108,7 @@ namespace Alrizo.Brand.Plugins
                         Apollo.ApolloTable aSLS = CreateSLSTable();
                         try
                         {
-                            aBARTAB.Go( batId );
+                            aBARTAB.Go( tabId );
                             // The SLS record number is kept as a string because
                             // GetChecksForBillNumbers takes recno in that form.
                             recno = aBARTAB.GetTrimString( BARTABFields.BTAB_SREC );
@@ -951,7 +951,7 @@ namespace Alrizo.Brand.Plugins
         /// </summary>
         private BrandResult BuildAndSendDepartmentParams(List<string> departmentsToSync, SyncAct action)
         {
-            List<Department> derpartmentsToSync = new List<Department>();
+            List<Department> selectedDepartments = new List<Department>();
 
             BrandResult bpr = new BrandResult();
 
@@ -964,7 +964,7 @@ namespace Alrizo.Brand.Plugins
                 {
                     // The list is copied so that later changes to listDepartments do not alter
                     // what is sent.
-                    derpartmentsToSync = new List<Department>( listDepartments);
+                    selectedDepartments = new List<Department>( listDepartments);
                 }
                 else
                 {
@@ -972,7 +972,7 @@ namespace Alrizo.Brand.Plugins
                     {
                         if (departmentsToSync.Contains(department.Id) == true)
                         {
-                            derpartmentsToSync.Add(department);
+                            selectedDepartments.Add(department);
                         }
                     }
                 }
@@ -981,12 +981,12 @@ namespace Alrizo.Brand.Plugins
                 {
                     this.RMLog("Sending departments...");
 
-                    foreach (Department department in derpartmentsToSync)
+                    foreach (Department department in selectedDepartments)
                     {
                         this.RMLog(department.ToString());
                     }
 
-                    bpr = this.OnSendDepartments("upsert", derpartmentsToSync);
+                    bpr = this.OnSendDepartments("upsert", selectedDepartments);
 
                     // Only a full sync (None) also sends the blank-name pages as deletes. The
                     // result of that call is not kept, so bpr reflects only the upsert.
@@ -1001,7 +1001,7 @@ namespace Alrizo.Brand.Plugins
                 if (action == SyncAct.Delete)
                 {
                     Apollo.ApolloTable aPAGES = CreateTable( RMTables.PAGES );
-                    derpartmentsToSync.Clear();
+                    selectedDepartments.Clear();
 
                     try
                     {
@@ -1009,7 +1009,7 @@ namespace Alrizo.Brand.Plugins
                         aPAGES.GoTop();
                         while ( !aPAGES.EOF() )
                         {
-                            derpartmentsToSync.Add(new Department(aPAGES.GetTrimString( PAGESFields.PAGE_NUM ), "", aPAGES.GetTrimString( PAGESFields.PAGE_TYPE )));
+                            selectedDepartments.Add(new Department(aPAGES.GetTrimString( PAGESFields.PAGE_NUM ), "", aPAGES.GetTrimString( PAGESFields.PAGE_TYPE )));
                             aPAGES.Skip( 1 );
                         }
                     }
@@ -1018,8 +1018,8 @@ namespace Alrizo.Brand.Plugins
                         RMHelpers.FreeAndNull( ref aPAGES );
                     }
 
-                    this.RMLog(string.Format("Deleting all ({0}) departments", derpartmentsToSync.Count));
-                    bpr = this.OnSendDepartments("delete", derpartmentsToSync);
+                    this.RMLog(string.Format("Deleting all ({0}) departments", selectedDepartments.Count));
+                    bpr = this.OnSendDepartments("delete", selectedDepartments);
                 }
 
                 this.RMLog("Done sending departments!");

@@ -167,7 +167,7 @@ namespace Alrizo.Brand.Plugins
             customerFile.GoTop();
             while (!customerFile.EOF())
             {
-              cid = (int)customerFile.GetInteger(CUSTADDRFields.CUST_ID);
+              cid = (int)customerFile.GetInteger(CUSTOMERFields.CUST_ID);
               cid_string = cid.ToString();
               if (cid > 0)
               {
@@ -312,7 +312,7 @@ namespace Alrizo.Brand.Plugins
       Section group = null;
       try
       {
-        bool priceLevelsContinue = true;
+        bool groupFileOpen = true;
         ApolloTable groupFile = CreateTable("TBLGRP01.DBF");
         try
         {
@@ -324,9 +324,9 @@ namespace Alrizo.Brand.Plugins
           }
           catch (Exception)
           {
-            priceLevelsContinue = false;
+            groupFileOpen = false;
           }
-          if (priceLevelsContinue)
+          if (groupFileOpen)
           {
             while (!groupFile.EOF())
             {
@@ -799,21 +799,21 @@ namespace Alrizo.Brand.Plugins
           string tableName = RMTables.TAXTBL;
           if (s == 2)
             tableName = RMTables.TAXTBL2;
-          ApolloTable pagesFile = CreateTable(tableName);
+          ApolloTable taxFile = CreateTable(tableName);
           try
           {
-            pagesFile.GoTop();
-            while (!pagesFile.EOF())
+            taxFile.GoTop();
+            while (!taxFile.EOF())
             {
-              string name = pagesFile.GetTrimString(TAXTBLFields.TAX_DESC);
+              string name = taxFile.GetTrimString(TAXTBLFields.TAX_DESC);
               if (name == "")
                 name = "[NOT DEFINED]";
               // The tax id combines the table index (1 or 2) with the record number, for example
               // "2_3", so ids shift if records are reordered.
-              string taxId = s.ToString() + "_" + pagesFile.RecNo;
+              string taxId = s.ToString() + "_" + taxFile.RecNo;
               // The percentage is scaled by 10000, so 8.25 becomes 82500.
-              int value = System.Convert.ToInt32(pagesFile.GetDouble(TAXTBLFields.TAX_PCT) * 10000);
-              bool vat = pagesFile.GetBoolean(TAXTBLFields.TAX_VAT);
+              int value = System.Convert.ToInt32(taxFile.GetDouble(TAXTBLFields.TAX_PCT) * 10000);
+              bool vat = taxFile.GetBoolean(TAXTBLFields.TAX_VAT);
               if (send_all || taxesToSync.Contains(taxId))
               {
                 tax = new Tax(true,
@@ -822,15 +822,15 @@ namespace Alrizo.Brand.Plugins
                   value,
                   vat
                 );
-                tax.AddMeta("TAX_ROUND", "TAX_ROUND", MetadataType.Number, pagesFile.GetTrimString(TAXTBLFields.TAX_ROUND));
+                tax.AddMeta("TAX_ROUND", "TAX_ROUND", MetadataType.Number, taxFile.GetTrimString(TAXTBLFields.TAX_ROUND));
                 taxes.Add(tax);
               }
-              pagesFile.Skip();
+              taxFile.Skip();
             }
           }
           finally
           {
-            RMHelpers.FreeAndNull(ref pagesFile);
+            RMHelpers.FreeAndNull(ref taxFile);
           }
         }
         RMLog("Sending taxes...");

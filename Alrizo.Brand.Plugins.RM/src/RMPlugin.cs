@@ -860,20 +860,20 @@ namespace Alrizo.Brand.Plugins
       {
          get
          {
-            int sParam = 0;
+            int refNo = 0;
             string setting = ConfigurationManager.AppSettings["RMCatchAllItemRefNo"];
             if (!string.IsNullOrEmpty(setting))
             {
                try
                {
-                  sParam = Convert.ToInt32(setting);
+                  refNo = Convert.ToInt32(setting);
                }
                catch (Exception)
                {
-                  sParam = 0;
+                  refNo = 0;
                }
             }
-            return sParam;
+            return refNo;
          }
       }
 
