@@ -169,7 +169,7 @@ namespace Alrizo.Brand.Plugins
             Table = "";
             SectionId = "";
 
-            if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == 1)
+            if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.DINE_IN)
             {
                 string sTable = tblSLS.GetTrimString(SLSFields.TABLE);
                 int nTable = (int)tblSLS.GetInteger(SLSFields.TABLE);
@@ -198,13 +198,13 @@ namespace Alrizo.Brand.Plugins
                 return;
             }
 
-            if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == 2)
+            if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.BAR_TAB)
             {
                 Table = String.Format("Tab {0}. ", tblSLS.GetTrimString(SLSFields.TRANS_ID));
                 TableId = tblSLS.GetTrimString(SLSFields.TRANS_ID);
                 SectionId = "Tabs";
             }
-            else if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == 4)
+            else if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.DELIVERY)
             {
                 Table = String.Format("Dlv {0}. ", tblSLS.GetTrimString(SLSFields.TRANS_ID));
                 TableId = tblSLS.GetTrimString(SLSFields.TRANS_ID);
