@@ -87,7 +87,7 @@ namespace Alrizo.Brand.Plugins
             }
             else
             {
-                sName = sName = String.Format("Item {0}", nRefNo);
+                sName = String.Format("Item {0}", nRefNo);
             }
 
 
@@ -110,9 +110,7 @@ namespace Alrizo.Brand.Plugins
         /// </summary>
         public static DateTime ToLocalTime(DateTime utc)
         {
-            DateTime utc2 = utc;
-            utc2 = DateTime.SpecifyKind(utc, DateTimeKind.Utc);
-            return utc2.ToLocalTime();
+            return DateTime.SpecifyKind(utc, DateTimeKind.Utc).ToLocalTime();
         }
 
         /// <summary>
@@ -120,9 +118,7 @@ namespace Alrizo.Brand.Plugins
         /// </summary>
         public static DateTime ToUTC(DateTime local)
         {
-            DateTime local2 = local;
-            local2 = DateTime.SpecifyKind(local, DateTimeKind.Local);
-            return local2.ToUniversalTime();
+            return DateTime.SpecifyKind(local, DateTimeKind.Local).ToUniversalTime();
         }
 
         /// <summary>
@@ -583,7 +579,7 @@ namespace Alrizo.Brand.Plugins
                         {
                             SupplementalFeeItem supp = new SupplementalFeeItem();
                             supp.Name = SurchargesText;
-                            supp.Amount = (float)nSurchargeReal0;
+                            supp.Amount = nSurchargeReal0;
                             if (advantageProgram == RMConsts.ADv_PRG_SUPP_FEE)
                             {
                                 newCheck.SupplementalFee = new List<SupplementalFeeItem>();
@@ -978,9 +974,7 @@ namespace Alrizo.Brand.Plugins
                     SaleHelpers.BuildTransactionalData(Convert.ToInt32(sessions[0]), Convert.ToInt32(sessions[sessions.Count - 1]));
                 }
 
-                List<Alrizo.Objects.Sale> alrizoSales;
-
-                alrizoSales = SaleHelpers.GetSales();
+                List<Alrizo.Objects.Sale> alrizoSales = SaleHelpers.GetSales();
 
                 RMLog("Sending sales...");
 
@@ -1003,7 +997,6 @@ namespace Alrizo.Brand.Plugins
         private BrandResult BuildAndSendSchedule()
         {
             List<string> sessions = new List<string>();
-            Alrizo.Brand.Interfaces.BrandResult sendResult = new Alrizo.Brand.Interfaces.BrandResult();
             // Always upserts with an empty session list, leaving the choice of range to the params
             // method.
             return BuildAndSendScheduleParams(sessions, SyncAct.Upsert);

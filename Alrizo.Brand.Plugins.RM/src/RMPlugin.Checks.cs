@@ -84,8 +84,7 @@ namespace Alrizo.Brand.Plugins
                             // empty and the table lookup below is used instead.
                             if (PLMR.Contains(mark))
                             {
-                                PLMR = PLMR.Substring(mark.Length);
-                                bar_no = PLMR;
+                                bar_no = PLMR.Substring(mark.Length);
                             }
                         }
                     }
@@ -334,8 +333,7 @@ namespace Alrizo.Brand.Plugins
                 RMRequest += "<RMParams>";
                 
                 // Build the items xml
-                string CheckAddItems = "";
-                CheckAddItems = "<CheckAddItems>";
+                string CheckAddItems = "<CheckAddItems>";
                 CheckAddItems += string.Format("<BillNo>{0}</BillNo>", RMHelpers.XmlString( add.CheckId, false ));
                 CheckAddItems += string.Format("<EmployeeId>{0}</EmployeeId>", RMHelpers.XmlString( add.EmployeeId, false ));
                 CheckAddItems += string.Format("<SectionId>{0}</SectionId>", RMHelpers.XmlString( SectionId, false ));

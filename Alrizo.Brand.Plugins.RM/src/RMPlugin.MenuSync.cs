@@ -503,7 +503,7 @@ namespace Alrizo.Brand.Plugins
                             // Items pass unless their SkyTab-ordering meta value is exactly
                             // "False", so a missing or differently cased value still includes the
                             // item.
-                            if (((MetaDataModel<Item>)item).GetMeta(RMConsts.AvailableForSkyTabOrdering).Value != false.ToString()) // if item is not available for skytab ordering, dont insert it
+                            if (item.GetMeta(RMConsts.AvailableForSkyTabOrdering).Value != false.ToString()) // if item is not available for skytab ordering, dont insert it
                             {
                               MenuItem menuItem = new MenuItem();
                               menuItem.ItemId = item.Id;
@@ -570,7 +570,7 @@ namespace Alrizo.Brand.Plugins
                       Item item = listItems.Find(x => x.Id == code);
                       if (item != null)
                       {
-                        if (((MetaDataModel<Item>)item).GetMeta(RMConsts.AvailableForSkyTabOrdering).Value != false.ToString()) // if item is not available for skytab ordering, dont insert it
+                        if (item.GetMeta(RMConsts.AvailableForSkyTabOrdering).Value != false.ToString()) // if item is not available for skytab ordering, dont insert it
                         {
                           MenuItem menuItem = new MenuItem();
                           menuItem.ItemId = item.Id;

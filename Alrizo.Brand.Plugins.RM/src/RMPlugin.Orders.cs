@@ -737,8 +737,7 @@ namespace Alrizo.Brand.Plugins
 
         public BrandResult ResourcePassthrough(QueueTransactionItem resource)
         {
-            var br = new BrandResult();
-            return br;
+            return new BrandResult();
         }
 
 

@@ -487,8 +487,7 @@ namespace Alrizo.Brand.Plugins
 
         private void SendToListener(Order order, string info)
         {
-            QueueTransactionItem item = null;
-            item = new QueueTransactionItem(order, info);
+            QueueTransactionItem item = new QueueTransactionItem(order, info);
             SendToListener(item.ToJson(true, true));
         }
 
