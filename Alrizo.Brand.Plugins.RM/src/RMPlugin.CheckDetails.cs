@@ -220,8 +220,8 @@ namespace Alrizo.Brand.Plugins
         private void FillItemDetailsInCheck(Check check, int nCurrentBillNo, ApolloTable tblSLS, ApolloTable tblMenu, ApolloTable tblWebMenu)
         {
             string ModifierName = "";
-            double convPriceReal = 0;
-            double convPriceQty = 0;
+            double modifierPrice = 0;
+            double modifierQuantity = 0;
             double sumPaid = 0;
             double quantity = 0;
 
@@ -315,14 +315,14 @@ namespace Alrizo.Brand.Plugins
                                     item.AddModifier(ModifierName);
 
 
-                                    convPriceReal = tblTX.GetDouble(TXFields.PRICE_PAID);
-                                    convPriceQty = tblTX.GetDouble(TXFields.QUANTY);
+                                    modifierPrice = tblTX.GetDouble(TXFields.PRICE_PAID);
+                                    modifierQuantity = tblTX.GetDouble(TXFields.QUANTY);
 
                                     // The modifier's unit price is added to the item price without
                                     // quantity. The subtotal gets price times the modifier's own
                                     // quantity.
-                                    item.Price = item.Price + AlrizoPrice(convPriceReal); // modifier price
-                                    check.Subtotal = check.Subtotal + AlrizoPrice(convPriceReal * convPriceQty); // modifier sum
+                                    item.Price = item.Price + AlrizoPrice(modifierPrice); // modifier price
+                                    check.Subtotal = check.Subtotal + AlrizoPrice(modifierPrice * modifierQuantity); // modifier sum
 
 
                                     CheckItemModifierItem modifierItem = new CheckItemModifierItem();
