@@ -87,7 +87,7 @@ namespace Alrizo.Brand.Plugins
             }
             else
             {
-                sName = sName = String.Format("Item {0}", nRefNo);
+                sName = String.Format("Item {0}", nRefNo);
             }
 
 
@@ -110,9 +110,7 @@ namespace Alrizo.Brand.Plugins
         /// </summary>
         public static DateTime ToLocalTime(DateTime utc)
         {
-            DateTime utc2 = utc;
-            utc2 = DateTime.SpecifyKind(utc, DateTimeKind.Utc);
-            return utc2.ToLocalTime();
+            return DateTime.SpecifyKind(utc, DateTimeKind.Utc).ToLocalTime();
         }
 
         /// <summary>
@@ -120,9 +118,7 @@ namespace Alrizo.Brand.Plugins
         /// </summary>
         public static DateTime ToUTC(DateTime local)
         {
-            DateTime local2 = local;
-            local2 = DateTime.SpecifyKind(local, DateTimeKind.Local);
-            return local2.ToUniversalTime();
+            return DateTime.SpecifyKind(local, DateTimeKind.Local).ToUniversalTime();
         }
 
         /// <summary>
@@ -169,7 +165,7 @@ namespace Alrizo.Brand.Plugins
             Table = "";
             SectionId = "";
 
-            if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == 1)
+            if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.DINE_IN)
             {
                 string sTable = tblSLS.GetTrimString(SLSFields.TABLE);
                 int nTable = (int)tblSLS.GetInteger(SLSFields.TABLE);
@@ -198,13 +194,13 @@ namespace Alrizo.Brand.Plugins
                 return;
             }
 
-            if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == 2)
+            if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.BAR_TAB)
             {
                 Table = String.Format("Tab {0}. ", tblSLS.GetTrimString(SLSFields.TRANS_ID));
                 TableId = tblSLS.GetTrimString(SLSFields.TRANS_ID);
                 SectionId = "Tabs";
             }
-            else if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == 4)
+            else if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.DELIVERY)
             {
                 Table = String.Format("Dlv {0}. ", tblSLS.GetTrimString(SLSFields.TRANS_ID));
                 TableId = tblSLS.GetTrimString(SLSFields.TRANS_ID);
@@ -224,8 +220,8 @@ namespace Alrizo.Brand.Plugins
         private void FillItemDetailsInCheck(Check check, int nCurrentBillNo, ApolloTable tblSLS, ApolloTable tblMenu, ApolloTable tblWebMenu)
         {
             string ModifierName = "";
-            double convPriceReal = 0;
-            double convPriceQty = 0;
+            double modifierPrice = 0;
+            double modifierQuantity = 0;
             double sumPaid = 0;
             double quantity = 0;
 
@@ -319,21 +315,21 @@ namespace Alrizo.Brand.Plugins
                                     item.AddModifier(ModifierName);
 
 
-                                    convPriceReal = tblTX.GetDouble(TXFields.PRICE_PAID);
-                                    convPriceQty = tblTX.GetDouble(TXFields.QUANTY);
+                                    modifierPrice = tblTX.GetDouble(TXFields.PRICE_PAID);
+                                    modifierQuantity = tblTX.GetDouble(TXFields.QUANTY);
 
                                     // The modifier's unit price is added to the item price without
                                     // quantity. The subtotal gets price times the modifier's own
                                     // quantity.
-                                    item.Price = item.Price + AlrizoPrice(convPriceReal); // modifier price
-                                    check.Subtotal = check.Subtotal + AlrizoPrice(convPriceReal * convPriceQty); // modifier sum
+                                    item.Price = item.Price + AlrizoPrice(modifierPrice); // modifier price
+                                    check.Subtotal = check.Subtotal + AlrizoPrice(modifierPrice * modifierQuantity); // modifier sum
 
 
-                                    CheckItemModifierItem cm2 = new CheckItemModifierItem();
-                                    cm2.ItemId = tblTX.GetTrimString(TXFields.REF_NO);
-                                    cm2.Name = ModifierName;
-                                    cm2.Quantity = item.Quantity;
-                                    cg.Modifiers.Add(cm2);
+                                    CheckItemModifierItem modifierItem = new CheckItemModifierItem();
+                                    modifierItem.ItemId = tblTX.GetTrimString(TXFields.REF_NO);
+                                    modifierItem.Name = ModifierName;
+                                    modifierItem.Quantity = item.Quantity;
+                                    cg.Modifiers.Add(modifierItem);
 
                                     tblTX.Skip(1);
 
@@ -543,7 +539,7 @@ namespace Alrizo.Brand.Plugins
 
                         FillItemDetailsInCheck(newCheck, nCurrentBillNo, tblSLS, tblMenu, tblWebMenu);
 
-                        int nSufReal = AlrizoPrice(tblSLS.GetDouble(SLSFields.SURCHARGE));
+                        int nSurchargeReal = AlrizoPrice(tblSLS.GetDouble(SLSFields.SURCHARGE));
                         int nSurchargeReal0 = AlrizoPrice(tblSLS.GetDouble(SLSFields.SURCHARGE0));
 
                         // This overrides the totals set earlier, and AmountDue and Total are
@@ -566,7 +562,7 @@ namespace Alrizo.Brand.Plugins
                             // surcharge. Only a negative result is recorded, as a positive
                             // DiscountTotal. For example, SLS 18.00, items 20.00 and surcharge 0
                             // give -2.00, so DiscountTotal is 2.00 and Subtotal becomes 18.00.
-                            int nDiscount = nSubTotal - (int)newCheck.Subtotal - nSufReal;
+                            int nDiscount = nSubTotal - (int)newCheck.Subtotal - nSurchargeReal;
                             if (nDiscount < 0)
                             {
                                 newCheck.DiscountTotal = Math.Abs(nDiscount);
@@ -575,7 +571,7 @@ namespace Alrizo.Brand.Plugins
                         }
 
 
-                        int dProgram = RMHelpers.GetRevCenterAdvantageProgram(tblRevenueCenters, (int)tblSLS.GetInteger(SLSFields.REV_CENTER));
+                        int advantageProgram = RMHelpers.GetRevCenterAdvantageProgram(tblRevenueCenters, (int)tblSLS.GetInteger(SLSFields.REV_CENTER));
 
                         // The fee entry is attached only under the supplemental-fee program, even
                         // though it is built for any nonzero SURCHARGE0.
@@ -583,8 +579,8 @@ namespace Alrizo.Brand.Plugins
                         {
                             SupplementalFeeItem supp = new SupplementalFeeItem();
                             supp.Name = SurchargesText;
-                            supp.Amount = (float)nSurchargeReal0;
-                            if (dProgram == RMConsts.ADv_PRG_SUPP_FEE)
+                            supp.Amount = nSurchargeReal0;
+                            if (advantageProgram == RMConsts.ADv_PRG_SUPP_FEE)
                             {
                                 newCheck.SupplementalFee = new List<SupplementalFeeItem>();
                                 newCheck.SupplementalFee.Add(supp);
@@ -592,15 +588,15 @@ namespace Alrizo.Brand.Plugins
                         }
 
                         newCheck.AdvantageType = RMConsts.ADVANTAGE_TYPE_EMPTY_STRING;
-                        if (dProgram == RMConsts.ADV_PRG_DUAL_PRICING)
+                        if (advantageProgram == RMConsts.ADV_PRG_DUAL_PRICING)
                         {
                             newCheck.AdvantageType = RMConsts.ADVANTAGE_TYPE_DUAL_PRICING;
                         }
-                        if (dProgram == RMConsts.ADV_PRG_CASH_DISCOUNT)
+                        if (advantageProgram == RMConsts.ADV_PRG_CASH_DISCOUNT)
                         {
                             newCheck.AdvantageType = RMConsts.ADVANTAGE_TYPE_CASH_DISCOUNT;
                         }
-                        if (dProgram == RMConsts.ADv_PRG_SUPP_FEE)
+                        if (advantageProgram == RMConsts.ADv_PRG_SUPP_FEE)
                         {
                             newCheck.AdvantageType = RMConsts.ADVANTAGE_TYPE_SUPPLEMENTAL_FEE;
                         }
@@ -616,7 +612,7 @@ namespace Alrizo.Brand.Plugins
 
                         // A program value of 0 means no program, and the split cash and non-cash
                         // totals are left unset.
-                        if (dProgram != 0)
+                        if (advantageProgram != 0)
                         {
                             newCheck.NonCashTotal = AlrizoPrice(tblSLS.GetDouble(SLSFields.NCASHTOTAL));
                             newCheck.CashTotal = AlrizoPrice(tblSLS.GetDouble(SLSFields.CASHTOTAL));
@@ -965,8 +961,8 @@ namespace Alrizo.Brand.Plugins
                     RepData repData = new RepData(dbName);
                     repData.RefreshData();
 
-                    int lastNotClosedSession = repData.LastClosedSession();
-                    sessions.Add(lastNotClosedSession.ToString());
+                    int lastClosedSession = repData.LastClosedSession();
+                    sessions.Add(lastClosedSession.ToString());
                 }
 
                 // Session numbers sort by length, then as strings, so "9" sorts before "10".
@@ -978,9 +974,7 @@ namespace Alrizo.Brand.Plugins
                     SaleHelpers.BuildTransactionalData(Convert.ToInt32(sessions[0]), Convert.ToInt32(sessions[sessions.Count - 1]));
                 }
 
-                List<Alrizo.Objects.Sale> alrizoSales;
-
-                alrizoSales = SaleHelpers.GetSales();
+                List<Alrizo.Objects.Sale> alrizoSales = SaleHelpers.GetSales();
 
                 RMLog("Sending sales...");
 
@@ -1003,7 +997,6 @@ namespace Alrizo.Brand.Plugins
         private BrandResult BuildAndSendSchedule()
         {
             List<string> sessions = new List<string>();
-            Alrizo.Brand.Interfaces.BrandResult sendResult = new Alrizo.Brand.Interfaces.BrandResult();
             // Always upserts with an empty session list, leaving the choice of range to the params
             // method.
             return BuildAndSendScheduleParams(sessions, SyncAct.Upsert);
