@@ -80,7 +80,7 @@ namespace Alrizo.Brand.Plugins
 			foreach(RepRecord repRec in this.Records)
 			{
 
-				if (repRec.StartDate <= dateStart && (repRec.EndDate >= dateEnd || repRec.SesssionOpen))
+				if (repRec.StartDate <= dateStart && (repRec.EndDate >= dateEnd || repRec.SessionOpen))
 				{
 					tempRecords.Add(repRec);
 				}
@@ -153,7 +153,7 @@ namespace Alrizo.Brand.Plugins
 			int iRes = 0;
 			for (int i = records.Count - 1; i >= 0; i--)
 			{
-				if (records[i].SesssionOpen == false && records[i].EndBill != 0)
+				if (records[i].SessionOpen == false && records[i].EndBill != 0)
 				{
 					return records[i].SessionNo;
 				}

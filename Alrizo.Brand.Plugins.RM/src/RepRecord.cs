@@ -15,7 +15,7 @@ namespace Alrizo.Brand.Plugins
 		public DateTime EndDate;
 		public int StartBill;
 		public int EndBill;
-		public bool SesssionOpen;
+		public bool SessionOpen;
 		public string YearSufx;
 
 		public RepRecord(string RepFileName, int RecNo, int SessionNo, DateTime StartDate, DateTime EndDate, int StartBill, int EndBill, bool SessionOpen)
@@ -27,7 +27,7 @@ namespace Alrizo.Brand.Plugins
 			this.EndDate = EndDate;
 			this.StartBill = StartBill;
 			this.EndBill = EndBill;
-			this.SesssionOpen = SessionOpen;
+			this.SessionOpen = SessionOpen;
 		}
 
 		public string MonthSufx
