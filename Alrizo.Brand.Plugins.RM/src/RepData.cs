@@ -95,7 +95,7 @@ namespace Alrizo.Brand.Plugins
 		{
 			Boolean bRes = false;
 			records.Clear();
-			ApolloTable aTblConfig = Helpers.CreateTable(dataPath, "CONFIG.DBF");
+			ApolloTable aTblConfig = Helpers.CreateTable(dataPath, RMTables.CONFIG);
 
 			try
 			{
@@ -104,8 +104,7 @@ namespace Alrizo.Brand.Plugins
 					try
 					{
 						// Open starting rep.dbf
-						string YearSufx = aTblConfig.GetTrimString("YEAR_SUFX");
-						string SalesSufx = aTblConfig.GetTrimString("SALES_SUFX");
+						string YearSufx = aTblConfig.GetTrimString(CONFIGFields.YEAR_SUFX);
 						string RepFileName = "REP" + YearSufx + ".DBF";
 						// Walks the year suffix downward and stops at the first REPxx.DBF that
 						// does not exist. For example, 02 leads to 01, then 00, then 99.
@@ -115,11 +114,11 @@ namespace Alrizo.Brand.Plugins
 							// Find the next year suffix to use... we can not search for the right REPxx.DBF directly
 							// becuase there can be a missing file if an invention was not completed and saved
 							// to a rep file
-							int iDekItemNo = Convert.ToInt32(YearSufx) - 1;
+							int prevYear = Convert.ToInt32(YearSufx) - 1;
 							// Keeps the suffix to two digits when it wraps from 00 back to 99.
-							if (iDekItemNo < 0)
-								iDekItemNo = 99;
-							YearSufx = iDekItemNo.ToString("00");
+							if (prevYear < 0)
+								prevYear = 99;
+							YearSufx = prevYear.ToString("00");
 							RepFileName = "REP" + YearSufx + ".DBF";
 						}
 						// Sort data by session
@@ -150,7 +149,6 @@ namespace Alrizo.Brand.Plugins
 		/// </summary>
 		public int LastClosedSession()
 		{
-			int iRes = 0;
 			for (int i = records.Count - 1; i >= 0; i--)
 			{
 				if (records[i].SessionOpen == false && records[i].EndBill != 0)
@@ -158,7 +156,7 @@ namespace Alrizo.Brand.Plugins
 					return records[i].SessionNo;
 				}
 			}
-			return iRes;
+			return 0;
 		}
 
 	}
