@@ -31,24 +31,24 @@ namespace Alrizo.Brand.Plugins
 		/// <summary>
 		/// DEL_DESC and DEL_CONSUM of a delete code; an unknown code gives "" and false.
 		/// </summary>
-		public void GetDelCodeDetails(int delCode, out string delReason, out bool hasAltInventory)
+		public void GetDelCodeDetails(int delCode, out string delReason, out bool inventoryDepleted)
 		{
 			delReason = "";
-			hasAltInventory = false;
+			inventoryDepleted = false;
 			if (tblDelCodes == null)
 				return;
 			tblDelCodes.Locate(string.Format("{0}=={1}", DELCODESFields.DEL_CODE, delCode), 0, false);
 			if (tblDelCodes.GetInteger(DELCODESFields.DEL_CODE) == delCode)
 			{
 				delReason = tblDelCodes.GetTrimString(DELCODESFields.DEL_DESC);
-				hasAltInventory = tblDelCodes.GetBoolean(DELCODESFields.DEL_CONSUM);
+				inventoryDepleted = tblDelCodes.GetBoolean(DELCODESFields.DEL_CONSUM);
 			}
 		}
 
 		/// <summary>
 		/// PAGE_TYPE (the revenue class) of a menu page; pages are numbered by record.
 		/// </summary>
-		public string PageTypes(int pageNum)
+		public string GetPageType(int pageNum)
 		{
 			tblPages.Go(pageNum);
 			return tblPages.GetTrimString(PAGESFields.PAGE_TYPE);

@@ -13,7 +13,7 @@ namespace Alrizo.Brand.Plugins
 
         private static System.Collections.Generic.List<Alrizo.Objects.SaleTax> GetTaxesForBill(RMData data, int BillNo)
         {
-            System.Collections.Generic.List<Alrizo.Objects.SaleTax> _gTfb = new  System.Collections.Generic.List<Alrizo.Objects.SaleTax>();
+            System.Collections.Generic.List<Alrizo.Objects.SaleTax> _taxes = new  System.Collections.Generic.List<Alrizo.Objects.SaleTax>();
             int _taxNo;
            
             data.tblTaxes.Query(string.Format("{0}=={1}", TAXFields.BILL_NO, BillNo));
@@ -38,11 +38,11 @@ namespace Alrizo.Brand.Plugins
                 _tax.TaxId = (data.tblSLS.GetTrimString(SLSFields.TAX_TABLE) + "_" + _tableTail);
                 _tax.Amount = RMHelpers.AlrizoPrice(data.tblTaxes.GetDouble(TAXFields.TAX_AMT));
                 
-                _gTfb.Add(_tax);
+                _taxes.Add(_tax);
                 data.tblTaxes.Skip(1);
             }
 
-            return _gTfb;
+            return _taxes;
         }
 
         private static System.Collections.Generic.List<Alrizo.Objects.SaleTip> GetTipsForBillNo(RMData data, int nBillNo)
@@ -239,11 +239,11 @@ namespace Alrizo.Brand.Plugins
                 if (useDeletedItemsTable == true)
                 {
                     saleItem.SaleItemType = Alrizo.Objects.SaleType.Void;
-                    bool hasAltInventory;
+                    bool inventoryDepleted;
                     string delReason;
-                    data.GetDelCodeDetails((int)thisTable.GetInteger(SDETFields.DEL_CODE), out delReason, out hasAltInventory);
+                    data.GetDelCodeDetails((int)thisTable.GetInteger(SDETFields.DEL_CODE), out delReason, out inventoryDepleted);
                     saleItem.VoidReason = delReason;
-                    saleItem.AddMeta(System.Guid.NewGuid().ToString(), RMConsts.IS_INVENTORY_DEPLETED, Alrizo.Objects.MetadataType.Boolean, hasAltInventory.ToString());
+                    saleItem.AddMeta(System.Guid.NewGuid().ToString(), RMConsts.IS_INVENTORY_DEPLETED, Alrizo.Objects.MetadataType.Boolean, inventoryDepleted.ToString());
                 }
                 else if (saleItem.Quantity < 0)
                 {
@@ -256,7 +256,7 @@ namespace Alrizo.Brand.Plugins
                 if (useDeletedItemsTable == false) // can't report discount for voided item because not discount data in deleted table
                     FillDiscounts(data, saleItem);
 
-                saleItem.RevenueClassId = data.PageTypes(RMHelpers.GetItemPageNumByRefNo((int)thisTable.GetInteger(SDETFields.REF_NO)));
+                saleItem.RevenueClassId = data.GetPageType(RMHelpers.GetItemPageNumByRefNo((int)thisTable.GetInteger(SDETFields.REF_NO)));
 
                 Alrizo.Objects.SaleItemPrices sp = new Alrizo.Objects.SaleItemPrices();
                 sp.UnitPrice = thisTable.GetDouble(SDETFields.RAW_PRICE).ToAlrizoPrice();
