@@ -378,7 +378,7 @@ namespace Alrizo.Brand.Plugins
             string _tableId = tblSLS.GetTrimString(SLSFields.TABLE);
             // Type 1 gives "Tbl table" or "Tbl table:seat". Type 2 gives "Tab id", and type 4
             // gives "Dlv id. " with a trailing space. Other types return the raw table.
-            if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == 1)
+            if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.DINE_IN)
             {
                 if (tblSLS.GetInteger(SLSFields.SEAT_NO) == 0)
                 {
@@ -389,11 +389,11 @@ namespace Alrizo.Brand.Plugins
                     _tableId = string.Format("Tbl {0}:{1}", _tableId, tblSLS.GetTrimString(SLSFields.SEAT_NO));
                 }
             }
-            else if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == 2)
+            else if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.BAR_TAB)
             {
                 _tableId = string.Format("Tab {0}", tblSLS.GetTrimString(SLSFields.TRANS_ID));
             }
-            else if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == 4)
+            else if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.DELIVERY)
             {
                 _tableId = string.Format("Dlv {0}. ", tblSLS.GetTrimString(SLSFields.TRANS_ID));
             }
@@ -518,7 +518,7 @@ namespace Alrizo.Brand.Plugins
             thisSale.StartEmployeeId = data.tblSLS.GetTrimString(SLSFields.WAITER0);
             thisSale.StartTerminalNumber = (int)data.tblSLS.GetInteger(SLSFields.START_STN);
 
-            if(data.tblSLS.GetInteger(SLSFields.SALE_TYPE) == 1)
+            if(data.tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.DINE_IN)
                 thisSale.TableId = data.tblSLS.GetTrimString(SLSFields.TABLE);
             else
                 thisSale.TableId = null;
@@ -546,12 +546,12 @@ namespace Alrizo.Brand.Plugins
 
             // A surcharge list is created only for a non-zero SURCHARGE. FillSaleTotal reads
             // sale.Surcharges either way.
-            if (data.tblSLS.GetDouble("SURCHARGE") != 0)
+            if (data.tblSLS.GetDouble(SLSFields.SURCHARGE) != 0)
             {
                 thisSale.Surcharges = new System.Collections.Generic.List<Alrizo.Objects.SaleSurcharge>
                 {
                     new Alrizo.Objects.SaleSurcharge(
-                        RMHelpers.AlrizoPrice(data.tblSLS.GetDouble("SURCHARGE")), 
+                        RMHelpers.AlrizoPrice(data.tblSLS.GetDouble(SLSFields.SURCHARGE)), 
                         "Surcharge", 
                         System.Guid.NewGuid().ToString(), 
                         thisSale.Id
