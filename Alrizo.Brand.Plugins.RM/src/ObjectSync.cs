@@ -84,8 +84,8 @@ namespace Alrizo.Brand.Plugins
                         var sEnd = tblPageSchd.GetTrimString(PAGESCHDFields.END_TIME);
                         // ParseExact with only a time format gives today's date, so StartTime and
                         // EndTime carry just a usable time of day, read as local time.
-                        DateTime start = DateTime.ParseExact(sStart, "HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal).ToLocalTime();
-                        DateTime end = DateTime.ParseExact(sEnd, "HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal).ToLocalTime();
+                        DateTime start = DateTime.ParseExact(sStart, RMConsts.DBF_TIME_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal).ToLocalTime();
+                        DateTime end = DateTime.ParseExact(sEnd, RMConsts.DBF_TIME_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal).ToLocalTime();
                         schd.StartTime = start;
                         schd.EndTime = end;
                         if (freq == 0)
