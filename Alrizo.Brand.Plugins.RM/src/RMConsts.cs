@@ -43,7 +43,7 @@ namespace Alrizo.Brand.Plugins
 		/// </summary>
 		public const int ADV_PRG_DUAL_PRICING = 1;
 		public const int ADV_PRG_CASH_DISCOUNT = 2;
-		public const int ADv_PRG_SUPP_FEE = 3;
+		public const int ADV_PRG_SUPP_FEE = 3;
 
 		/// <summary>
 		/// Check.AdvantageType for each program.

@@ -584,7 +584,7 @@ namespace Alrizo.Brand.Plugins
                             SupplementalFeeItem supp = new SupplementalFeeItem();
                             supp.Name = SurchargesText;
                             supp.Amount = (float)nSurchargeReal0;
-                            if (dProgram == RMConsts.ADv_PRG_SUPP_FEE)
+                            if (dProgram == RMConsts.ADV_PRG_SUPP_FEE)
                             {
                                 newCheck.SupplementalFee = new List<SupplementalFeeItem>();
                                 newCheck.SupplementalFee.Add(supp);
@@ -600,7 +600,7 @@ namespace Alrizo.Brand.Plugins
                         {
                             newCheck.AdvantageType = RMConsts.ADVANTAGE_TYPE_CASH_DISCOUNT;
                         }
-                        if (dProgram == RMConsts.ADv_PRG_SUPP_FEE)
+                        if (dProgram == RMConsts.ADV_PRG_SUPP_FEE)
                         {
                             newCheck.AdvantageType = RMConsts.ADVANTAGE_TYPE_SUPPLEMENTAL_FEE;
                         }
