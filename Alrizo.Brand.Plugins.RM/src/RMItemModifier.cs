@@ -1,13 +1,12 @@
 namespace Alrizo.Brand.Plugins
 {
     /// <summary>
-    /// Field values depend on whoever fills them in; the constructor sets nothing. The misspelled
-    /// IsPreSeleted must stay as it is for any code that refers to it.
+    /// Field values depend on whoever fills them in; the constructor sets nothing.
     /// </summary>
     public class RMItemModifier
     {
         public int ModifierRefNo;
-        public bool IsPreSeleted;
+        public bool IsPreSelected;
 
         public RMItemModifier()
         {
