@@ -1,8 +1,7 @@
 namespace Alrizo.Brand.Plugins
 {
     /// <summary>
-    /// Holds payment-type column names. Unlike its neighbours it has no summary comment, and every
-    /// column but two uses a prefix other than TPAGO_.
+    /// Fields for the TIPOPAG table (the tenders).
     /// </summary>
     public static class TIPOPAGFields
     {

@@ -1,7 +1,7 @@
 namespace Alrizo.Brand.Plugins
 {
     /// <summary>
-    /// Fields for the TXFIELDS table.
+    /// Fields for the lines of a check (TXnnnnnn, T11_nn or SDET table).
     /// </summary>
     public static class TXFields
     {
