@@ -98,7 +98,7 @@ namespace Alrizo.Brand.Plugins
 						rmData.tblSLS.GoTop();
 
 						if (rmData.tblIDel != null) { RMHelpers.FreeAndNull(ref rmData.tblIDel); }
-						rmData.tblIDel = Helpers.CreateTable(DataPath, "IDEL" + repRec.MonthSufx + ".DBF");            //sales item table
+						rmData.tblIDel = Helpers.CreateTable(DataPath, "IDEL" + repRec.MonthSufx + ".DBF");            //deleted items table
 
 						if (rmData.tblSDET != null) { RMHelpers.FreeAndNull(ref rmData.tblSDET); }
 						rmData.tblSDET = Helpers.CreateTable(DataPath, "SDET" + repRec.MonthSufx + ".DBF");            //sales detaillines table
