@@ -580,7 +580,7 @@ namespace Alrizo.Brand.Plugins
                             SupplementalFeeItem supp = new SupplementalFeeItem();
                             supp.Name = SurchargesText;
                             supp.Amount = nSurchargeReal0;
-                            if (advantageProgram == RMConsts.ADv_PRG_SUPP_FEE)
+                            if (advantageProgram == RMConsts.ADV_PRG_SUPP_FEE)
                             {
                                 newCheck.SupplementalFee = new List<SupplementalFeeItem>();
                                 newCheck.SupplementalFee.Add(supp);
@@ -596,7 +596,7 @@ namespace Alrizo.Brand.Plugins
                         {
                             newCheck.AdvantageType = RMConsts.ADVANTAGE_TYPE_CASH_DISCOUNT;
                         }
-                        if (advantageProgram == RMConsts.ADv_PRG_SUPP_FEE)
+                        if (advantageProgram == RMConsts.ADV_PRG_SUPP_FEE)
                         {
                             newCheck.AdvantageType = RMConsts.ADVANTAGE_TYPE_SUPPLEMENTAL_FEE;
                         }

@@ -13,7 +13,7 @@ namespace Alrizo.Brand.Plugins
 
         private static System.Collections.Generic.List<Alrizo.Objects.SaleTax> GetTaxesForBill(RMData data, int BillNo)
         {
-            System.Collections.Generic.List<Alrizo.Objects.SaleTax> _gTfb = new  System.Collections.Generic.List<Alrizo.Objects.SaleTax>();
+            System.Collections.Generic.List<Alrizo.Objects.SaleTax> _taxes = new  System.Collections.Generic.List<Alrizo.Objects.SaleTax>();
             int _taxNo;
            
             data.tblTaxes.Query(string.Format("{0}=={1}", TAXFields.BILL_NO, BillNo));
@@ -22,7 +22,7 @@ namespace Alrizo.Brand.Plugins
             {
                 Alrizo.Objects.SaleTax _tax = new Alrizo.Objects.SaleTax();
 
-                _taxNo = (int)data.tblTaxes.GetInteger(TAXFields.TAX_NO);
+                _taxNo = data.tblTaxes.GetInteger(TAXFields.TAX_NO);
 
                 // tax numbers above 5 map back onto the same tax table slots 1-15
                 string _tableTail;
@@ -38,11 +38,11 @@ namespace Alrizo.Brand.Plugins
                 _tax.TaxId = (data.tblSLS.GetTrimString(SLSFields.TAX_TABLE) + "_" + _tableTail);
                 _tax.Amount = RMHelpers.AlrizoPrice(data.tblTaxes.GetDouble(TAXFields.TAX_AMT));
                 
-                _gTfb.Add(_tax);
+                _taxes.Add(_tax);
                 data.tblTaxes.Skip(1);
             }
 
-            return _gTfb;
+            return _taxes;
         }
 
         private static System.Collections.Generic.List<Alrizo.Objects.SaleTip> GetTipsForBillNo(RMData data, int nBillNo)
@@ -186,7 +186,7 @@ namespace Alrizo.Brand.Plugins
             }
 
             // item discount
-            int nDiscountNo = (int)tblSDET.GetInteger(SDETFields.DISC_NO);
+            int nDiscountNo = tblSDET.GetInteger(SDETFields.DISC_NO);
             // TWO4ONE, PRC_ADJ and the item discount all read the same ITEM_ADJ. When more than
             // one applies, each adds the same amount.
             int nDisAmt = Math.Abs(((double)saleItem.Quantity * tblSDET.GetDouble(SDETFields.ITEM_ADJ)).ToAlrizoPrice());
@@ -208,7 +208,7 @@ namespace Alrizo.Brand.Plugins
                 Alrizo.Objects.SaleItemDiscount _discount = new Alrizo.Objects.SaleItemDiscount();
                 _discount.Amount = nDisAmt2;
 
-                int discountId = (int)data.tblSLS.GetInteger(SLSFields.DISC_TYPE);
+                int discountId = data.tblSLS.GetInteger(SLSFields.DISC_TYPE);
                 _discount.DiscountId = discountId.ToString();
                 _discount.Name = GetDiscountName(discountId, data.tblDiscount);
 
@@ -239,11 +239,11 @@ namespace Alrizo.Brand.Plugins
                 if (useDeletedItemsTable == true)
                 {
                     saleItem.SaleItemType = Alrizo.Objects.SaleType.Void;
-                    bool hasAltInventory;
+                    bool inventoryDepleted;
                     string delReason;
-                    data.GetDelCodeDetails((int)thisTable.GetInteger(SDETFields.DEL_CODE), out delReason, out hasAltInventory);
+                    data.GetDelCodeDetails(thisTable.GetInteger(SDETFields.DEL_CODE), out delReason, out inventoryDepleted);
                     saleItem.VoidReason = delReason;
-                    saleItem.AddMeta(System.Guid.NewGuid().ToString(), RMConsts.IS_INVENTORY_DEPLETED, Alrizo.Objects.MetadataType.Boolean, hasAltInventory.ToString());
+                    saleItem.AddMeta(System.Guid.NewGuid().ToString(), RMConsts.IS_INVENTORY_DEPLETED, Alrizo.Objects.MetadataType.Boolean, inventoryDepleted.ToString());
                 }
                 else if (saleItem.Quantity < 0)
                 {
@@ -256,7 +256,7 @@ namespace Alrizo.Brand.Plugins
                 if (useDeletedItemsTable == false) // can't report discount for voided item because not discount data in deleted table
                     FillDiscounts(data, saleItem);
 
-                saleItem.RevenueClassId = data.PageTypes(RMHelpers.GetItemPageNumByRefNo((int)thisTable.GetInteger(SDETFields.REF_NO)));
+                saleItem.RevenueClassId = data.GetPageType(RMHelpers.GetItemPageNumByRefNo(thisTable.GetInteger(SDETFields.REF_NO)));
 
                 Alrizo.Objects.SaleItemPrices sp = new Alrizo.Objects.SaleItemPrices();
                 sp.UnitPrice = thisTable.GetDouble(SDETFields.RAW_PRICE).ToAlrizoPrice();
@@ -378,7 +378,7 @@ namespace Alrizo.Brand.Plugins
             string _tableId = tblSLS.GetTrimString(SLSFields.TABLE);
             // Type 1 gives "Tbl table" or "Tbl table:seat". Type 2 gives "Tab id", and type 4
             // gives "Dlv id. " with a trailing space. Other types return the raw table.
-            if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == 1)
+            if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.DINE_IN)
             {
                 if (tblSLS.GetInteger(SLSFields.SEAT_NO) == 0)
                 {
@@ -389,11 +389,11 @@ namespace Alrizo.Brand.Plugins
                     _tableId = string.Format("Tbl {0}:{1}", _tableId, tblSLS.GetTrimString(SLSFields.SEAT_NO));
                 }
             }
-            else if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == 2)
+            else if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.BAR_TAB)
             {
                 _tableId = string.Format("Tab {0}", tblSLS.GetTrimString(SLSFields.TRANS_ID));
             }
-            else if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == 4)
+            else if (tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.DELIVERY)
             {
                 _tableId = string.Format("Dlv {0}. ", tblSLS.GetTrimString(SLSFields.TRANS_ID));
             }
@@ -462,7 +462,7 @@ namespace Alrizo.Brand.Plugins
                     {
                         Alrizo.Objects.CheckPayment _cp = RMHelpers.GetAlrizoPaymentDetails(tblPmt);
                         Alrizo.Objects.SalePayment _payment = new Alrizo.Objects.SalePayment();
-                        int payType = (int)tblPmt.GetInteger(PMTFields.PAY_TYPE);
+                        int payType = tblPmt.GetInteger(PMTFields.PAY_TYPE);
                         // A payment's amount is the amount received minus the cash back, so 50.00
                         // received with 10.00 cash back counts as 40.00.
                         _payment.Amount = (tblPmt.GetDouble(PMTFields.RECEIVED) - tblPmt.GetDouble(PMTFields.CASH_BACK)).ToAlrizoPrice();
@@ -502,12 +502,12 @@ namespace Alrizo.Brand.Plugins
         {
             Alrizo.Objects.Sale thisSale = new Alrizo.Objects.Sale();
 
-            int _billNo = (int)data.tblSLS.GetInteger(SLSFields.BILL_NO);
+            int _billNo = data.tblSLS.GetInteger(SLSFields.BILL_NO);
             // The id joins the session table name and the bill number, so equal bill numbers from
             // different sessions do not clash.
             thisSale.Id = string.Format("{0}_{1}", data.tblSLS.TableName, _billNo);
-            thisSale.EndTerminalNumber = (int)data.tblSLS.GetInteger(SLSFields.SETTLE_STN);
-            thisSale.GuestCount = (int)data.tblSLS.GetInteger(SLSFields.PEOPLE_NO);
+            thisSale.EndTerminalNumber = data.tblSLS.GetInteger(SLSFields.SETTLE_STN);
+            thisSale.GuestCount = data.tblSLS.GetInteger(SLSFields.PEOPLE_NO);
             thisSale.ItemGroups = GetSaleItemGroups(data, thisSale.Id);
             thisSale.OrderNumber = data.tblSLS.GetTrimString(SLSFields.BILL_NO);
             thisSale.Number = _billNo;
@@ -516,9 +516,9 @@ namespace Alrizo.Brand.Plugins
             thisSale.SaleType = Alrizo.Objects.SaleType.OrderComplete;
             thisSale.StartDate = RMHelpers.GetDateTimeFromDBF(data.tblSLS, SLSFields.DATE, SLSFields.OPEN_TIME);
             thisSale.StartEmployeeId = data.tblSLS.GetTrimString(SLSFields.WAITER0);
-            thisSale.StartTerminalNumber = (int)data.tblSLS.GetInteger(SLSFields.START_STN);
+            thisSale.StartTerminalNumber = data.tblSLS.GetInteger(SLSFields.START_STN);
 
-            if(data.tblSLS.GetInteger(SLSFields.SALE_TYPE) == 1)
+            if(data.tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.DINE_IN)
                 thisSale.TableId = data.tblSLS.GetTrimString(SLSFields.TABLE);
             else
                 thisSale.TableId = null;
@@ -540,18 +540,18 @@ namespace Alrizo.Brand.Plugins
             thisSale.VoidReason = "";
 
             //set customer name if available...
-            thisSale.Customer = GetCustomerName(data.tblCustomer, (int)data.tblSLS.GetInteger(SLSFields.CUST_ID));
+            thisSale.Customer = GetCustomerName(data.tblCustomer, data.tblSLS.GetInteger(SLSFields.CUST_ID));
             if (data.tblSLS.GetInteger(SLSFields.CUST_ID) > 0)
                 thisSale.CustomerId = data.tblSLS.GetTrimString(SLSFields.CUST_ID);
 
             // A surcharge list is created only for a non-zero SURCHARGE. FillSaleTotal reads
             // sale.Surcharges either way.
-            if (data.tblSLS.GetDouble("SURCHARGE") != 0)
+            if (data.tblSLS.GetDouble(SLSFields.SURCHARGE) != 0)
             {
                 thisSale.Surcharges = new System.Collections.Generic.List<Alrizo.Objects.SaleSurcharge>
                 {
                     new Alrizo.Objects.SaleSurcharge(
-                        RMHelpers.AlrizoPrice(data.tblSLS.GetDouble("SURCHARGE")), 
+                        RMHelpers.AlrizoPrice(data.tblSLS.GetDouble(SLSFields.SURCHARGE)), 
                         "Surcharge", 
                         System.Guid.NewGuid().ToString(), 
                         thisSale.Id
@@ -620,7 +620,7 @@ namespace Alrizo.Brand.Plugins
             {
                 if (tblPmt.Deleted() == false)
                 {
-                    int payType = (int)tblPmt.GetInteger(PMTFields.PAY_TYPE);
+                    int payType = tblPmt.GetInteger(PMTFields.PAY_TYPE);
                     
                     if (payType == 1) //cash
                     {
