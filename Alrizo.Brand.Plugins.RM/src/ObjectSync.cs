@@ -60,7 +60,7 @@ namespace Alrizo.Brand.Plugins
             while (!tblPageSchd.EOF())
             {
                 var schdId = tblPageSchd.GetTrimString(PAGESCHDFields.GRP_SCHED);
-                var freq = tblPageSchd.GetInteger(PAGESCHDFields.TASK_FREQ);
+                var freq = (int)tblPageSchd.GetInteger(PAGESCHDFields.TASK_FREQ);
                 if (!string.IsNullOrEmpty(schdId) && schdId != "0")
                 {
                     List<Alrizo.Objects.Schedule> lsSchd;
@@ -75,7 +75,7 @@ namespace Alrizo.Brand.Plugins
                     {
                         var schd = new Alrizo.Objects.Schedule();
                         bool allowAdd = true;
-                        var taskData = tblPageSchd.GetInteger(PAGESCHDFields.TASK_DATA);
+                        var taskData = (int)tblPageSchd.GetInteger(PAGESCHDFields.TASK_DATA);
                         // Ids are numbered from the count of rows already accepted, so a rejected
                         // row does not leave a gap: the first three good rows of group 5 become
                         // 5_1, 5_2, 5_3.
@@ -257,7 +257,7 @@ namespace Alrizo.Brand.Plugins
 							if (seconds > 0)
 							{
 								bool breakPaid = tblBreak.GetBoolean(BREAKFields.BRK_PAID);
-								var brkType = tblBreak.GetInteger(BREAKFields.BRK_TYPE);
+								var brkType = (int)tblBreak.GetInteger(BREAKFields.BRK_TYPE);
                                 if(breakPaid == true && brkType > 0)
                                 {
 									// Paid time is capped by the break type's BRK_LEN in minutes;
@@ -272,7 +272,7 @@ namespace Alrizo.Brand.Plugins
                                     {
 										if(tblBreakType.GetBoolean(BRKTYPEFields.BRK_PAID) == true)
 										{
-											int timeLimit = 60 * tblBreakType.GetInteger(BRKTYPEFields.BRK_LEN);
+											int timeLimit = 60 * ((int)tblBreakType.GetInteger(BRKTYPEFields.BRK_LEN));
 											if (timeLimit > 0)
 											{
 												if(seconds > timeLimit)

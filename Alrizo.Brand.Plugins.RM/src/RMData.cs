@@ -81,7 +81,7 @@ namespace Alrizo.Brand.Plugins
 						tblTipopag.GoTop();
 						while (!tblTipopag.EOF())
 						{
-							subCashDue[tblTipopag.GetInteger(TIPOPAGFields.TPAGO_NO)] = tblTipopag.GetBoolean(TIPOPAGFields.SUBCASHDUE);
+							subCashDue[(int)tblTipopag.GetInteger(TIPOPAGFields.TPAGO_NO)] = tblTipopag.GetBoolean(TIPOPAGFields.SUBCASHDUE);
 							tblTipopag.Skip(1);
 						}
 					}

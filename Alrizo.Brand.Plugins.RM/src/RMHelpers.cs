@@ -316,7 +316,7 @@ namespace Alrizo.Brand.Plugins
 			tblRevenueCenters.Locate(string.Format("{0}=={1}", REVCENTFields.REV_CENTER, revCenter), 0, false);
 			if (tblRevenueCenters.GetInteger(REVCENTFields.REV_CENTER) != revCenter)
 				return 0;
-			return tblRevenueCenters.GetInteger(REVCENTFields.RC_CASHPRG);
+			return (int)tblRevenueCenters.GetInteger(REVCENTFields.RC_CASHPRG);
 		}
 
 		/// <summary>

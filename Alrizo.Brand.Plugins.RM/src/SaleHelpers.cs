@@ -22,7 +22,7 @@ namespace Alrizo.Brand.Plugins
             {
                 Alrizo.Objects.SaleTax _tax = new Alrizo.Objects.SaleTax();
 
-                _taxNo = data.tblTaxes.GetInteger(TAXFields.TAX_NO);
+                _taxNo = (int)data.tblTaxes.GetInteger(TAXFields.TAX_NO);
 
                 // tax numbers above 5 map back onto the same tax table slots 1-15
                 string _tableTail;
@@ -186,7 +186,7 @@ namespace Alrizo.Brand.Plugins
             }
 
             // item discount
-            int nDiscountNo = tblSDET.GetInteger(SDETFields.DISC_NO);
+            int nDiscountNo = (int)tblSDET.GetInteger(SDETFields.DISC_NO);
             // TWO4ONE, PRC_ADJ and the item discount all read the same ITEM_ADJ. When more than
             // one applies, each adds the same amount.
             int nDisAmt = Math.Abs(((double)saleItem.Quantity * tblSDET.GetDouble(SDETFields.ITEM_ADJ)).ToAlrizoPrice());
@@ -208,7 +208,7 @@ namespace Alrizo.Brand.Plugins
                 Alrizo.Objects.SaleItemDiscount _discount = new Alrizo.Objects.SaleItemDiscount();
                 _discount.Amount = nDisAmt2;
 
-                int discountId = data.tblSLS.GetInteger(SLSFields.DISC_TYPE);
+                int discountId = (int)data.tblSLS.GetInteger(SLSFields.DISC_TYPE);
                 _discount.DiscountId = discountId.ToString();
                 _discount.Name = GetDiscountName(discountId, data.tblDiscount);
 
@@ -241,7 +241,7 @@ namespace Alrizo.Brand.Plugins
                     saleItem.SaleItemType = Alrizo.Objects.SaleType.Void;
                     bool inventoryDepleted;
                     string delReason;
-                    data.GetDelCodeDetails(thisTable.GetInteger(SDETFields.DEL_CODE), out delReason, out inventoryDepleted);
+                    data.GetDelCodeDetails((int)thisTable.GetInteger(SDETFields.DEL_CODE), out delReason, out inventoryDepleted);
                     saleItem.VoidReason = delReason;
                     saleItem.AddMeta(System.Guid.NewGuid().ToString(), RMConsts.IS_INVENTORY_DEPLETED, Alrizo.Objects.MetadataType.Boolean, inventoryDepleted.ToString());
                 }
@@ -256,7 +256,7 @@ namespace Alrizo.Brand.Plugins
                 if (useDeletedItemsTable == false) // can't report discount for voided item because not discount data in deleted table
                     FillDiscounts(data, saleItem);
 
-                saleItem.RevenueClassId = data.GetPageType(RMHelpers.GetItemPageNumByRefNo(thisTable.GetInteger(SDETFields.REF_NO)));
+                saleItem.RevenueClassId = data.GetPageType(RMHelpers.GetItemPageNumByRefNo((int)thisTable.GetInteger(SDETFields.REF_NO)));
 
                 Alrizo.Objects.SaleItemPrices sp = new Alrizo.Objects.SaleItemPrices();
                 sp.UnitPrice = thisTable.GetDouble(SDETFields.RAW_PRICE).ToAlrizoPrice();
@@ -462,7 +462,7 @@ namespace Alrizo.Brand.Plugins
                     {
                         Alrizo.Objects.CheckPayment _cp = RMHelpers.GetAlrizoPaymentDetails(tblPmt);
                         Alrizo.Objects.SalePayment _payment = new Alrizo.Objects.SalePayment();
-                        int payType = tblPmt.GetInteger(PMTFields.PAY_TYPE);
+                        int payType = (int)tblPmt.GetInteger(PMTFields.PAY_TYPE);
                         // A payment's amount is the amount received minus the cash back, so 50.00
                         // received with 10.00 cash back counts as 40.00.
                         _payment.Amount = (tblPmt.GetDouble(PMTFields.RECEIVED) - tblPmt.GetDouble(PMTFields.CASH_BACK)).ToAlrizoPrice();
@@ -502,12 +502,12 @@ namespace Alrizo.Brand.Plugins
         {
             Alrizo.Objects.Sale thisSale = new Alrizo.Objects.Sale();
 
-            int _billNo = data.tblSLS.GetInteger(SLSFields.BILL_NO);
+            int _billNo = (int)data.tblSLS.GetInteger(SLSFields.BILL_NO);
             // The id joins the session table name and the bill number, so equal bill numbers from
             // different sessions do not clash.
             thisSale.Id = string.Format("{0}_{1}", data.tblSLS.TableName, _billNo);
-            thisSale.EndTerminalNumber = data.tblSLS.GetInteger(SLSFields.SETTLE_STN);
-            thisSale.GuestCount = data.tblSLS.GetInteger(SLSFields.PEOPLE_NO);
+            thisSale.EndTerminalNumber = (int)data.tblSLS.GetInteger(SLSFields.SETTLE_STN);
+            thisSale.GuestCount = (int)data.tblSLS.GetInteger(SLSFields.PEOPLE_NO);
             thisSale.ItemGroups = GetSaleItemGroups(data, thisSale.Id);
             thisSale.OrderNumber = data.tblSLS.GetTrimString(SLSFields.BILL_NO);
             thisSale.Number = _billNo;
@@ -516,7 +516,7 @@ namespace Alrizo.Brand.Plugins
             thisSale.SaleType = Alrizo.Objects.SaleType.OrderComplete;
             thisSale.StartDate = RMHelpers.GetDateTimeFromDBF(data.tblSLS, SLSFields.DATE, SLSFields.OPEN_TIME);
             thisSale.StartEmployeeId = data.tblSLS.GetTrimString(SLSFields.WAITER0);
-            thisSale.StartTerminalNumber = data.tblSLS.GetInteger(SLSFields.START_STN);
+            thisSale.StartTerminalNumber = (int)data.tblSLS.GetInteger(SLSFields.START_STN);
 
             if(data.tblSLS.GetInteger(SLSFields.SALE_TYPE) == (int)ESaleType.DINE_IN)
                 thisSale.TableId = data.tblSLS.GetTrimString(SLSFields.TABLE);
@@ -540,7 +540,7 @@ namespace Alrizo.Brand.Plugins
             thisSale.VoidReason = "";
 
             //set customer name if available...
-            thisSale.Customer = GetCustomerName(data.tblCustomer, data.tblSLS.GetInteger(SLSFields.CUST_ID));
+            thisSale.Customer = GetCustomerName(data.tblCustomer, (int)data.tblSLS.GetInteger(SLSFields.CUST_ID));
             if (data.tblSLS.GetInteger(SLSFields.CUST_ID) > 0)
                 thisSale.CustomerId = data.tblSLS.GetTrimString(SLSFields.CUST_ID);
 
@@ -620,7 +620,7 @@ namespace Alrizo.Brand.Plugins
             {
                 if (tblPmt.Deleted() == false)
                 {
-                    int payType = tblPmt.GetInteger(PMTFields.PAY_TYPE);
+                    int payType = (int)tblPmt.GetInteger(PMTFields.PAY_TYPE);
                     
                     if (payType == 1) //cash
                     {
