@@ -25,7 +25,7 @@ public class PosLink
 	public string POSLinkOpResponse { get; private set; }
 	public string POSLinkOpLongResponse { get; private set; }
 
-	public bool AlrizoOperation(int employee, int cashier, int change, int table, int server, int input, int station, string request)
+	public bool AlrizoOperation(int employee, int saleType, int saleArea, int table, int transNo, int seatNo, int station, string request)
 	{
 		string action;
 		try
@@ -43,11 +43,11 @@ public class PosLink
 		return Answer(action, request);
 	}
 
-	public bool FinalizeCheck(int employee, int cashier, int change, int terminal, int server, int input, int station)
+	public bool FinalizeCheck(int employee, int saleType, int saleArea, int table, int transNo, int seatNo, int station)
 	{
 		return Answer("FinalizeCheck", string.Format(
-			"<FinalizeCheck employee=\"{0}\" cashier=\"{1}\" change=\"{2}\" terminal=\"{3}\" server=\"{4}\" input=\"{5}\" station=\"{6}\"/>",
-			employee, cashier, change, terminal, server, input, station));
+			"<FinalizeCheck employee=\"{0}\" saleType=\"{1}\" saleArea=\"{2}\" table=\"{3}\" transNo=\"{4}\" seatNo=\"{5}\" station=\"{6}\"/>",
+			employee, saleType, saleArea, table, transNo, seatNo, station));
 	}
 
 	bool Answer(string action, string request)
