@@ -520,7 +520,7 @@ namespace Alrizo.Plugin
 
             // A failed status check setup is reported on the event but still returns 1, since
             // consuming has already started.
-            if (StartSatusCheckThread() == false)
+            if (StartStatusCheckThread() == false)
             {
                 posEvent.SetError("Unable to start status check thread.");
             }
@@ -543,7 +543,7 @@ namespace Alrizo.Plugin
                     posEvent?.SetError("Unable to destroy queue connection.");
                 }
 
-                if (StopSatusCheckThread() == false)
+                if (StopStatusCheckThread() == false)
                 {
                     ok = 0;
                     posEvent?.SetError("Unable to stop status check thread.");
@@ -878,11 +878,11 @@ namespace Alrizo.Plugin
             return true;
         }
 
-        private bool StartSatusCheckThread()
+        private bool StartStatusCheckThread()
         {
             try
             {
-                StopSatusCheckThread();
+                StopStatusCheckThread();
 
                 LogInfo("Start status check thread.");
 
@@ -902,7 +902,7 @@ namespace Alrizo.Plugin
             return true;
         }
 
-        private bool StopSatusCheckThread()
+        private bool StopStatusCheckThread()
         {
             if (_statusCheckTimer == null)
             {
